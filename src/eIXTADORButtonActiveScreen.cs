@@ -1,0 +1,13 @@
+public enum eIXTADORButtonActiveScreen
+{
+	/// <summary>
+	/// IXTADOR_SCREEN_NONE is zero; members are implicitly numbered in declaration order.
+	/// </summary>
+	IXTADOR_SCREEN_NONE,
+	IXTADOR_SCREEN_TITLESCREEN,
+	IXTADOR_SCREEN_PLANET_OVERVIEW,
+	IXTADOR_SCREEN_PLANET_ZOOM,
+	IXTADOR_SCREEN_SHOP,
+	IXTADOR_SCREEN_NOT_SHOP,
+	IXTADOR_SCREEN_SPEECHBUBLE
+}
