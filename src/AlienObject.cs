@@ -1,5 +1,4 @@
 using UnityEngine;
-using DynamicalMusic;
 
 [RequireComponent(typeof(AnimationController))]
 public class AlienObject : MonoBehaviour

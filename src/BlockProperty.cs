@@ -1,6 +1,6 @@
 using UnityEngine;
 using Prime31;
-using Utils;
+using static Utils;
 
 /// <summary>
 /// Per-block data and rules: block type, junction exits, death and crash colliders, hit sound, item

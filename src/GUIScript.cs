@@ -568,7 +568,7 @@ public class GUIScript : MonoBehaviour
     /// <summary>
     /// The panel opens and closes together with in-game pause mode.
     /// </summary>
-    public void ShowCloneGelPanel(bool show_panel, int amount_stan, int amount_adv, int amount_elite)
+    public void ShowCloneGelPanel(bool show_panel, int amount_stan = 0, int amount_adv = 0, int amount_elite = 0)
     {
         if (show_panel)
         {

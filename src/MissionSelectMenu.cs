@@ -1,5 +1,5 @@
 using UnityEngine;
-using Utils;
+using static Utils;
 
 /// <summary>
 /// Builds a 5x3 grid of mission labels for the planet's world, choosing a normal, locked or

@@ -445,7 +445,7 @@ public class ObjectRecycler : MonoBehaviour
         }
     }
 
-    public static void SetPrefab(GameObject Prefab, int prefill, int max)
+    public static void SetPrefab(GameObject Prefab, int prefill, int max = -1)
     {
         ObjectRecycler.Instance.SetupPrefab(Prefab, string.Empty, prefill, max);
     }

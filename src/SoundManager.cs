@@ -142,7 +142,7 @@ public class SoundManager : ManualSingleton<SoundManager> {
 		snd.Source.Play();
 	}
 
-	public void PlayOneShot(AudioSource source, AudioClip clip, float volume) {
+	public void PlayOneShot(AudioSource source, AudioClip clip, float volume = 1.0f) {
         PlayOneShot(source, clip, volume, Channel.CHANNEL_FX);
 	}
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CB = ConsoleBox;
 /// <summary>
 /// Plays the lines named by StorySystem with the ship or ZubZub speaker, chosen by
 /// StartSceneParameter. Any value other than "SHIP" selects ZubZub.

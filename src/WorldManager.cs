@@ -21,6 +21,9 @@ public static class WorldManager
 
     public static WorldData CurrentWorld;
 
+    /// <summary>The endless mode's scenery templates: the first level of each world, in WorldOrder.</summary>
+    public static LevelData[] GetEndlessModeTemplates() { return Array.ConvertAll(WorldOrder, name => Worlds.Find(world => world.WorldName == name).Levels[0]); }
+
     /// <summary>
     /// Appends to Worlds without clearing it, so loading the same path twice duplicates the worlds.
     /// Returns only the count added by this call.

@@ -5,6 +5,7 @@ public class WorldScripts : MonoBehaviour {
 	public Camera GameCamera;	
 	public GameObject FloorPlane;
 	public Material IceLowMaterial;
+	public static WorldScripts I() { return (WorldScripts)FindObjectOfType(typeof(WorldScripts)); }
 
 	private void SetupWorld_Lava( int level_no )
 	{

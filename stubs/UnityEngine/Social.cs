@@ -1,0 +1,64 @@
+// Stand-in for the Unity engine's Social API and Game Center platform (not the real engine): nobody is
+// signed in; requests are recorded and answered as failed.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IScore { }
+
+	public interface IAchievement
+	{
+		string id { get; }
+		double percentCompleted { get; }
+	}
+
+	public interface ILocalUser
+	{
+		bool authenticated { get; }
+		void LoadFriends(Action<bool> callback);
+	}
+}
+
+namespace UnityEngine.SocialPlatforms.GameCenter
+{
+	public class GameCenterPlatform
+	{
+		internal static bool showCompletionBanner;
+
+		public static void ShowDefaultAchievementCompletionBanner(bool value) { showCompletionBanner = value; }
+	}
+}
+
+namespace UnityEngine
+{
+	using UnityEngine.SocialPlatforms;
+
+	public static class Social
+	{
+		class LocalUser : ILocalUser
+		{
+			public bool authenticated { get { return false; } }
+			/// Friends need a signed-in user: fails.
+			public void LoadFriends(Action<bool> callback) { if (callback != null) callback(false); }
+		}
+
+		/// Scores the game asked to report: "board=score".
+		internal static readonly List<string> reportedScores = new List<string>();
+
+		public static ILocalUser localUser { get; } = new LocalUser();
+
+		/// Recorded; not signed in, so the report fails.
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			reportedScores.Add(board + "=" + score);
+			if (callback != null) callback(false);
+		}
+
+		/// Not signed in: no scores.
+		public static void LoadScores(string leaderboardID, Action<IScore[]> callback)
+		{
+			if (callback != null) callback(new IScore[0]);
+		}
+	}
+}
