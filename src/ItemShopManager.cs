@@ -182,9 +182,8 @@ public class ItemShopManager : MonoBehaviour
                 item_shop_card.UpgradeCost.text = "---";
             }
             else
-                if (item_data.GetItemCurrentLevel() < 5)
+                if (item_data.GetItemCurrentLevel() < item_data.ItemUpgradeLevelCost.Length)
                 {
-                    // This index assumes ItemUpgradeLevelCost holds at least 5 entries.
                     item_shop_card.UpgradeCost.text = item_data.ItemUpgradeLevelCost[item_data.GetItemCurrentLevel()].ToString("N0");
                 }
 
@@ -210,8 +209,9 @@ public class ItemShopManager : MonoBehaviour
                 item_shop_card.UpgradeCost.text = "---";
                 item_shop_card.CanBeBought = true;
 
-                // Show the cost...
-                item_shop_card.Cost.text = item_data.ItemUpgradeLevelCost[0].ToString("N0");
+                // Show the cost of the first level (an item without levels shows "---" below)
+                if (item_data.ItemUpgradeLevelCost.Length > 0)
+                    item_shop_card.Cost.text = item_data.ItemUpgradeLevelCost[0].ToString("N0");
             }
 
             // Once the level reaches the cost table length, no upgrade cost is shown.

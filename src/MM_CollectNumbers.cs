@@ -12,7 +12,7 @@ public class MM_CollectNumbers : MiniMissionBase
     /// Process callbacks.
     /// </summary>
     public static MM_CollectNumbers Instance;
-    private int FinalNumber;
+    public int FinalNumber;
     private float LastSpawnedTime;
     private GameObject PrefabResource;
     private bool IsDecending;

@@ -54,12 +54,11 @@ public class MM_ItemCollectDeath : MiniMissionBase
     }
 
     /// <summary>
-    /// Timer is refreshed every frame while the count equals AmountRequired exactly; one more
-    /// pickup stops the refresh and freezes the time.
+    /// Timer starts on the first frame the count reaches AmountRequired (LevelStart zeroes it).
     /// </summary>
     void HandleMiniMissionFrameUpdate()
     {
-        if (ItemAmount == AmountRequired)
+        if (ItemAmount >= AmountRequired && Timer == 0f)
         {
             Timer = Time.time;
         }

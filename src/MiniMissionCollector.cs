@@ -39,8 +39,8 @@ public class MiniMIssion_ItemCollectOnTouch : MonoBehaviour
 }
 
 /// <summary>
-/// Floating number from 1 to 10 that the player can touch; Random.Range with ints excludes the
-/// upper bound.
+/// Floating number from 1 to the running challenge's final number that the player can touch;
+/// Random.Range with ints excludes the upper bound.
 /// </summary>
 public class MiniMission_CollectNumbers_Object : MonoBehaviour
 {
@@ -49,7 +49,7 @@ public class MiniMission_CollectNumbers_Object : MonoBehaviour
 	
 	void Start ()
 	{
-		NumberPicked = Random.Range(1, 11);
+		NumberPicked = Random.Range(1, MM_CollectNumbers.Instance.FinalNumber + 1);
 		TheLabelX.text = string.Empty + NumberPicked;
 	}
 	

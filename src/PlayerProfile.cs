@@ -220,12 +220,11 @@ public class PlayerProfile
 
     public bool IsLevelUnlocked(string world_name, int level)
     {
-        // The level value is used directly as an index into the 15-entry array. UnlockLevel writes
-        // index level - 1 for a 1-based level. A value past the end returns false.
+        // Levels are 1-based, as in UnlockLevel: level 1 reads index 0. A value past the end returns false.
         bool[] status = CloudPrefs.SYNC_HIGHEST_getArray<bool>("world_state_" + world_name.ToLower(), 15);
-        if (level >= status.Length)
+        if (level > status.Length)
             return false;
-        return status[level];
+        return status[level - 1];
     }
 
     public bool[] GetLevelStatusForWorld(string world_name)
@@ -644,7 +643,7 @@ public class PlayerProfile
 
     public bool IsFirstTimeShop()
     {
-        return CloudPrefs.getBool("SHOPFIRST");
+        return !CloudPrefs.getBool("SHOPFIRST");
     }
 
     public void SetFirstTimeShopFalse()

@@ -43,11 +43,9 @@ public class PowerUpSmartTargeting : PowerUp
         ItemBase my_powerup_recharge_time = ItemBaseManager.GetItemFromHash("D6B77F26A6CE91188B16EF5D708A2D9FA5A02AA5"); 
 
         // Usage
-        if (my_powerup != null)
+        if (my_powerup != null && my_powerup.GetItemCurrentLevel() > 0)
         {
-            // These values are read at GetItemCurrentLevel() directly, not at level minus 1 as in
-            // the other power-ups, so the table must hold an entry for the current level itself.
-            TargetsAllowed = (int)my_powerup.ItemUpgradeLevelValue[my_powerup.GetItemCurrentLevel()];
+            TargetsAllowed = (int)my_powerup.ItemUpgradeLevelValue[my_powerup.GetItemCurrentLevel() - 1];
         }
         else
         {
@@ -55,10 +53,10 @@ public class PowerUpSmartTargeting : PowerUp
         }
 
         // Recharge
-        if (my_powerup_recharge_time != null)
+        if (my_powerup_recharge_time != null && my_powerup_recharge_time.GetItemCurrentLevel() > 0)
         {
             // NOte, that the recharge time is written in the message BUT it is a static value, never upgraded
-            PowerUpRechargeTime = my_powerup_recharge_time.ItemUpgradeLevelValue[my_powerup_recharge_time.GetItemCurrentLevel()];
+            PowerUpRechargeTime = my_powerup_recharge_time.ItemUpgradeLevelValue[my_powerup_recharge_time.GetItemCurrentLevel() - 1];
         }
         else
         {

@@ -894,7 +894,7 @@ public class ShopItemPanelManager : MonoBehaviour
 		PositionPanels();
 		
 		DraggablePanelObject.ResetPosition();
-		DraggablePanelObject.transform.localPosition = new Vector3(DraggablePanelObject.transform.localPosition.x, -78.0f, DraggablePanelObject.transform.localPosition.y);
+		DraggablePanelObject.transform.localPosition = new Vector3(DraggablePanelObject.transform.localPosition.x, -78.0f, DraggablePanelObject.transform.localPosition.z);
 	}
 	
 	public string[] GoogleFixProductIdentifiers(string[] ab)
@@ -969,7 +969,7 @@ public class ShopItemPanelManager : MonoBehaviour
 		PositionPanels();
 		
 		DraggablePanelObject.ResetPosition();
-		DraggablePanelObject.transform.localPosition = new Vector3(DraggablePanelObject.transform.localPosition.x, -78.0f, DraggablePanelObject.transform.localPosition.y);
+		DraggablePanelObject.transform.localPosition = new Vector3(DraggablePanelObject.transform.localPosition.x, -78.0f, DraggablePanelObject.transform.localPosition.z);
 	}
 
 	public void ToggleOffCategories()

@@ -21,6 +21,8 @@ public class TheGameLoader : MonoBehaviour {
 		}
 		
 		if (clear_self == false) {
+			// Kept across scene loads, so later loaders find it and OnApplicationQuit still runs.
+			GameObject.DontDestroyOnLoad(this.gameObject);
 			this.LoadGame();
 		} 
 	}

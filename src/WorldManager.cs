@@ -25,7 +25,7 @@ public static class WorldManager
     public static LevelData[] GetEndlessModeTemplates() { return Array.ConvertAll(WorldOrder, name => Worlds.Find(world => world.WorldName == name).Levels[0]); }
 
     /// <summary>
-    /// Appends to Worlds without clearing it, so loading the same path twice duplicates the worlds.
+    /// Appends to Worlds the worlds it does not hold yet, so loading the same path again adds none.
     /// Returns only the count added by this call.
     /// </summary>
     public static int LoadWorlds(string resource_path)
@@ -41,6 +41,7 @@ public static class WorldManager
 
         foreach (WorldData world in world_data)
         {
+            if (Worlds.Contains(world)) continue;
             Worlds.Add(world);
             num_worlds_loaded += 1;
         }

@@ -2,16 +2,16 @@
 // projects points with a real perspective (or orthographic) projection; nothing is drawn.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
 	public class Camera : Behaviour
 	{
 		Matrix4x4? customProjection;
 
-		public float fieldOfView = 60f;
+		float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public bool orthographic;
+		internal bool orthographic;
 		public float orthographicSize = 5f;
 		/// Normalized viewport rect on the screen.
 		public Rect rect = new Rect(0, 0, 1, 1);
@@ -19,7 +19,7 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
-		/// Old name of fieldOfView.
+		/// Field of view in degrees (vertical).
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 
 		/// The first enabled camera tagged "MainCamera" in the scene.
@@ -35,7 +35,7 @@ namespace UnityEngine
 		public static Camera mainCamera => main;
 
 		/// Enabled cameras on active objects in the scene.
-		public static Camera[] allCameras
+		internal static Camera[] allCameras
 		{
 			get
 			{
@@ -85,7 +85,7 @@ namespace UnityEngine
 			{
 				Matrix4x4 flip = Matrix4x4.identity;
 				flip.m22 = -1f;
-				return flip * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
+				return Matrix4x4.Mul(flip, Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse);
 			}
 		}
 
@@ -128,7 +128,7 @@ namespace UnityEngine
 		/// The points on the near and far planes that project to viewport x, y.
 		void ViewportLine(Vector3 v, out Vector3 near, out Vector3 far)
 		{
-			Matrix4x4 inv = (projectionMatrix * worldToCamera).inverse;
+			Matrix4x4 inv = Matrix4x4.Mul(projectionMatrix, worldToCamera).inverse;
 			float x = v.x * 2f - 1f, y = v.y * 2f - 1f;
 			near = inv.MultiplyPoint(new Vector3(x, y, -1f));
 			far = inv.MultiplyPoint(new Vector3(x, y, 1f));

@@ -18,15 +18,14 @@ namespace UnityEngine
 	public struct Bounds
 	{
 		public Vector3 center, extents;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
+		internal Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 	}
 
 	public struct Ray
 	{
 		Vector3 dir;
 		public Vector3 origin;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+		internal Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 		/// Always unit length.
 		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
 	}

@@ -106,6 +106,7 @@ namespace UnityEngine
 					else Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 				}
 				ResumeRoutines(false);
+				Animation.StepAll();
 				Run("LateUpdate");
 				Run("OnGUI");
 				GUI.PendingPress = null;

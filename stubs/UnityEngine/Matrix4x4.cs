@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public struct Matrix4x4
 	{
-		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+		internal float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 
 		public float this[int row, int column]
 		{
@@ -14,7 +14,7 @@ namespace UnityEngine
 		}
 
 		/// Column-major index, as in the engine.
-		public float this[int i]
+		float this[int i]
 		{
 			get
 			{
@@ -40,10 +40,10 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 identity { get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1; return m; } }
+		internal static Matrix4x4 identity { get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1; return m; } }
 
 		/// Translation * rotation * scale.
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			Vector3 r = q * Vector3.right, u = q * Vector3.up, f = q * Vector3.forward;
 			Matrix4x4 m = new Matrix4x4();
@@ -54,7 +54,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		internal static Matrix4x4 Mul(Matrix4x4 a, Matrix4x4 b)
 		{
 			Matrix4x4 m = new Matrix4x4();
 			for (int r = 0; r < 4; r++)
@@ -67,7 +67,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v)
+		static Vector4 Mul(Matrix4x4 m, Vector4 v)
 		{
 			return new Vector4(
 				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
@@ -77,14 +77,14 @@ namespace UnityEngine
 		}
 
 		/// Point with the projective divide.
-		public Vector3 MultiplyPoint(Vector3 p)
+		internal Vector3 MultiplyPoint(Vector3 p)
 		{
-			Vector4 v = this * new Vector4(p.x, p.y, p.z, 1);
+			Vector4 v = Mul(this, new Vector4(p.x, p.y, p.z, 1));
 			float w = v.w == 0 ? 1 : 1f / v.w;
 			return new Vector3(v.x * w, v.y * w, v.z * w);
 		}
 
-		public Vector3 MultiplyPoint3x4(Vector3 p)
+		internal Vector3 MultiplyPoint3x4(Vector3 p)
 		{
 			return new Vector3(
 				m00 * p.x + m01 * p.y + m02 * p.z + m03,
@@ -92,16 +92,8 @@ namespace UnityEngine
 				m20 * p.x + m21 * p.y + m22 * p.z + m23);
 		}
 
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
 		/// General inverse (Gauss-Jordan); a singular matrix gives the zero matrix.
-		public Matrix4x4 inverse
+		internal Matrix4x4 inverse
 		{
 			get
 			{

@@ -5,7 +5,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 
 		/// World-space box around the collider; a plain collider has no extent.
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }

@@ -59,8 +59,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
-
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Transform[] bones = new Transform[0];
@@ -114,11 +112,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Texture : Object
-	{
-		public virtual int width { get; set; } = 1;
-		public virtual int height { get; set; } = 1;
-	}
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
@@ -126,18 +120,17 @@ namespace UnityEngine
 		int w, h;
 
 		/// A blank placeholder texture of 1 x 1.
-		public Texture2D() : this(1, 1) { }
-		public Texture2D(int width, int height) { w = width; h = height; pixels = new Color[w * h]; }
+		public Texture2D() { w = h = 1; pixels = new Color[1]; }
 
-		public override int width { get { return w; } set { } }
-		public override int height { get { return h; } set { } }
+		public int width { get { return w; } }
+		public int height { get { return h; } }
 
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
 		/// Uploads to the graphics card in the engine; nothing to do here.
 		public void Apply() { }
 	}
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { Linear = 1, ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{

@@ -30,6 +30,13 @@ public abstract class GameTest
 		RestoreStatics();
 	}
 
+	/// <summary>A restart of the program: a fresh world and fresh statics, the save file kept.</summary>
+	protected static void Restart()
+	{
+		Host.Reset();
+		RestoreStatics();
+	}
+
 	static void RestoreStatics()
 	{
 		if (statics == null)

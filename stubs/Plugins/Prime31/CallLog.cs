@@ -24,6 +24,7 @@ public static class PluginStandIns
 		GameCircle.Asked.Clear();
 		GameCircle.SignedIn = false;
 		GameCircle.BestScores.Clear();
+		GameCircleManager.TestClearListeners();
 		FacebookAndroid.Asked.Clear();
 		FacebookAndroid.SessionValid = false;
 		TwitterAndroid.Asked.Clear();

@@ -73,6 +73,16 @@ public static class GameCircleManager
 		RaiseServiceReady();
 	}
 
+	/// <summary>Test-side: drops every listener (handlers of earlier tests' objects).</summary>
+	internal static void TestClearListeners()
+	{
+		serviceReadyEvent = null;
+		serviceNotReadyEvent = null;
+		onSynchronizeFailureEvent = null;
+		onNewGameDataEvent = null;
+		requestLocalPlayerScoreSucceededEvent = null;
+	}
+
 	internal static void RaiseServiceReady()
 	{
 		if (serviceReadyEvent != null)

@@ -1,0 +1,317 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests;
+
+using Assert = Xunit.Assert;
+
+/// <summary>Gamepad navigation and controller connection (IXTADOR*, GSTitleScreen, GSRebirthScreen, GSWorldMenu).</summary>
+public class GamepadTests : GameTest
+{
+	[Fact]
+	public void TitleMenuMovesWithStickAndDpadAndPressesWithA()
+	{
+		TitleScreenMenu menu = Pad.Make<TitleScreenMenu>("TitleScreenMenu", m => m.enabled = false);
+		GameObject title = menu.gameObject;
+		GSTitleScreen pad = title.AddComponent<GSTitleScreen>();
+		GamepadProbe target = Pad.Probe("Target");
+		UILabel info = new GameObject("Info").AddComponent<UILabel>();
+		pad.MenuButtons = new[] { "Play", "Settings", "Exit" }.Select(n =>
+		{
+			UIButtonMessage b = new GameObject(n).AddComponent<UIButtonMessage>();
+			b.target = target.gameObject;
+			b.functionName = "OnPressed";
+			IXTADORTitleMenuItemInfo i = b.gameObject.AddComponent<IXTADORTitleMenuItemInfo>();
+			i.InfoLabel = info;
+			i.InfoText = n;
+			return b;
+		}).ToArray();
+
+		Host.Step();
+		Assert.Equal("Play", info.text);
+		Host.SetAxis("Vertical", -1f);
+		Host.Step(4);
+		Assert.Equal("Settings", info.text);    // held: repeats only after 0.25 s
+		Host.Step(5);
+		Assert.Equal("Exit", info.text);
+		Host.SetAxis("Vertical", 0f);
+		Host.Step();
+		Pad.Push("DPadVertical", -1f);
+		Assert.Equal("Play", info.text);        // wraps
+		Pad.Push("Vertical", 1f);
+		Assert.Equal("Exit", info.text);
+		Pad.Push("Horizontal", 1f);             // no sideways movement on the title menu
+		Assert.Equal("Exit", info.text);
+		Pad.Press("ButtonA");
+		Assert.Equal("press Exit", target.Take());
+		Host.SetKey(KeyCode.Return, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Return, false);
+		Assert.Equal("press Exit", target.Take());
+
+		// Nothing moves or presses while something covers the title menu, or without a controller.
+		TitleScreenMenu.ExitPopUpShown = true;
+		Pad.Push("Vertical", -1f);
+		TitleScreenMenu.ExitPopUpShown = false;
+		menu.SettingsPanel = new GameObject("Settings");
+		Pad.Press("ButtonX");
+		menu.SettingsPanel.SetActive(false);
+		WorldScreenMenu.WorldScreenMenuActive = true;
+		Pad.Push("Vertical", -1f);
+		WorldScreenMenu.WorldScreenMenuActive = false;
+		IXTADORControllerConnection.IsControllerConnected = false;
+		Pad.Push("Vertical", -1f);
+		Pad.Press("ButtonA");
+		Assert.Equal("Exit", info.text);
+		Assert.Empty(target.Got);
+		IXTADORControllerConnection.IsControllerConnected = true;
+		Pad.Press("ButtonX");
+		Assert.Equal("press Exit", target.Take());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ButtonMessageFiresOnlyForTheCurrentGroupAndScreen()
+	{
+		GamepadProbe receiver = Pad.Probe("Receiver");
+		IXTADORButtonMessage Button(string name, string group, eIXTADORButtonActiveScreen screen, bool up = false)
+		{
+			return Pad.Make<IXTADORButtonMessage>(name, m =>
+			{
+			m.ReceiverObject = receiver.gameObject;
+			m.GameStickButton = eIXTADORButtonEnum.IXTADOR_BUTTON_B;
+			m.ActionFunction = "OnPressed";
+			m.GroupName = group;
+			m.ActiveScreen = screen;
+			m.UseButtonUp = up;
+			});
+		}
+		Button("Back", "Main", eIXTADORButtonActiveScreen.IXTADOR_SCREEN_NONE);
+		Button("ShopBack", "Main", eIXTADORButtonActiveScreen.IXTADOR_SCREEN_SHOP);
+		Button("TitleBack", "Main", eIXTADORButtonActiveScreen.IXTADOR_SCREEN_TITLESCREEN);
+		Button("PopupClose", "Popup", eIXTADORButtonActiveScreen.IXTADOR_SCREEN_NOT_SHOP, true);
+		Host.Step();
+		Pad.Make<IXTADORButtonGroup>("MainGroup", g => g.GroupName = "Main");
+
+		Host.SetButton("ButtonB", true);
+		Host.Step(3);
+		Assert.Equal(new[] { "press Back" }, receiver.Got);  // once per press, not while held
+		Host.SetButton("ButtonB", false);
+		Host.Step();
+		receiver.Got.Clear();
+
+		// A pop-up's group takes over; its button fires on release.
+		IXTADORButtonGroup popup = Pad.Make<IXTADORButtonGroup>("PopupGroup", g => g.GroupName = "POPUP");
+		Host.SetButton("ButtonB", true);
+		Host.Step();
+		Assert.Empty(receiver.Got);
+		Host.SetButton("ButtonB", false);
+		Host.Step();
+		Assert.Equal("press PopupClose", receiver.Take());
+		GameObject.Destroy(popup.gameObject);
+		Host.Step();
+		Pad.Press("ButtonB");
+		Assert.Equal(new[] { "press Back" }, receiver.Got);
+		receiver.Got.Clear();
+
+		// Just after a screen change, and while a speech bubble is up, presses are ignored.
+		IXTADORButtonMessage.NewScreen();
+		Pad.Press("ButtonB");
+		Assert.Empty(receiver.Got);
+		Host.Step(8);
+		IXTADORButtonMessage bubble = Button("BubbleNext", "Main", eIXTADORButtonActiveScreen.IXTADOR_SCREEN_SPEECHBUBLE);
+		Host.Step();
+		Pad.Press("ButtonB");
+		Assert.Equal(new[] { "press BubbleNext" }, receiver.Got);
+		receiver.Got.Clear();
+		bubble.gameObject.SetActive(false);
+		Pad.Press("ButtonB");
+		Assert.Equal(new[] { "press Back" }, receiver.Got);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void LostControllerShowsItsMessageAndRaisesTheEvent()
+	{
+		GameObject message = new GameObject("ControllerMessage");
+		message.SetActive(false);
+		Host.AddPrefab("GUI/ControllerMessage", message);
+		Host.SetJoystickNames("GameStick");
+		IXTADORControllerConnection conn = new GameObject("Connection").AddComponent<IXTADORControllerConnection>();
+		conn.ControllerMessagePrefab = message;
+		List<bool> events = new List<bool>();
+		IXTADORControllerConnection.eJoystickConnection += c => events.Add(c);
+		Host.Step(40);
+		Assert.Empty(events);
+
+		Host.SetJoystickNames();
+		Host.Step(31);
+		Assert.Equal(new[] { false }, events);
+		Assert.False(IXTADORControllerConnection.IsControllerConnected);
+		Assert.NotNull(GameObject.Find("ControllerMessage(Clone)"));
+		Host.SetButton("ButtonA", true);
+		Host.Step();
+		Assert.False(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_A));
+		Host.SetButton("ButtonA", false);
+		Host.Step(40);
+		Assert.Equal(new[] { false }, events);
+
+		Host.SetJoystickNames("GameStick");
+		Host.Step(31);
+		Assert.Equal(new[] { false, true }, events);
+		Assert.True(IXTADORControllerConnection.IsControllerConnected);
+		Assert.Null(GameObject.Find("ControllerMessage(Clone)"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void SticksFireOncePerPushAndXOrAHolds()
+	{
+		Host.SetAxis("Vertical", -0.5f);
+		Host.Step();
+		Assert.True(IXTADORInputControl.IsLeftStickVerticalDown());
+		Assert.False(IXTADORInputControl.IsLeftStickVerticalDown());
+		Host.SetAxis("Vertical", 0f);
+		Host.Step();
+		Assert.False(IXTADORInputControl.IsLeftStickVerticalDown());
+		Host.SetAxis("Vertical", -0.5f);
+		Host.Step();
+		Assert.True(IXTADORInputControl.IsLeftStickVerticalDown());
+
+		Host.SetAxis("HorizontalRight", 0.5f);   // the right stick needs a full push
+		Host.Step();
+		Assert.False(IXTADORInputControl.IsRightStickRight());
+		Assert.True(IXTADORInputControl.IsRightStickRightStill());
+		Host.SetAxis("HorizontalRight", 0.9f);
+		Host.Step();
+		Assert.True(IXTADORInputControl.IsRightStickRight());
+		Assert.False(IXTADORInputControl.IsRightStickRight());
+		Assert.True(IXTADORInputControl.IsRightStickRightStill());
+
+		Host.SetButton("ButtonX", true);
+		Host.Step(3);
+		Assert.True(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_X_A));
+		Assert.False(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_X));
+		Assert.False(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_START));
+		Host.SetButton("ButtonX", false);
+		Host.Step();
+		Assert.True(IXTADORInputControl.GetButtonUp(eIXTADORButtonEnum.IXTADOR_BUTTON_X_A));
+	}
+
+	[Fact]
+	public void PlanetRebirthAndLevelMenusMoveSidewaysAndPress()
+	{
+		// Planet screen: the shown planet of each entry (Forest unlocked, Ice and Lava locked).
+		PlayerProfile.I().UnlockWorld("Forest");
+		PlanetEntry Entry(string n) => new PlanetEntry { Name = n, UnlockedPlanet = Pad.Probe(n).gameObject, LockedPlanet = Pad.Probe(n + "Locked").gameObject };
+		PlanetEntry[] entries = { Entry("Forest"), Entry("Ice"), Entry("Lava") };
+		entries[1].UnlockedPlanet.SetActive(false);
+		entries[2].UnlockedPlanet.SetActive(false);
+		GameObject screen = new GameObject("WorldScreen");
+		screen.SetActive(false);
+		screen.AddComponent<WorldScreenMenu>().PlanetEntries = entries;
+		screen.AddComponent<GSWorldMenu>();
+		screen.SetActive(true);
+		WorldScreenMenu.WorldScreenMenuActive = true;
+		Host.Step();
+		Assert.False(entries[0].LockedPlanet.activeSelf);
+		GamepadProbe Probe(int i, bool locked) => (locked ? entries[i].LockedPlanet : entries[i].UnlockedPlanet).GetComponent<GamepadProbe>();
+		Assert.Equal("hover Forest", Probe(0, false).Take());
+		Pad.Push("DPadHorizontal", 1f);
+		Assert.Equal("hover IceLocked", Probe(1, true).Take());
+		Pad.Press("ButtonA");
+		Assert.Equal("click IceLocked", Probe(1, true).Take());
+		SelectPlanet.IsZoomedPlanet = true;
+		Pad.Push("Horizontal", 1f);
+		Pad.Press("ButtonA");
+		Assert.Empty(Probe(2, true).Got);
+		Assert.Empty(Probe(1, true).Got);
+		WorldScreenMenu.WorldScreenMenuActive = false;
+		SelectPlanet.IsZoomedPlanet = false;
+
+		// Rebirth panel: sideways, X presses too; nothing while the store is open.
+		GamepadProbe target = Pad.Probe("Target");
+		UIButtonMessage[] buttons = new[] { "Revive", "GiveUp" }.Select(n =>
+		{
+			UIButtonMessage b = Pad.Probe(n).gameObject.AddComponent<UIButtonMessage>();
+			b.target = target.gameObject;
+			b.functionName = "OnPressed";
+			return b;
+		}).ToArray();
+		GSRebirthScreen rebirth = new GameObject("Rebirth").AddComponent<GSRebirthScreen>();
+		rebirth.MenuButtons = buttons;
+		Host.Step();
+		Pad.Push("Horizontal", -1f);
+		Assert.Equal("hover GiveUp", buttons[1].GetComponent<GamepadProbe>().Take());
+		GameObject store = new GameObject("StoreFront");
+		Pad.Push("Horizontal", -1f);
+		Pad.Press("ButtonX");
+		Assert.Empty(target.Got);
+		GameObject.Destroy(store);
+		Host.Step();
+		Pad.Press("ButtonX");
+		Assert.Equal("press GiveUp", target.Take());
+		rebirth.gameObject.SetActive(false);
+
+		// Level grid: unlocked labels only; B, L and Y go up to the planet menu.
+		GamepadProbe planet = Pad.Probe("Planet");
+		GameObject grid = new GameObject("Grid");
+		grid.SetActive(false);
+		grid.transform.parent = planet.transform;
+		MissionLabelScript[] labels = new[] { false, true, false }.Select((locked, i) =>
+		{
+			MissionLabelScript l = new GameObject("Level" + (i + 1)).AddComponent<MissionLabelScript>();
+			l.transform.parent = grid.transform;
+			l.IsLocked = locked;
+			l.IXTADORHover = new GameObject("Hover");
+			new GameObject("Sprite (GUI_border_shadow)").transform.parent = l.transform;
+			return l;
+		}).ToArray();
+		grid.AddComponent<IXTADORLevelSelect>();
+		grid.SetActive(true);
+		Host.Step();
+		Assert.True(labels[0].IXTADORHover.activeSelf);
+		Pad.Push("Horizontal", 1f);
+		Assert.False(labels[0].IXTADORHover.activeSelf);
+		Assert.True(labels[2].IXTADORHover.activeSelf);
+		Pad.Press("ButtonB");
+		Pad.Press("ButtonL");
+		Pad.Press("ButtonY");
+		Assert.Equal(new[] { "PlanetGoBack", "MoveInfoPanelIn", "OnLoadShop" }, planet.Got);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void SettingsAndShopControlMenus()
+	{
+		// Settings: vertical only; the hovered slider follows the left stick; A toggles subtitles.
+		GamepadProbe settings = Pad.Probe("SettingsMenu");
+		UISlider music = new GameObject("MusicSlider").AddComponent<UISlider>();
+		music.gameObject.AddComponent<IXTADORSliderControl>();
+		List<GameObject> rows = new List<GameObject> { new GameObject("SubtitlesButton"), music.gameObject, new GameObject("IntroButton") };
+		Pad.Make<IXTADORSettingsMenu>("SettingsSelect", m => { m.MenuButtons = rows; m.SettingsMenu = settings.gameObject; });
+		Host.Step();
+		Pad.Press("ButtonA");
+		Assert.Equal("OnSubtitlesToggle", settings.Take());
+		Pad.Push("Vertical", -1f);
+		Host.SetAxis("Horizontal", -1f);
+		Host.Step(10);
+		Host.SetAxis("Horizontal", 0f);
+		Assert.Equal(0.75f, music.sliderValue, 3);
+		Pad.Push("Vertical", -1f);
+		Pad.Push("Horizontal", 1f, 5);
+		Assert.Equal(0.75f, music.sliderValue, 3);
+		Pad.Press("ButtonA");
+		Assert.Equal("OnPlayIntro", settings.Take());
+
+		// Shop controls: the selected child is scaled up.
+		GameObject shopBar = new GameObject("ShopControls");
+		Transform[] tabs = Enumerable.Range(0, 3).Select(i => { Transform t = new GameObject("Tab" + i).transform; t.parent = shopBar.transform; return t; }).ToArray();
+		shopBar.AddComponent<IXTADORShopControl>();
+		Host.Step();
+		Pad.Push("Vertical", 1f);
+		Assert.Equal(new[] { 1f, 1f, 1.25f }, tabs.Select(t => t.localScale.x));
+	}
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests;
+
+using Assert = Xunit.Assert;
+
+public class LevelEndTests : GameTest
+{
+	/// <summary>The level scene in play, its end screen with the success and failure sub-screens (by EndScreenTypes order).</summary>
+	static LevelEndScreen Play(string world, int level)
+	{
+		Action endScreens = () => LevelKit.OnSceneBuilt = _ =>
+		{
+			var les = LevelKit.GUIRoot.GetComponentsInChildren<LevelEndScreen>(true)[0];
+			les.ScreenComponents = new EndScreenComponents[3];
+			for (int i = 1; i < 3; i++)
+			{
+				var c = new GameObject(i == 1 ? "Success" : "Failure").AddComponent<EndScreenComponents>();
+				c.transform.parent = les.EndScreenPanel.transform;
+				LevelKit.Wire(c);
+				c.FloatMessageManager = LevelKit.GUIRoot.GetComponentsInChildren<UIFloatingMessageManager>(true)[0];
+				les.ScreenComponents[i] = c;
+			}
+			new GameObject("Splat").AddComponent<UITexture>().transform.parent = les.ScreenComponents[2].transform;
+		};
+		ChallengeKit.MenuLeftovers();
+		LevelKit.StartLevel(world, level, endScreens);
+		var scenes = Host.OnLoadLevel;
+		Host.OnLoadLevel = name => { if (name == "GameShop") ShopScene.StoreFront(); else scenes(name); };
+		return LevelEndScreen.I();
+	}
+
+	static void Shown(LevelEndScreen les)
+	{
+		for (int i = 0; i < 900 && !(les.AllDisplayed && les.EndScreenPanel.gameObject.activeSelf); i++) Host.Step();
+		Assert.True(les.AllDisplayed, "timeScale " + Time.timeScale + " " + string.Join("\n", Host.Errors));
+	}
+
+	/// <summary>After a restart: the level waits for the start press, then plays.</summary>
+	static void Restarted()
+	{
+		for (int i = 0; i < 200 && !LevelManager.I().IsLevelReady; i++) Host.Step();
+		LoadLevelScreen.I().StartLevel();
+		for (int i = 0; i < 300 && TheGame.GameState != TheGame.eGameState.STATE_PLAY; i++) Host.Step();
+		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
+	}
+
+	static void Escape()
+	{
+		Host.SetKey(KeyCode.Escape, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Escape, false);
+		Host.Step();
+	}
+
+	static void Catch(int n)
+	{
+		int score;
+		for (int i = 0; i < n; i++) TheGame.I().AlienCollected(100, out score);
+	}
+
+	[Fact]
+	public void APassedLevelUnlocksTheNextPaysOnceAndLoadsIt()
+	{
+		var les = Play("Forest", 4);
+		var profile = PlayerProfile.I();
+		int money = profile.GetTotalMoneyRemaining();
+		MiniMissionManager.EventPowerSwipe(3);
+		Catch(WorldManager.CurrentLevel.MinAliens);
+		TheGame.I().Score = 4321;
+		int credit = TheGame.I().CreditLevelScore;
+
+		TheGameBehaviour.I().FinishLevel();
+		Shown(les);
+		Assert.Equal("SUCCESSFUL", les.MissionTitel2.text);
+		Assert.True(les.NextLevel.gameObject.activeSelf);
+		Assert.True(profile.IsLevelUnlocked("Forest", 5));
+		Assert.False(profile.IsLevelUnlocked("Forest", 6));
+		// Run money + first-clear reward + 200 for the first star.
+		Assert.Equal(money + credit + WorldManager.CurrentLevel.MoneyReward + 200, profile.GetTotalMoneyRemaining());
+		Assert.True(profile.HasLevelRewardMoneyBeenRewarded("Forest", 4));
+		Assert.Equal(4321, profile.LoadTotalScoreForWorld("Forest"));
+		Assert.Equal(1, profile.LoadRatingsForWorld("Forest")[3]);
+		Assert.True(les.ScreenComponents[1].Star1.gameObject.activeSelf);
+		Assert.False(les.ScreenComponents[1].Star2.gameObject.activeSelf);
+		Assert.False(les.TipsLabel.text.StartsWith("[ERROR]"));
+		Assert.Contains(les.TipsLabel.text, Enumerable.Range(1, 36).Select(i => TextManager.GetText("GAME_TIP_" + i * 10)));
+
+		// The same level again with the same star: no reward and no star bonus this time.
+		les.OnClickReplay();
+		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
+		Restarted();
+		Assert.Equal(4, WorldManager.CurrentLevel.LevelNumber);
+		money = profile.GetTotalMoneyRemaining();
+		Catch(WorldManager.CurrentLevel.MinAliens);
+		credit = TheGame.I().CreditLevelScore;
+		TheGameBehaviour.I().FinishLevel();
+		Shown(les);
+		Assert.Equal(money + credit, profile.GetTotalMoneyRemaining());
+
+		les.OnLoadNextLevel();
+		Assert.Equal(5, WorldManager.CurrentLevel.LevelNumber);
+		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
+		Restarted();
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AFailedLevelPaysOnlyTheRunAndItsButtonsReplayShopAndLeave()
+	{
+		var les = Play("Forest", 5);
+		var profile = PlayerProfile.I();
+		int money = profile.GetTotalMoneyRemaining();
+		Catch(WorldManager.CurrentLevel.MinAliens - 1);
+		int credit = TheGame.I().CreditLevelScore;
+
+		// The death sequence ends on the failure screen.
+		TheGame.GameState = TheGame.eGameState.STATE_DEATH;
+		Shown(les);
+		Assert.Equal("FAILED", les.MissionTitel2.text);
+		Assert.False(les.NextLevel.gameObject.activeSelf);
+		Assert.False(les.ScreenComponents[1].gameObject.activeSelf);
+		Assert.Same(les.RockaDudeFailureScreen, les.ScreenComponents[2].transform.FindChild("Splat").GetComponent<UITexture>().material);
+		Assert.False(profile.IsLevelUnlocked("Forest", 6));
+		Assert.False(profile.HasLevelRewardMoneyBeenRewarded("Forest", 5));
+		Assert.Equal(money + credit, profile.GetTotalMoneyRemaining());
+
+		// Replay: the same level restarts from nothing.
+		les.OnClickReplay();
+		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
+		Assert.Equal(0, TheGame.I().Aliens);
+		Restarted();
+		Assert.Equal(5, WorldManager.CurrentLevel.LevelNumber);
+
+		// Failed again, with the next level already open: the next button is offered.
+		profile.UnlockLevel("Forest", 6);
+		TheGame.GameState = TheGame.eGameState.STATE_DEATH;
+		Shown(les);
+		Assert.Equal("FAILED", les.MissionTitel2.text);
+		Assert.True(les.NextLevel.gameObject.activeSelf);
+
+		les.OnClickShopEndScreen();
+		Host.Step(2);
+		Assert.Contains("GameShop", Host.LevelsRequested);
+		Assert.True(ShopItemPanelManager.I().IsInGameModeAdditive);
+
+		// Escape leaves for the planet menu, once the shop is closed.
+		string tip = les.TipsLabel.text;
+		Escape();
+		Assert.Equal(tip, les.TipsLabel.text);
+		UnityEngine.Object.Destroy(GameObject.Find("StoreFront"));
+		Escape();
+		Assert.Equal("LOADING...", les.TipsLabel.text);
+		Assert.Equal("Forest", TheGame.GoToPlanetMenu);
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+	}
+
+	[Fact]
+	public void PassingTheLastLevelOpensTheNextWorldWithItsStoryScenes()
+	{
+		var les = Play("Forest", 15);
+		StoryWorld.Hook();
+		var story = Host.OnLoadLevel;
+		Host.OnLoadLevel = name => { if (name == "GameLevel") LevelKit.BuildLevelScene(); else story(name); };
+		Catch(WorldManager.CurrentLevel.MinAliens);
+		TheGameBehaviour.I().FinishLevel();
+		Shown(les);
+		Assert.True(PlayerProfile.I().IsWorldUnlocked("Ice"));
+		Assert.Contains("StoryLevel_New", Host.LevelsRequested);
+		Assert.False(StorySystem.instance.Running);
+
+		// Next: the planet-finished scene first, then the next world's first level.
+		les.OnLoadNextLevel();
+		Assert.True(StorySystem.instance.Running);
+		for (int i = 0; i < 30 * 60 && WorldManager.CurrentWorld.WorldName == "Forest"; i++) Host.Step();
+		Assert.Equal("Ice", WorldManager.CurrentWorld.WorldName);
+		Assert.Equal(1, WorldManager.CurrentLevel.LevelNumber);
+		Restarted();
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+	}
+}

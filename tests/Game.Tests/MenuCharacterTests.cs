@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+
+namespace GameTests;
+
+using Assert = Xunit.Assert;
+using Types = AvatarCharacter.AvatarTypes;
+
+/// <summary>Job 3: switch the playable character, from the title button and in the bar.</summary>
+public class MenuCharacterTests : GameTest
+{
+	[Fact]
+	public void TitleButtonFlipsTheCharacterDressesTheAvatarFromTheSavedLooksAndRenamesTheButton()
+	{
+		TitleScreenMenu title = MenuScene.Title();
+		Host.Step(3);
+		UILabel label = GameObject.Find("MenuChar").GetComponent<UILabel>();
+		Assert.Equal("SWITCH TO M4R14", label.text);
+		Assert.Contains("mh_char_male_body_redbilly", MenuScene.Worn(title.MainAvatar));
+
+		title.SendMessage("OnClickChangeChar");
+		Host.Step();
+		Assert.Equal(Types.AT_SCHOOLGIRL, PlayerProfile.I().GetPlayerCharacterType());
+		Assert.Equal(Types.AT_SCHOOLGIRL, title.MainAvatar.GetCurrentAvatarType());
+		// the first-time looks ("school"), not the first part of each kind; the old parts are gone
+		Assert.Equal(new[] { "mh_char_girl_body_school", "mh_char_girl_extras_school", "mh_char_girl_jetpack_school", "mh_char_girl_net_school" },
+			MenuScene.Worn(title.MainAvatar));
+		Assert.All(title.MainAvatar.GetComponentsInChildren<Transform>(), t => Assert.Equal(10, t.gameObject.layer));
+		Assert.Equal("SWITCH TO RAY", label.text);
+
+		title.SendMessage("OnClickChangeChar");
+		Host.Step();
+		Assert.Equal(Types.AT_ROCKABILLY, PlayerProfile.I().GetPlayerCharacterType());
+		Assert.Contains("mh_char_male_net_redbilly", MenuScene.Worn(title.MainAvatar));
+		Assert.DoesNotContain("mh_char_girl_net_school", MenuScene.Worn(title.MainAvatar));
+		Assert.Equal("SWITCH TO M4R14", label.text);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BarPickIsSavedAndLeavingTheBarBringsBackTheTitleMissionScreen()
+	{
+		TitleScreenMenu title = MenuScene.Title();
+		Host.Step(3);
+		GameObject missions = GameObject.Find("MissionSelection");
+		title.SendMessage("OnClickBar");
+		Host.Step(5);
+		TheBarScript bar = (TheBarScript)Object.FindObjectOfType(typeof(TheBarScript));
+		Assert.Contains("TheBar", Host.LevelsRequested);
+		Assert.False(title.TitleScreenObjects.activeSelf);
+		Assert.False(missions.activeSelf);
+		Assert.True(bar.RaySelected.activeSelf);
+		Assert.False(bar.MariaSelected.activeSelf);
+		SkipButton skip = ManualSingleton<SkipButton>.instance;
+		Assert.True(skip.Root.activeSelf);
+
+		bar.SendMessage("PickCharPlateGirl");
+		Assert.Equal(Types.AT_SCHOOLGIRL, PlayerProfile.I().GetPlayerCharacterType());
+		Assert.True(bar.MariaSelected.activeSelf);
+		Assert.False(bar.RaySelected.activeSelf);
+		Assert.True(TheBarScript.HasCharacterSelected);
+		Assert.True(bar.audio.isPlaying);
+
+		// in intro mode Escape is ignored and the skip button only ends the intro mode
+		bar.SetIntroMode();
+		PressEscape();
+		Assert.True(bar != null);
+		skip.OnSkipButtonClick();
+		Host.Step();
+		Assert.True(bar != null);
+		Assert.False(TheBarScript.IsIntroMode);
+		Assert.False(title.TitleScreenObjects.activeSelf);
+
+		bar.SendMessage("PickCharPlateRay");
+		Assert.Equal(Types.AT_ROCKABILLY, PlayerProfile.I().GetPlayerCharacterType());
+		PressEscape();
+		Assert.True(bar == null);
+		Assert.True(title.TitleScreenObjects.activeSelf);
+		Assert.True(missions.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	static void PressEscape()
+	{
+		Host.SetKey(KeyCode.Escape, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Escape, false);
+		Host.Step();
+	}
+}

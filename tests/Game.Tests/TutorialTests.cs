@@ -1,0 +1,127 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests;
+
+using Assert = Xunit.Assert;
+
+public class TutorialTests : GameTest
+{
+	const string PathFinder = "D4BBEC0E0D51A41E160D686488D8EE206F53A771";
+
+	/// <summary>A Forest tutorial level in play; the tutorial's track sets wired as the scene holds them.</summary>
+	static TutorialManager Play(int level, Action setup = null)
+	{
+		Action wire = () => LevelKit.OnSceneBuilt = _ =>
+		{
+			var tm = LevelKit.GUIRoot.GetComponentsInChildren<TutorialManager>(true)[0];
+			var tutorialTiles = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorialTiles", typeof(BlockDataHolder));
+			var forest = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTiles", typeof(BlockDataHolder));
+			tm.TiltObstacle = tm.SlideObstacle = tm.JumpObstacle = tm.TurnObstacle = tm.StraightObstacle = tm.SwipeObstacle = tutorialTiles;
+			tm.TutorialLevel1 = tm.TutorialLevel2 = tm.TutorialLevel3 = forest;
+			// The panel's prompt icons are animated meshes.
+			foreach (Transform icon in LevelKit.GUIRoot.GetComponentsInChildren<TutorialPanel>(true)[0].transform)
+				if (icon.GetComponent<Animation>() == null) icon.gameObject.AddComponent<Animation>();
+		};
+		ChallengeKit.MenuLeftovers();
+		LevelKit.StartLevel("Forest", level, () => { setup?.Invoke(); wire(); });
+		return TutorialManager.I();
+	}
+
+	static string Message => TutorialPanel.I().TutorialMessage.text;
+
+	static void Until(Func<bool> done, string what)
+	{
+		for (int i = 0; i < 30 * 120 && !done(); i++) LevelKit.Step(1);
+		Assert.True(done(), what + " (message: " + Message + ")\n" + string.Join("\n", Host.Errors));
+	}
+
+	[Fact]
+	public void TheFirstTutorialTeachesSteerCatchAndGadgetThenHandsBackThePlayersGadget()
+	{
+		var tm = Play(1, () =>
+		{
+			ItemBaseManager.GetItemFromHash(PathFinder).ModifyItemCount(1);
+			PlayerProfile.I().SetCurrentSpecialWeaponID(PathFinder);
+		});
+		var player = PlayerControl.I();
+		Assert.True(tm.TutorialMode);
+		Assert.False(player.IsTiltActive());
+		Assert.True(SpawnControl.PauseSpawning);
+		Assert.True(MM_NoCatch.SuspendNoCatch);
+
+		Until(() => Message == "TO STEER\nUSE LEFT STICK", "steer prompt");
+		Assert.True(player.IsTiltActive());
+		Until(() => Message == "TO CATCH ALIENS\nRUN UP\nBEHIND THEM", "catch prompt");
+		Assert.False(SpawnControl.PauseSpawning);
+		LevelKit.Step(30 * 3);
+		Assert.False(tm.TutorialMode);
+		int score;
+		TheGame.I().AlienCollected(25, out score);
+
+		Until(() => Message == "TO ACTIVATE GADGET\nPRESS RIGHT TRIGGER", "gadget prompt");
+		var net = Assert.IsType<PowerUpBigSwipeNet>(PowerUpManager.I().GetPowerUpObject(2));
+		Assert.Equal(2, net.Usages);
+		Host.SetButton("ButtonR", true);
+		LevelKit.Step(1);
+		Host.SetButton("ButtonR", false);
+		Until(() => tm.PlayerFinishLevelMode, "tutorial end");
+		Assert.False(MM_NoCatch.SuspendNoCatch);
+		Assert.False(TheGame.I().DoTutorialScoring);
+
+		// The end screen stops the tutorial and gives the player's own gadget back to slot 2.
+		LevelEndScreen.I().ScreenComponents = new EndScreenComponents[3];
+		LevelEndScreen.I().ShowEndScreen(LevelEndScreen.EndScreenTypes.ES_NONE);
+		Assert.Equal(PathFinder, PowerUpManager.I().GetPowerUpObject(2).ItemData.ItemUniqueHash);
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+	}
+
+	/// <summary>The tutorial tile's counter collider, which counts the obstacle as passed.</summary>
+	static void Counter<T>(string tile) where T : Component
+	{
+		var prefab = (GameObject)Resources.Load("Prefabs/Blocks/Forest/" + tile);
+		var c = new GameObject("Counter");
+		c.transform.parent = prefab.transform;
+		c.layer = BlockProperty.LAYER_BLOCK_ACTION;
+		c.tag = "TutorialCounter";
+		c.AddComponent<BoxCollider>();
+		c.AddComponent<BlockColliderProperty>().MasterBlockProperty = prefab.GetComponent<BlockProperty>();
+		c.AddComponent<T>();
+	}
+
+	static void PassCounters(string tile, int n)
+	{
+		for (int i = 0; i < 30 * 120 && LevelKit.Tiles().FindAll(t => t.BlockName == tile).Count < n; i++) LevelKit.Step(1);
+		foreach (var t in LevelKit.Tiles().FindAll(t => t.BlockName == tile))
+			foreach (string m in new[] { "OnTriggerEnter", "OnTriggerExit" }) LevelKit.Touch(m, t.transform.Find("Counter").GetComponent<Collider>());
+	}
+
+	[Fact]
+	public void TheSecondAndThirdTutorialsWaitForDucksJumpsTurnsAndABoost()
+	{
+		var tm = Play(2, () => { Counter<TutorialDuckCounter>("Forest_Duck4_Tutorial"); Counter<TutorialJumpCounter>("Forest_Spiderweb_Tutorial"); });
+		Until(() => Message == "TO DUCK\nPUSH RIGHT STICK DOWN\nOR PRESS A", "duck prompt");
+		LevelKit.Step(30 * 10);
+		Assert.Equal("", Message);
+		PassCounters("Forest_Duck4_Tutorial", 2);
+		Until(() => Message == "TO JUMP\nPUSH RIGHT STICK UP\nOR PRESS Y", "jump prompt");
+		PassCounters("Forest_Spiderweb_Tutorial", 2);
+		Until(() => tm.PlayerFinishLevelMode, "second tutorial end");
+		Assert.False(SpawnControl.PauseSpawning);
+
+		tm = Play(3);
+		Until(() => Message == "TO TURN\nPUSH RIGHT STICK TO LEFT/RIGHT", "turn prompt");
+		Until(() => LevelKit.Tiles().Exists(t => t.BlockName == "Forest_Left_Tutorial"), "turn tiles");
+		for (int i = 0; i < 3; i++) tm.TutorialTurnComplete();
+		Until(() => Message == "TO BOOST\nPRESS LEFT TRIGGER", "boost prompt");
+		Host.SetButton("ButtonL", true);
+		LevelKit.Step(1);
+		Host.SetButton("ButtonL", false);
+		Until(() => tm.PlayerFinishLevelMode, "third tutorial end");
+		Assert.False(tm.TutorialMode);
+		// (An alien pooled away while its animation starts a coroutine is logged by the engine; left to the aliens' issue.)
+		var errors = Host.Errors.FindAll(e => !e.Contains("game object 'Mesh' is inactive"));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+}
