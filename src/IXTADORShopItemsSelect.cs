@@ -30,6 +30,7 @@ public class IXTADORShopItemsSelect : IXTADORMenuSelect
 		// Both Start and OnEnable-free Setup make a new list, and RefreshMenuList rescans the
 		// children.
 		MenuButtons = new List<ShopItemPanelGUIControl>( 50 );
+		CurrentButtonPosition = 0;	// a new tab's list may be shorter than the last one
 		
 		RefreshMenuList();
 		InitMenu( MenuButtons.Count );

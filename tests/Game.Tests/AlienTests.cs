@@ -33,6 +33,12 @@ public class AlienTests : GameTest
 		for (int i = 0; i < 150 && !AlienKit.Aliens().Exists(a => a.IsFriendly); i++) AlienKit.Step(1);
 		Assert.Equal(AlienManager.I().CurrentCreatureSpawnData.FriendlyAlienRespawnCounter, AlienManager.I().GetNoInvaderAliens() + TheGame.I().Aliens);
 		Assert.Equal(1, AlienManager.I().GetNoAliens() - AlienManager.I().GetNoInvaderAliens());
+
+		// While spawning is paused the spawn point adds none.
+		SpawnControl.PauseSpawning = true;
+		var before = AlienKit.Aliens();
+		AlienKit.Step(90);
+		Assert.All(AlienKit.Aliens(), a => Assert.Contains(a, before));
 		Assert.Empty(Host.Errors);
 	}
 

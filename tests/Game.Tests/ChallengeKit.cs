@@ -110,13 +110,11 @@ public static class ChallengeKit
 		return null;
 	}
 
-	/// <summary>The menus' speech bubble and a gamepad button: they stay under the additively loaded level.</summary>
+	/// <summary>The menus' speech bubble, story skip button and a gamepad button: they stay under the additively loaded level.</summary>
 	public static void MenuLeftovers()
 	{
 		new GameObject("MenuButton").AddComponent<IXTADORButtonMessage>().GroupName = "Menu";
-		var bubble = new GameObject("SpeechBubble");
-		bubble.SetActive(false);
-		LevelKit.Wire(bubble.AddComponent<SpeechBubble>());
-		bubble.SetActive(true);
+		Make<SpeechBubble>("SpeechBubble");
+		Make<SkipButton>("SkipButton");
 	}
 }

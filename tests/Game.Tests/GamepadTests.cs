@@ -314,4 +314,80 @@ public class GamepadTests : GameTest
 		Pad.Push("Vertical", 1f);
 		Assert.Equal(new[] { 1f, 1f, 1.25f }, tabs.Select(t => t.localScale.x));
 	}
+
+	[Fact]
+	public void BarMenuPicksTheCharacterUnderTheHighlight()
+	{
+		MenuScene.Add<SoundManager>(MenuScene.Obj("SoundManager"));
+		TheBarScript bar = MenuScene.Bar();
+		Host.Step(5);
+		Assert.True(bar.RaySelected.activeSelf);
+		// The highlight is the pick: the menu's first plate (the girl) is picked as it starts.
+		Pad.Make<IXTADORBarMenu>("BarMenu", m => m.BarScript = bar);
+		Host.Step();
+		Assert.Equal(AvatarCharacter.AvatarTypes.AT_SCHOOLGIRL, PlayerProfile.I().GetPlayerCharacterType());
+		Assert.True(bar.MariaSelected.activeSelf);
+		Pad.Push("Horizontal", 1f);
+		Assert.Equal(AvatarCharacter.AvatarTypes.AT_ROCKABILLY, PlayerProfile.I().GetPlayerCharacterType());
+		Assert.True(bar.RaySelected.activeSelf && !bar.MariaSelected.activeSelf);
+		Assert.Equal("dude_barselected", bar.audio.clip.name);
+		Pad.Push("DPadVertical", -1f);          // wraps back to the girl
+		Assert.True(bar.MariaSelected.activeSelf);
+		Pad.Push("Horizontal", -1f);
+		Assert.Equal(AvatarCharacter.AvatarTypes.AT_ROCKABILLY, PlayerProfile.I().GetPlayerCharacterType());
+		Pad.Press("ButtonA");                   // A adds nothing to the pick
+		Assert.True(bar.RaySelected.activeSelf);
+		Assert.True(TheBarScript.HasCharacterSelected);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ShopStickHighlightsTheItemsAPressesTheHighlightedOneAndBLeaves()
+	{
+		Host.OnLoadLevel = name =>
+		{
+			if (name != "GameShop") return;
+			ShopScene.StoreFront();
+			// The item panel's buy button is one of its action buttons, on A, shown while the panel is highlighted.
+			IXTADORButtonMessage buy = ShopItemPanelManager.I().ShopItemPrefab.GetComponent<ShopItemPanelGUIControl>().ItemBuyButtonControl;
+			buy.gameObject.tag = "ShopActionButton";
+			buy.GameStickButton = eIXTADORButtonEnum.IXTADOR_BUTTON_A;
+			buy.gameObject.SetActive(false);
+		};
+		PlayerProfile.I().SetFirstTimeShopFalse();   // no welcome bubble holding the buttons
+		TitleScreenMenu title = ShopScene.Title();
+		Host.Step();
+		title.OnClickShop();
+		Host.Step(10);
+		List<ShopItemPanelGUIControl> Items() => ShopScene.Panels().Where(p => !p.IsCategoryHeader).ToList();
+		ShopItemPanelGUIControl Lit() => Items().Single(p => p.SelectedPanel.activeSelf);
+		List<ShopItemPanelGUIControl> gadgets = Items();
+		Assert.Same(gadgets[0], Lit());
+		Pad.Push("Vertical", 1f);
+		Assert.Same(gadgets[^1], Lit());        // wraps
+		Pad.Push("Vertical", -1f);
+		Pad.Push("DPadVertical", -1f);
+		Assert.Same(gadgets[1], Lit());
+		int money = PlayerProfile.I().GetTotalMoneyRemaining();
+		Pad.Press("ButtonA");
+		Assert.Equal(1, gadgets[1].ItemData.GetItemCount());
+		Assert.Equal(money - gadgets[1].ItemData.GetItemCost(), PlayerProfile.I().GetTotalMoneyRemaining());
+		Assert.Equal(1, gadgets.Count(p => p.ItemData.GetItemCount() > 0 && !p.ItemData.AlwaysEquipped));
+		Host.Step(60);
+
+		// From the end of the longer wearables tab back to the gadgets: the highlight starts over.
+		Pad.Press("ButtonR");
+		Assert.True(Items().Count > gadgets.Count);
+		Pad.Push("Vertical", 1f);
+		Assert.Same(Items()[^1], Lit());
+		Pad.Press("ButtonL");
+		Assert.Same(Items()[0], Lit());
+		Assert.Equal(gadgets.Count, Items().Count);
+
+		Pad.Press("ButtonB");
+		Host.Step(30);
+		Assert.Null(GameObject.Find("StoreFront"));
+		Assert.True(title.TitleScreenObjects.active);
+		Assert.Empty(Host.Errors);
+	}
 }

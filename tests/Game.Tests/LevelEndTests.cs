@@ -25,6 +25,7 @@ public class LevelEndTests : GameTest
 				les.ScreenComponents[i] = c;
 			}
 			new GameObject("Splat").AddComponent<UITexture>().transform.parent = les.ScreenComponents[2].transform;
+			new GameObject("MiniMissionGUILabel").AddComponent<UILabel>().transform.parent = LevelKit.GUIRoot.transform;
 		};
 		ChallengeKit.MenuLeftovers();
 		LevelKit.StartLevel(world, level, endScreens);

@@ -154,4 +154,37 @@ public class SoundTests : GameTest
 		Assert.False(Sources()[1].isPlaying);
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void RunnerEffectsPlayWithTheCharactersPrefix()
+	{
+		LevelKit.StartLevel("Forest", 4, () => { LevelSetupTests.NoAliens(); PlayerProfile.I().SetPlayerCharacterType(AvatarCharacter.AvatarTypes.AT_SCHOOLGIRL); });
+		SpawnControl.I().enabled = false;
+		SFXGlobalPlayer sfx = SFXGlobalPlayer.I();
+		AudioSource voice = sfx.audio;   // the first source Start added: the effort track
+		void Pad(string button) { Host.SetButton(button, true); LevelKit.Step(1); Host.SetButton(button, false); LevelKit.Step(1); }
+
+		Pad("ButtonY");                  // jump
+		Assert.Equal("girl_effort", voice.clip.name);
+		LevelKit.Step(40);
+		Pad("ButtonA");                  // duck: effort, then the duck sound on the same source
+		Assert.Equal("girl_duck", voice.clip.name);
+		LevelKit.Step(60);
+
+		// Update follows the runner's avatar; a type with no prefix keeps the last one.
+		AvatarCharacter avatar = LevelKit.Character.GetComponentInChildren<AvatarCharacter>();
+		avatar.Set(AvatarCharacter.AvatarTypes.AT_ROCKABILLY);
+		LevelKit.Step(1);
+		PlayerControl.I().HitWall();
+		Assert.Equal("dude_hitwall", voice.clip.name);
+		avatar.Set(AvatarCharacter.AvatarTypes.AT_NONE);
+		LevelKit.Step(1);
+		CharacterObject.I().CharacterDies();
+		LevelKit.Step(2);
+		Assert.Equal("dude_death", voice.clip.name);
+		Assert.Equal("dude_deathsting", sfx.StingTrack.clip.name);
+		Assert.True(sfx.StingTrack.isPlaying);
+		Assert.Equal(0f, Sources()[0].volume, 4);   // the sting silences the music
+		Assert.Empty(Host.Errors);
+	}
 }
