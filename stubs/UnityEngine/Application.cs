@@ -8,9 +8,9 @@ namespace UnityEngine
 		public static bool isLoadingLevel { get { return Host.IsLoadingLevel; } }
 		public static int targetFrameRate { get; set; } = -1;
 
-		/// There is no build-integrity check in the stand-in, so none is available.
-		public static bool genuineCheckAvailable { get { return false; } }
-		public static bool genuine { get { return true; } }
+		/// The stand-in vouches for no build: the integrity check is there and never passes.
+		public static bool genuineCheckAvailable { get { return true; } }
+		public static bool genuine { get { return false; } }
 
 		public static void LoadLevel(string name) { Host.RequestLoad(name, false); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Host.RequestLoad(levelName, false); }
