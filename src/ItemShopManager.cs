@@ -209,7 +209,7 @@ public class ItemShopManager : MonoBehaviour
                 item_shop_card.UpgradeCost.text = "---";
                 item_shop_card.CanBeBought = true;
 
-                // Show the cost of the first level (an item without levels shows "---" below)
+                // Show the cost...
                 if (item_data.ItemUpgradeLevelCost.Length > 0)
                     item_shop_card.Cost.text = item_data.ItemUpgradeLevelCost[0].ToString("N0");
             }

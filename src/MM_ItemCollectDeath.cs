@@ -79,8 +79,7 @@ public class MM_ItemCollectDeath : MiniMissionBase
             {
 
 
-                // Collecting more than required still passes here, even though the timing window
-                // is measured from the last frame the count was exact.
+                // Collecting more than required still passes here.
                 if (ItemAmount >= AmountRequired)
                 {
                     IsCompleted = true;

@@ -2,21 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// In-place shuffles (Fisher-Yates) drawing from UnityEngine.Random.
+/// In-place shuffle (Fisher-Yates) of a list or an array, drawing from UnityEngine.Random.
 /// </summary>
 public static class ShuffleExtensions
 {
-	public static void Shuffle<T>(this List<T> list)
-	{
-		ShuffleInPlace(list);
-	}
-
-	public static void Shuffle<T>(this T[] array)
-	{
-		ShuffleInPlace(array);
-	}
-
-	private static void ShuffleInPlace<T>(IList<T> list)
+	public static void Shuffle<T>(this IList<T> list)
 	{
 		for (int i = list.Count - 1; i > 0; --i)
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 
 
 /// <summary>
-/// Empty title screen component kept from an older version of the game.
+/// Empty title screen component.
 /// </summary>
 public class TitleGUI : MonoBehaviour {
 	

@@ -5,23 +5,21 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// Base of everything NGUI draws: colour, depth, pivot and a "changed" mark that Update clears
+/// Base of everything NGUI draws: colour, pivot and a "changed" mark that Update clears
 /// (the stand-in has no geometry to rebuild).
 /// </summary>
 public class UIWidget : MonoBehaviour
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Left, Center, BottomLeft }
 
 	Color mColor = Color.white;
 	Pivot mPivot = Pivot.Center;
-	int mDepth;
 	Transform mTrans;
 	protected bool mChanged = true;
 
 	public Color color { get { return mColor; } set { mColor = value; mChanged = true; } }
 	public float alpha { get { return mColor.a; } set { mColor.a = value; mChanged = true; } }
 	public Pivot pivot { get { return mPivot; } set { mPivot = value; mChanged = true; } }
-	public int depth { get { return mDepth; } set { mDepth = value; mChanged = true; } }
 	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
 
 	public void MarkAsChanged() { mChanged = true; }

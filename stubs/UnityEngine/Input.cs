@@ -7,7 +7,7 @@ namespace UnityEngine
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown }
+	public enum DeviceOrientation { Unknown, PortraitUpsideDown }
 
 	public struct Touch
 	{

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's Social API and Game Center platform (not the real engine): nobody is
-// signed in; requests are recorded and answered as failed.
+// signed in; requests are answered as failed.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -24,9 +23,8 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
 	public class GameCenterPlatform
 	{
-		internal static bool showCompletionBanner;
-
-		public static void ShowDefaultAchievementCompletionBanner(bool value) { showCompletionBanner = value; }
+		/// No banner is ever shown: nothing is drawn and no achievement is completed.
+		public static void ShowDefaultAchievementCompletionBanner(bool value) { }
 	}
 }
 
@@ -43,15 +41,11 @@ namespace UnityEngine
 			public void LoadFriends(Action<bool> callback) { if (callback != null) callback(false); }
 		}
 
-		/// Scores the game asked to report: "board=score".
-		internal static readonly List<string> reportedScores = new List<string>();
-
 		public static ILocalUser localUser { get; } = new LocalUser();
 
-		/// Recorded; not signed in, so the report fails.
+		/// Not signed in, so the report fails.
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
-			reportedScores.Add(board + "=" + score);
 			if (callback != null) callback(false);
 		}
 
