@@ -38,13 +38,14 @@ public class GSTitleScreen : IXTADORMenuSelect {
 	}
 	
 	/// <summary>
-	/// Process the menu only while the title menu itself is showing: no planet screen, settings,
-	/// exit pop-up or shop over it
+	/// Process the menu only while the title menu itself is showing: its objects not hidden (as for
+	/// the bar), no planet screen, settings, exit pop-up or shop over it
 	/// </summary>
 	public void Update()
 	{
-		GameObject settings = GetComponent<TitleScreenMenu>().SettingsPanel;
-		if( !WorldScreenMenu.WorldScreenMenuActive && !TitleScreenMenu.ExitPopUpShown &&
+		TitleScreenMenu menu = GetComponent<TitleScreenMenu>();
+		GameObject settings = menu.SettingsPanel;
+		if( menu.TitleScreenObjects.active && !WorldScreenMenu.WorldScreenMenuActive && !TitleScreenMenu.ExitPopUpShown &&
 			( settings == null || !settings.active ) && ShopItemPanelManager.I() == null )
 		{
 			UpdateMenu();

@@ -13,7 +13,7 @@ public class GamepadTests : GameTest
 	[Fact]
 	public void TitleMenuMovesWithStickAndDpadAndPressesWithA()
 	{
-		TitleScreenMenu menu = Pad.Make<TitleScreenMenu>("TitleScreenMenu", m => m.enabled = false);
+		TitleScreenMenu menu = Pad.Make<TitleScreenMenu>("TitleScreenMenu", m => { m.enabled = false; m.TitleScreenObjects = new GameObject("TitleScreenObjects"); });
 		GameObject title = menu.gameObject;
 		GSTitleScreen pad = title.AddComponent<GSTitleScreen>();
 		GamepadProbe target = Pad.Probe("Target");
@@ -61,6 +61,9 @@ public class GamepadTests : GameTest
 		WorldScreenMenu.WorldScreenMenuActive = true;
 		Pad.Push("Vertical", -1f);
 		WorldScreenMenu.WorldScreenMenuActive = false;
+		menu.TitleScreenObjects.SetActive(false);
+		Pad.Press("ButtonA");
+		menu.TitleScreenObjects.SetActive(true);
 		IXTADORControllerConnection.IsControllerConnected = false;
 		Pad.Push("Vertical", -1f);
 		Pad.Press("ButtonA");
