@@ -98,9 +98,10 @@ public class PowerUp_CloudBeam_CloudSphereTrigger : MonoBehaviour {
             if (ao != null)
             {
                 // Leaving the cloud catches an unfriendly alien at once, whether or not its delay
-                // has run out.
+                // has run out, and drops it from the waiting list so it is not caught again.
                 if (ao.IsFriendly == false)
                 {
+                    this.AlienCollector.Remove(ao);
                     GameObject eff = (GameObject)GameObject.Instantiate(this.ParticleRing);
 
                     ao.PlayParticle(eff);

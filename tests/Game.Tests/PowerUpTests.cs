@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +10,7 @@ public class PowerUpTests : GameTest
 {
 	const string MegaNet = "E6D26CF5CEC857E0099E8A6CD7BB60FD6FF718CA", PathFinder = "D4BBEC0E0D51A41E160D686488D8EE206F53A771",
 		SmartTargeting = "A303F61128A07BBB8B245766AFC2D615E2DDA693", Targets = "69E5058E3E332E8FE8F5A680568E118B053AF260",
-		TargetingRecharge = "D6B77F26A6CE91188B16EF5D708A2D9FA5A02AA5";
+		TargetingRecharge = "D6B77F26A6CE91188B16EF5D708A2D9FA5A02AA5", CollectBarrier = "841445F53F64AABFA7B0FBDBAC0A83A7DF452DC3";
 
 	static void Touch(TouchPhase phase, int taps = 1)
 	{
@@ -25,6 +26,28 @@ public class PowerUpTests : GameTest
 	}
 
 	static void Seconds(float s) { AlienKit.Step((int)(s * 30f) + 2); }
+
+	/// The alien's body collider as the game's alien prefabs hold it: layer 20, two levels under the AlienObject.
+	static Collider Body(AlienObject a)
+	{
+		GameObject hit = new GameObject("Hit") { layer = 20 };
+		hit.transform.parent = new GameObject("Body").transform;
+		hit.transform.parent.parent = a.transform;
+		return hit.AddComponent<BoxCollider>();
+	}
+
+	/// A prefab root (inactive while it is built) with a trigger collider and the given script.
+	static T Prefab<T>(string path) where T : Component
+	{
+		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+		go.SetActive(false);
+		go.AddComponent<BoxCollider>();
+		T script = go.AddComponent<T>();
+		Host.AddPrefab(path, go);
+		return script;
+	}
+
+	static AlienObject Friendly() => AlienManager.I().CreateAlien(1000, true).GetComponent<AlienObject>();
 
 	[Fact]
 	public void EquippedItemsBecomeSlotPowerUpsThatRunOutAndRecharge()
@@ -132,6 +155,89 @@ public class PowerUpTests : GameTest
 		Seconds(safety.PowerUpChargeTimerDuration);
 		Assert.Null(PowerUpManager.I().CurrentInGamePowerUp);
 		Assert.True(AlienManager.I().AreFriendliesSpawned);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CollectBarrierCatchesHostileAliensItTouchesOnlyWhileItRuns()
+	{
+		GameObject ps = new GameObject("BarrierParticles");
+		PowerUp_CollectBarrier_TriggerScript prefab = Prefab<PowerUp_CollectBarrier_TriggerScript>("Prefabs/PowerUps/CollectBarrier");
+		ps.transform.parent = prefab.transform;
+		prefab.Barrier = ps.AddComponent<ParticleSystem>();
+		AlienKit.StartLevel("Forest", 4, () => PlayerProfile.I().SetCurrentSpecialWeaponID(CollectBarrier));
+		PowerUp barrier = PowerUpManager.I().GetPowerUpObject(2);
+		Assert.IsType<PowerUpCollectBarrier>(barrier);
+		// Level set-up makes a barrier object per Init (three under the character); the physics would call each of them.
+		PowerUp_CollectBarrier_TriggerScript[] triggers = LevelKit.Character.GetComponentsInChildren<PowerUp_CollectBarrier_TriggerScript>();
+		void Touch(AlienObject a) { Collider c = Body(a); foreach (var t in triggers) t.OnTriggerEnter(c); }
+		bool Shows() => System.Array.Exists(triggers, t => t.Barrier.isPlaying);
+		AlienObject hostile = AlienKit.Aliens().Find(a => !a.IsFriendly), friendly = Friendly();
+		int caught = TheGame.I().Aliens;
+
+		// Off: a touch catches nothing.
+		Touch(hostile);
+		Assert.Equal(caught, TheGame.I().Aliens);
+
+		// On (gadget button): hostiles touching it are caught and scored, friendlies pass.
+		Button("ButtonR");
+		Assert.True(barrier.IsActive && Shows());
+		int credit = TheGame.I().CreditLevelScore;
+		Touch(friendly);
+		Touch(hostile);
+		Assert.Equal(caught + 1, TheGame.I().Aliens);
+		Assert.Equal(credit + (int)hostile.ScoreValue, TheGame.I().CreditLevelScore);
+		Assert.Null(AlienManager.I().GetAlien(hostile.gameObject.GetInstanceID()));
+		Assert.NotNull(AlienManager.I().GetAlien(friendly.gameObject.GetInstanceID()));
+
+		// Its time runs out: off again until it has recharged.
+		Seconds(barrier.PowerUpChargeTimerDuration);
+		Assert.False(barrier.IsActive || Shows());
+		Assert.True(barrier.IsDepleted);
+		Touch(AlienKit.Aliens().Find(a => !a.IsFriendly && a != hostile));
+		Assert.Equal(caught + 1, TheGame.I().Aliens);
+		Seconds(barrier.PowerUpRechargeTime);
+		Assert.False(barrier.IsDepleted);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CollectorCloudCatchesHostileAliensInsideItAfterADelayOrAtOnceWhenLeavingUntilItsTimeEnds()
+	{
+		GameObject ring = new GameObject("catch_ring");
+		ring.SetActive(false);
+		ring.AddComponent<ParticleSystem>();
+		Host.AddPrefab("Prefabs/PowerUps/PowerUpBeamCloud/catch_ring", ring);
+		Prefab<PowerUp_CloudBeam_CloudSphereTrigger>("Prefabs/PowerUps/PowerUpBeamCloud/collector_cloud").ParticleRing = ring;
+		AlienKit.StartLevel("Forest", 4);
+		GameObject pickup = new GameObject("Pickup");
+		pickup.AddComponent<ItemInGamePickup>().Item = ItemBaseManager.GetItems().Find(i => i.ItemPowerUpClassName == "PowerUpBeamField");
+		pickup.SendMessage("OnTriggerEnter", AlienKit.CharacterCollider);
+		AlienKit.Step(1);
+		PowerUp cloudUp = PowerUpManager.I().CurrentInGamePowerUp;
+		Assert.True(cloudUp is PowerUpBeamField && cloudUp.IsActive);
+		GameObject cloud = LevelKit.PlayerRig.GetComponentInChildren<PowerUp_CloudBeam_CloudSphereTrigger>().gameObject;
+
+		List<AlienObject> hostiles = AlienKit.Aliens().FindAll(a => !a.IsFriendly);
+		AlienObject stays = hostiles[0], leaves = hostiles[1], friendly = Friendly();
+		Collider leaving = Body(leaves);
+		int caught = TheGame.I().Aliens;
+		foreach (AlienObject a in new[] { stays, friendly }) cloud.SendMessage("OnTriggerEnter", Body(a));
+		cloud.SendMessage("OnTriggerEnter", leaving);
+		AlienKit.Step(15);
+		Assert.Equal(caught, TheGame.I().Aliens);
+		cloud.SendMessage("OnTriggerExit", leaving);
+		Assert.Equal(caught + 1, TheGame.I().Aliens);
+		Assert.Null(AlienManager.I().GetAlien(leaves.gameObject.GetInstanceID()));
+		Seconds(3f);
+		Assert.Equal(caught + 2, TheGame.I().Aliens);
+		Assert.Null(AlienManager.I().GetAlien(stays.gameObject.GetInstanceID()));
+		Assert.NotNull(AlienManager.I().GetAlien(friendly.gameObject.GetInstanceID()));
+
+		Seconds(cloudUp.PowerUpChargeTimerDuration);
+		Assert.Null(PowerUpManager.I().CurrentInGamePowerUp);
+		Assert.False(cloudUp.IsActive);
+		Assert.True(cloud == null);
 		Assert.Empty(Host.Errors);
 	}
 }
