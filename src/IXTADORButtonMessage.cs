@@ -45,7 +45,7 @@ public class IXTADORButtonMessage : MonoBehaviour
 	/// <summary>
 	/// Currently active buttons
 	/// </summary>
-	public static List<string> ActiveStack = null;
+	public static List<string> ActiveStack = new List<string>( 10 );
 	
 	/// <summary>
 	/// Currently active button group
@@ -64,16 +64,10 @@ public class IXTADORButtonMessage : MonoBehaviour
 	#endregion
 	
 	/// <summary>
-	/// Setup the static memory and object for this class 
+	/// Setup the object for this class 
 	/// </summary>
 	private void Start()
 	{
-		// The stack is shared by all instances, so only the first Start allocates it.
-		// SetActiveButtonGroup uses it too, and a group enabled before any button has started
-		// would find it null.
-		if( ActiveStack == null )
-			ActiveStack = new List<string>( 10 );
-		
 		// Group names are compared case-insensitively by lowering them everywhere, so this must
 		// match the ToLower in SetActiveButtonGroup and RemoveButtonGroup.
 		this.GroupName = this.GroupName.ToLower();

@@ -113,11 +113,11 @@ public class ItemBase
 	}
 
 	/// <summary>
-	/// Owned when it has any level or any count, as in ItemBaseManager.HasPlayerItem.
+	/// Owned when it is always equipped or has any level or any count.
 	/// </summary>
 	public bool PlayerHasItem()
 	{
-		return GetItemCurrentLevel() > 0 || GetItemCount() > 0;
+		return AlwaysEquipped || GetItemCurrentLevel() > 0 || GetItemCount() > 0;
 	}
 
 	/// <summary>

@@ -197,8 +197,8 @@ public class ItemShopManager : MonoBehaviour
         }
         else
         {
-            // If Level is bo 0, show BOUGHT for bought item
-            if (item_data.GetItemCurrentLevel() > 0 || item_data.AlwaysEquipped)
+            // Show BOUGHT for bought item
+            if (item_data.PlayerHasItem())
             {
                 item_shop_card.PlayerOwnsObjectSprite.gameObject.SetActiveRecursively(true);
                 item_shop_card.Cost.text = "BOUGHT";
@@ -210,8 +210,7 @@ public class ItemShopManager : MonoBehaviour
                 item_shop_card.CanBeBought = true;
 
                 // Show the cost...
-                if (item_data.ItemUpgradeLevelCost.Length > 0)
-                    item_shop_card.Cost.text = item_data.ItemUpgradeLevelCost[0].ToString("N0");
+                item_shop_card.Cost.text = (item_data.ItemUpgradeLevelCost.Length > 0 ? item_data.ItemUpgradeLevelCost[0] : item_data.GetItemCost()).ToString("N0");
             }
 
             // Once the level reaches the cost table length, no upgrade cost is shown.
@@ -230,7 +229,7 @@ public class ItemShopManager : MonoBehaviour
                 }
 
             }
-            else
+            else if (item_data.ItemUpgradeLevelCost.Length > 0)
             {
                 // A upgrade button iwh what was before the limit
                 item_shop_card.Cost.text = "---";

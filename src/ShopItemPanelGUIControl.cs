@@ -577,6 +577,8 @@ public class ShopItemPanelGUIControl : MonoBehaviour
                     if (ItemData.ItemType == ItemBase.eItemType.ITEM_SOCIAL_NETWORK)
                     {
                         UIButtonMessage bm = ItemBuyBackground.GetComponent<UIButtonMessage>();
+                        bm.target = ItemBuyButtonControl.ReceiverObject = this.gameObject;
+                        bm.functionName = ItemBuyButtonControl.ActionFunction = (ItemData.ItemName == "Follow Us") ? "OnTwitterFollow" : "OnFacebookLike";
 
                         ItemThumb.spriteName = "shop_orb_fiver_off";
                         // Unity's Color takes components from 0 to 1, which is why each byte value
@@ -615,8 +617,8 @@ public class ShopItemPanelGUIControl : MonoBehaviour
     {
         // Create Upgrade panels
         System.Collections.Generic.List<ItemBase> dependent_items = ItemBaseManager.GetDependedItems(ItemData);
-        // ItemFullyUpgraded starts true and is only cleared when a dependent item is below level
-        // 4, so an item with no dependents counts as fully upgraded.
+        // ItemFullyUpgraded starts true and is only cleared when a dependent item is not fully
+        // upgraded, so an item with no dependents counts as fully upgraded.
         ItemFullyUpgraded = true;
 
         for (int i = 0; i < dependent_items.Count; ++i)
@@ -641,7 +643,7 @@ public class ShopItemPanelGUIControl : MonoBehaviour
                 new_trans.GetComponent<ShopItemPanelGUIControl>().UpgradeActionButton.GetComponent<IXTADORButtonMessage>().GameStickButton = eIXTADORButtonEnum.IXTADOR_BUTTON_X;
             }
 
-            if (dependent_items[i].GetItemCurrentLevel() < 4)
+            if (!dependent_items[i].IsFullyUpgraded())
             {
                 ItemFullyUpgraded = false;
             }

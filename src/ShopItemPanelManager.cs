@@ -930,6 +930,7 @@ public class ShopItemPanelManager : MonoBehaviour
 			else
 			{
 				FillInAppShop();
+				MessageBoxActive = false;
 			}
 		}
 		else

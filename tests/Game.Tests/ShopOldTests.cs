@@ -36,7 +36,8 @@ public class ShopOldTests : GameTest
 		Assert.Equal(new[] { "MEGA NET", "PATH FINDER", "COLLECT BARRIER", "SMART TARGETING" }, Cards().Select(c => c.Title.text));
 		Assert.Equal(new Color(1f, 210f / 255f, 0f), GameObject.Find("Tab_ITEM_GADGET").transform.Find("TabLabel").GetComponent<UILabel>().color);
 		ItemShopDisplay net = Card("MEGA NET");
-		Assert.Equal("---", net.Cost.text);   // no level costs: bought at its item cost
+		Assert.Equal("2,500", net.Cost.text);   // a gadget's one price, not a level cost
+		Assert.Equal("5,000", Card("PATH FINDER").Cost.text);
 
 		net.SendMessage("OnClick");
 		Assert.Equal("MEGA NET", ItemShopManager.I().CurrentItemTitle.text);
@@ -44,6 +45,8 @@ public class ShopOldTests : GameTest
 		net.OnBuyClick();
 		Assert.Equal(1, net.ItemData.GetItemCount());
 		Assert.Equal("32,500", funds.text);
+		Assert.Equal("BOUGHT", net.Cost.text);
+		Assert.True(net.PlayerOwnsObjectSprite.gameObject.active);
 		net.OnEquipItem();
 		Assert.Equal(net.ItemData.ItemUniqueHash, PlayerProfile.I().GetCurrentSpecialWeaponID());
 		Assert.True(net.HasEquipped.gameObject.active);

@@ -81,6 +81,22 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void FirstVisitFromTheStartGreetsOnceAndHidesTheStoreCards()
+	{
+		ShopScene.Services();
+		Host.OnLoadLevel = name => { if (!Scenes.Build(name) && name == "GameShop") ShopScene.StoreFront(); };
+		Scenes.BuildTitle();   // the start's title: no gamepad button starts before the shop
+		Host.Step();
+		GameObject.Find("Shop").SendMessage("OnClick");
+		Host.Step(5);
+		Assert.Empty(Host.Errors);
+		Assert.True(SpeechBubble.instance.RootOfUI.active);
+		Assert.False(PlayerProfile.I().IsFirstTimeShop());
+		Assert.False(ShopItemPanelManager.I().Card1Object.active);
+		Assert.False(ShopItemPanelManager.I().Card2Object.active);
+	}
+
+	[Fact]
 	public void ShopUpgradesToTheCapAndRefusesWhatTheMoneyCannotPay()
 	{
 		OpenShop();
@@ -120,6 +136,19 @@ public class ShopTests : GameTest
 		Assert.Equal(1, net.ItemData.GetItemCount());
 		Assert.Equal(500, Money());
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void SpeedBoostShowsOwnedAndTheUpgradesMarkerShowsBelowLevelFive()
+	{
+		ShopScene.Item("Mega Net").ModifyItemCount(1);
+		ShopScene.Item("Mega Net Uses").ModifyItemLevel(5);
+		ShopScene.Item("Mega Net Recharge").ModifyItemLevel(4);
+		OpenShop();
+		ShopItemPanelGUIControl boost = ShopScene.Panel("Speed Boost");
+		Assert.True(boost.ItemHasBoughtTick.gameObject.active);
+		Assert.False(boost.ItemBuyBackgroundRoot.active);
+		Assert.True(ShopScene.Panel("Mega Net").transform.Find("UpgradesAvailable").gameObject.active);
 	}
 
 	[Fact]
@@ -165,7 +194,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void InAppTabWithoutAStoreListsFollowRewardsPaidOnce()
+	public void InAppTabWithoutAStoreListsFollowRewardsPaidOnceAndEndsItsWait()
 	{
 		ShopItemPanelManager.UseGoogleBilling = true;   // the title's device set-up clears every store flag
 		OpenShop();
@@ -180,9 +209,9 @@ public class ShopTests : GameTest
 		Assert.Empty(GoogleIAB.Asked);
 		Assert.Empty(AmazonIAP.Asked);
 
-		items[0].SendMessage("OnTwitterFollow");
-		items[0].SendMessage("OnTwitterFollow");
-		items[1].SendMessage("OnFacebookLike");
+		items[0].ItemBuyBackground.SendMessage("OnClick");   // touch
+		ShopScene.Press(items[0]);   // gamepad
+		ShopScene.Press(items[1]);
 		Assert.Equal(new[] { "http://twitter.com/examplestudio", "http://twitter.com/examplestudio", "http://www.facebook.com/ExampleStudio" }, Host.OpenedURLs);
 		Assert.Equal(35000 + 2000, Money());
 		Assert.Equal(1, items[0].ItemData.GetItemCount());
@@ -190,6 +219,11 @@ public class ShopTests : GameTest
 		Assert.DoesNotContain(ShopScene.Panels(), p => !p.IsCategoryHeader);
 		Assert.Equal(37000, Money());
 		Assert.False(PlayerProfile.I().HasPlayerGoldenStoreCard());
+		Tab(1);   // the in-app tab's wait box has ended: the items tab buys again
+		ShopItemPanelGUIControl net = ShopScene.Panel("Mega Net");
+		net.SendMessage("OnHover", true);
+		ShopScene.Press(net);
+		Assert.Equal(1, net.ItemData.GetItemCount());
 		Assert.Empty(Host.Errors);
 	}
 
