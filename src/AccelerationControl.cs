@@ -10,13 +10,14 @@ public class AccelerationControl : MonoBehaviour
     private const float MAX_POSITION_DELTA = 0.4f;
     private const float RUN_LIMIT = 40f;
     private const float TILT_LIMIT = 40;
+    private const float TILT_FACTOR_BASE = 4.0f;
 
     //** WALLSLOWSTUFF
     private bool HitLeftWall = false;
     private bool HitRightWall = false;    
 
 	public static float TiltAdjustmentFactor = 1.0f;
-    public static float TiltFactor = 4.0f;
+    public static float TiltFactor = TILT_FACTOR_BASE;
         
     private float CurrentPos = 0.0f;
     private Vector3 LowPassVectorTotal = Vector3.zero;
@@ -36,16 +37,15 @@ public class AccelerationControl : MonoBehaviour
 		float tilt_adj = CloudPrefs.getFloat("TILT");
 		// fall back to the default when the stored value is invalid
 		if (tilt_adj <= 0.05f) tilt_adj = 0.225f;
-		TiltAdjustmentFactor = tilt_adj * 3.0f;
-		// Multiplies the existing value rather than replacing it, so each call compounds; from 4
-		// with factor 0.675 the first call gives 5.4.
-		TiltFactor = TiltFactor * TiltAdjustmentFactor * 2;	
+		SetTiltFactor(tilt_adj);
     }
 
 	public static void SetTiltFactor(float tune_val)
 	{
 		TiltAdjustmentFactor = tune_val * 3.0f;
-		TiltFactor = TiltFactor * TiltAdjustmentFactor * 2;
+		// From the base value each time, so repeated calls do not compound; with factor 0.675 it
+		// gives 5.4.
+		TiltFactor = TILT_FACTOR_BASE * TiltAdjustmentFactor * 2;
 	}
     private float NumberRangeTranslate(float src_range_value, float src_range_min, float src_range_max, float dst_range_min, float dst_range_max)
     {

@@ -1019,11 +1019,11 @@ public class AlienObject : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Catchable exactly when the AI is not escaping.
+	/// Catchable exactly when the AI is not escaping and it has not been caught already.
 	/// </summary>
 	public bool CanBeCaught()
 	{
-		if (!MyAITriggerManager.IsEscaping)
+		if (!MyAITriggerManager.IsEscaping && !HasBeenCaught)
 		{
 			return true;
 		}

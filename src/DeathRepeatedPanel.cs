@@ -119,6 +119,7 @@ public class DeathRepeatedPanel : MonoBehaviour {
     /// </summary>
     public void OnEnable() {
         this.MessageBox.SetActiveRecursively(false);
+        this.UpdateMoney();
     }
 
 	/// <summary>

@@ -10,6 +10,8 @@ public class GSWorldMenu : IXTADORMenuSelect {
 	
 	private List<GameObject> Planets = new List<GameObject>();
 	
+	private bool WasShown = false;
+	
 	void Awake()
 	{
 		Instance = this;
@@ -74,18 +76,21 @@ public class GSWorldMenu : IXTADORMenuSelect {
 	}
 	
 	/// <summary>
-	/// Process the menu while the planet overview is up (no zoomed planet, shop or ship intro); B
-	/// goes back to the title menu
+	/// Process the menu while the planet overview is up (no zoomed planet, shop or ship intro),
+	/// from the frame after it came up, so the press that opened it is not read again; B goes back
+	/// to the title menu
 	/// </summary>
 	public void Update()
 	{
-		if( WorldScreenMenu.WorldScreenMenuActive && !SelectPlanet.IsZoomedPlanet &&
-			ShopItemPanelManager.I() == null && !SpeechSceneShipIntro_New.IsIntroPlaying )
+		bool shown = WorldScreenMenu.WorldScreenMenuActive && !SelectPlanet.IsZoomedPlanet &&
+			ShopItemPanelManager.I() == null && !SpeechSceneShipIntro_New.IsIntroPlaying;
+		if( shown && WasShown )
 		{
 			if( IXTADORInputControl.GetButtonDown( eIXTADORButtonEnum.IXTADOR_BUTTON_B ) )
 				WorldScreenMenu.I().OnMainMenuReturn();
 			else
 				UpdateMenu();
 		}
+		WasShown = shown;
 	}
 }

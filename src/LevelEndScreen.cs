@@ -790,8 +790,9 @@ public class LevelEndScreen : MonoBehaviour
             UnlockedPlanetName = string.Empty;
         }
 
-        // Share texts are built only for a passed level on the success sub-screen. Otherwise they
-        // stay empty from Init.
+        // Share texts are built and the share and rate buttons offered only for a passed level on
+        // the success sub-screen. Otherwise the texts stay empty from Init and the buttons hidden
+        // from Calculate.
         if ((TheGame.I().Aliens >= WorldManager.CurrentLevel.MinAliens) &&
             (RequestedScreenType == EndScreenTypes.ES_SUCCESS))
         {
@@ -837,6 +838,8 @@ public class LevelEndScreen : MonoBehaviour
                 FBMediaMessage += " with " + stars + " completed challenges";
             }
             FBMediaMessage += ". ";
+
+            EnableSocialButtons(stars, WorldManager.CurrentLevel.LevelNumber);
         }
 
         CloudPrefs.synchronize();

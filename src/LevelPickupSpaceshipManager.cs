@@ -75,7 +75,10 @@ public class LevelPickupSpaceshipManager : MonoBehaviour
 		if (ShipActive && Time.time >= DespawnTime)
 		{
 			HideShip();
-			LevelGenerator.I().SetStraightTilesOnlyMode(false);
+			// Straight-only mode stays on while Path Finder (the gadget slot) still runs.
+			PowerUp gadget = PowerUpManager.I().GetPowerUpObject(2);
+			if (!(gadget is PowerUpPathStraigthener) || !gadget.IsActive)
+				LevelGenerator.I().SetStraightTilesOnlyMode(false);
 			ReturnTime = Time.time + ShipReturnTime;
 			MiniMissionManager.EventShipDespawn();
 		}

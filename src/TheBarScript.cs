@@ -178,6 +178,7 @@ public class TheBarScript : MonoBehaviour {
 			if ( TitleScreenMenu.I() != null )
 			{
 				TitleScreenMenu.I().ShowTitleMissionScreen(true);
+				TitleScreenMenu.I().UpdateAvatar();
 			}
 		}
 	}

@@ -56,6 +56,20 @@ public class AlienTests : GameTest
 	}
 
 	[Fact]
+	public void ACaughtAlienIsNotCaughtAgainAfterAJump()
+	{
+		AlienKit.StartLevel("Forest", 4);
+		AlienKit.Touch(AlienKit.Aliens()[0], "OnTriggerEnter", AlienKit.CatchZone);
+		for (int i = 0; i < 30 && TheGame.I().Aliens == 0; i++) AlienKit.Step(1);
+		Host.SetButton("ButtonY", true);   // pad Y: jump, while the catch still holds the target
+		AlienKit.Step(1);
+		Host.SetButton("ButtonY", false);
+		Assert.True(PlayerControl.I().IsJumping());
+		AlienKit.Step(90);
+		Assert.Equal(1, TheGame.I().Aliens);
+	}
+
+	[Fact]
 	public void SixthCatchRaisesTheMultiplierAndAFriendlyCostsAndBreaksIt()
 	{
 		AlienKit.StartLevel("Forest", 4);

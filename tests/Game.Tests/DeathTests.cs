@@ -132,8 +132,10 @@ public class DeathTests : GameTest
 		Assert.True(PlayerControl.I().IsGodMode);
 
 		AlienKit.Step(40);
+		PlayerProfile.I().EarnMoney(1000);
 		WorldManager.CurrentLevel.ConsecutiveAttempts = 4;
 		LevelKit.Touch("OnTriggerEnter", Wall());
+		Assert.Equal(1000.ToString("N0"), panel.UserZhillings.text);   // opened again: the money held now
 		panel.GiveUp();
 		Assert.False(panel.gameObject.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_DEATH, TheGame.GameState);

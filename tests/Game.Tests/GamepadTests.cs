@@ -287,6 +287,22 @@ public class GamepadTests : GameTest
 	}
 
 	[Fact]
+	public void APressOnPlayOpensThePlanetScreenWithoutPickingAPlanet()
+	{
+		PlayerPrefs.SetInt("INTRO", 1);
+		Host.OnLoadLevel = name => Scenes.Build(name);
+		Scenes.BuildStart();
+		Host.Step(40);
+		GamepadProbe forest = WorldScreenMenu.I().PlanetEntries[0].UnlockedPlanet.AddComponent<GamepadProbe>();
+		Pad.Press("ButtonA");
+		Assert.True(WorldScreenMenu.WorldScreenMenuActive);
+		Assert.DoesNotContain("click " + forest.name, forest.Got);
+		Pad.Press("ButtonA");
+		Assert.Equal("click " + forest.name, forest.Take());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void SettingsAndShopControlMenus()
 	{
 		// Settings: vertical only; the hovered slider follows the left stick; A toggles subtitles.

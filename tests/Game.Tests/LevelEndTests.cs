@@ -87,6 +87,9 @@ public class LevelEndTests : GameTest
 		Assert.Equal(1, profile.LoadRatingsForWorld("Forest")[3]);
 		Assert.True(les.ScreenComponents[1].Star1.gameObject.activeSelf);
 		Assert.False(les.ScreenComponents[1].Star2.gameObject.activeSelf);
+		// Share is offered; rating needs two stars past level 8.
+		Assert.True(les.TwitterButton.activeSelf && les.FacebookButton.activeSelf);
+		Assert.False(les.RateMeButton.activeSelf);
 		Assert.False(les.TipsLabel.text.StartsWith("[ERROR]"));
 		Assert.Contains(les.TipsLabel.text, Enumerable.Range(1, 36).Select(i => TextManager.GetText("GAME_TIP_" + i * 10)));
 
@@ -124,6 +127,7 @@ public class LevelEndTests : GameTest
 		Assert.Equal("FAILED", les.MissionTitel2.text);
 		Assert.False(les.NextLevel.gameObject.activeSelf);
 		Assert.False(les.ScreenComponents[1].gameObject.activeSelf);
+		Assert.False(les.TwitterButton.activeSelf || les.FacebookButton.activeSelf || les.RateMeButton.activeSelf);
 		Assert.Same(les.RockaDudeFailureScreen, les.ScreenComponents[2].transform.FindChild("Splat").GetComponent<UITexture>().material);
 		Assert.False(profile.IsLevelUnlocked("Forest", 6));
 		Assert.False(profile.HasLevelRewardMoneyBeenRewarded("Forest", 5));

@@ -73,10 +73,14 @@ public class MenuCharacterTests : GameTest
 
 		bar.SendMessage("PickCharPlateRay");
 		Assert.Equal(Types.AT_ROCKABILLY, PlayerProfile.I().GetPlayerCharacterType());
+		bar.SendMessage("PickCharPlateGirl");
 		PressEscape();
 		Assert.True(bar == null);
 		Assert.True(title.TitleScreenObjects.activeSelf);
 		Assert.True(missions.activeSelf);
+		// the title shows the character picked in the bar
+		Assert.Equal(Types.AT_SCHOOLGIRL, title.MainAvatar.GetCurrentAvatarType());
+		Assert.Equal("SWITCH TO RAY", GameObject.Find("MenuChar").GetComponent<UILabel>().text);
 		Assert.Empty(Host.Errors);
 	}
 

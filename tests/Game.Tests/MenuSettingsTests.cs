@@ -77,8 +77,10 @@ public class MenuSettingsTests : GameTest
 		// tilt: stored as TILT, read by the runner's steering when a level builds it
 		settings.Tilt.sliderValue = 0.5f;
 		Assert.Equal(0.5f, CloudPrefs.getFloat("TILT"));
-		MenuScene.Obj("Runner", MenuScene.Obj("Player", MenuScene.Obj("Level"))).AddComponent<AccelerationControl>();
+		for (int i = 0; i < 2; i++)   // two level starts: the second steers as fast as the first
+			MenuScene.Obj("Runner", MenuScene.Obj("Player", MenuScene.Obj("Level"))).AddComponent<AccelerationControl>();
 		Assert.Equal(1.5f, AccelerationControl.TiltAdjustmentFactor, 4);
+		Assert.Equal(4f * 1.5f * 2f, AccelerationControl.TiltFactor, 4);
 
 		settings.SendMessage("OnSubtitlesToggle");
 		Assert.False(PlayerProfile.I().ShowSubtitles);

@@ -96,6 +96,24 @@ public class PowerUpTests : GameTest
 	}
 
 	[Fact]
+	public void TheShipLeavingKeepsPathFindersStraightTrack()
+	{
+		AlienKit.StartLevel("Forest", 4, () => PlayerProfile.I().SetCurrentSpecialWeaponID(PathFinder));
+		LevelPickupSpaceshipManager ship = LevelPickupSpaceshipManager.I();
+		ship.ShipStayTime = 2f;
+		PowerUp path = PowerUpManager.I().GetPowerUpObject(2);
+		Button("ButtonR");
+		TheGame.I().Aliens = WorldManager.CurrentLevel.MinAliens - 1;
+		TheGameBehaviour.I().AlienCaughtNow(AlienKit.Aliens()[0]);
+		Assert.True(ship.IsSpaceShipActive());
+		Seconds(ship.ShipStayTime);
+		Assert.False(ship.IsSpaceShipActive());
+		Assert.True(path.IsActive && AlienKit.StraightOnly());
+		Seconds(path.PowerUpChargeTimerDuration);
+		Assert.False(path.IsActive || AlienKit.StraightOnly());
+	}
+
+	[Fact]
 	public void SmartTargetingAtItsTopLevelLoadsBesideTheOtherPowerUps()
 	{
 		ItemBase targets = null, recharge = null;
