@@ -340,9 +340,11 @@ namespace UnityEngine
 				KeyValuePair<string, bool> load = pendingLoads[0];
 				pendingLoads.RemoveAt(0);
 				if (!load.Value)
+				{
 					foreach (GameObject go in scene.ToArray())
 						if (go.transform.parentT == null && !go.keepOnLoad) DestroyNow(go);
-				Application.loadedLevelName = load.Key;
+					Application.loadedLevelName = load.Key;
+				}
 				try { OnLoadLevel?.Invoke(load.Key); }
 				catch (Exception e) { LogException(e); }
 			}

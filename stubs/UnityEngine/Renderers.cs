@@ -46,14 +46,15 @@ namespace UnityEngine
 		/// World-space box: the object's position (no mesh data, so no extent).
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-		/// Seen by a camera: enabled, on a live object, and its position inside an enabled camera's view.
+		/// Seen by a camera: enabled, on a live object, and its position inside the view of an enabled
+		/// camera whose culling mask holds the object's layer.
 		public bool isVisible
 		{
 			get
 			{
 				if (!enabled || gameObject == null || !gameObject.active) return false;
 				foreach (Camera cam in Camera.allCameras)
-					if (cam.Sees(transform.position)) return true;
+					if ((cam.cullingMask & (1 << gameObject.layer)) != 0 && cam.Sees(transform.position)) return true;
 				return false;
 			}
 		}

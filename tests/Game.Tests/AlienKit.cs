@@ -6,10 +6,9 @@ namespace GameTests;
 
 /// <summary>
 /// The host's part for aliens, catching, power-ups and death on top of LevelKit: what the scene and
-/// prefabs hold beyond the kit (the avatar's AudioSource and AvatarAnimEvents with the
-/// swipe clips' "AlienCaught" event, the player's catchment zone on layer 19, the DeathRepeatedPanel
-/// on "DieEnoughPanel"), and the floor check the physics stand-in cannot answer: Physics.Raycast
-/// finds nothing, so each alien's check is taken as passed (its timer set ahead) when it comes into play.
+/// prefabs hold beyond the kit: the avatar's AudioSource, AvatarAnimEvents with the swipe clips'
+/// "AlienCaught" event and PowerSwipeNet with the big swipe's "BigSwipeCatch" event, the player's
+/// catchment zone on layer 19, the DeathRepeatedPanel on "DieEnoughPanel".
 /// </summary>
 public static class AlienKit
 {
@@ -27,7 +26,6 @@ public static class AlienKit
 		bubble.SetActive(true);
 		LevelKit.StartLevel(world, level, () => { LevelKit.OnSceneBuilt = AddToScene; setup?.Invoke(); });
 		LevelKit.OnSceneBuilt = null;
-		KeepAliens();
 	}
 
 	static void AddToScene(GameObject gm)
@@ -35,6 +33,8 @@ public static class AlienKit
 		GameObject avatar = LevelKit.Character.transform.Find("Avatar").gameObject;
 		foreach (string clip in new[] { "swipe", "swipe_boost" })
 			avatar.animation[clip].clip.AddEvent(new AnimationEvent { functionName = "AlienCaught", time = 0.1f });
+		avatar.animation["swipeBig"].clip.AddEvent(new AnimationEvent { functionName = "BigSwipeCatch", time = 0.1f });
+		avatar.AddComponent<PowerSwipeNet>();
 		avatar.AddComponent<AudioSource>();
 		LevelKit.Wire(avatar.AddComponent<AvatarAnimEvents>());
 		GameObject zone = new GameObject("CatchZone");
@@ -67,21 +67,6 @@ public static class AlienKit
 		foreach (AlienObject a in Object.FindObjectsOfType(typeof(AlienObject))) list.Add(a);
 		list.Sort((a, b) => a.transform.position.z.CompareTo(b.transform.position.z));
 		return list;
-	}
-
-	/// Each alien newly in play has passed its floor check.
-	public static void KeepAliens()
-	{
-		foreach (AlienObject a in Aliens())
-		{
-			if (a.FloorCheckTimer == 0f) a.FloorCheckTimer = float.MaxValue;
-		}
-	}
-
-	/// LevelKit.Step one frame at a time, keeping new aliens in play.
-	public static void Step(int frames)
-	{
-		for (int i = 0; i < frames; i++) { KeepAliens(); LevelKit.Step(1); }
 	}
 
 	/// Sends a trigger callback to the alien's collider (its deferred handler passes it on).

@@ -16,28 +16,29 @@ public class AlienTests : GameTest
 		Assert.All(aliens, a => Assert.Same(AlienManager.I().transform, a.transform.parent));
 		AlienObject alien = aliens[0];
 		float z = alien.transform.position.z;
-		AlienKit.Step(3);
+		LevelKit.Step(3);
 		Assert.True(alien.transform.position.z > z);
 
 		// The alien enters the player's target zone; the player holds steady, swipes, and the
 		// swipe clip's AlienCaught event makes the catch.
 		AlienKit.Touch(alien, "OnTriggerEnter", AlienKit.CatchZone);
-		AlienKit.Step(15);
+		LevelKit.Step(15);
 		Assert.Equal(1, TheGame.I().Aliens);
 		Assert.Equal((int)alien.ScoreValue, TheGame.I().CreditLevelScore);
 		Assert.Equal(alien.ScoreValue.ToString(), AlienKit.FloatingTexts()[0].text);
 		Assert.Null(AlienManager.I().GetAlien(alien.gameObject.GetInstanceID()));
 
 		// The spawn point tops the aliens up, one per SpawnDelay; a friendly follows once
-		// FriendlyAlienRespawnCounter invaders were spawned (the starting ones count).
-		for (int i = 0; i < 150 && !AlienKit.Aliens().Exists(a => a.IsFriendly); i++) AlienKit.Step(1);
-		Assert.Equal(AlienManager.I().CurrentCreatureSpawnData.FriendlyAlienRespawnCounter, AlienManager.I().GetNoInvaderAliens() + TheGame.I().Aliens);
+		// FriendlyAlienRespawnCounter invaders were spawned (the starting ones count), or later
+		// when the section under the runner has no friendly to give (the first ten tiles).
+		for (int i = 0; i < 300 && !AlienKit.Aliens().Exists(a => a.IsFriendly); i++) LevelKit.Step(1);
+		Assert.True(AlienManager.I().GetNoInvaderAliens() + TheGame.I().Aliens >= AlienManager.I().CurrentCreatureSpawnData.FriendlyAlienRespawnCounter);
 		Assert.Equal(1, AlienManager.I().GetNoAliens() - AlienManager.I().GetNoInvaderAliens());
 
 		// While spawning is paused the spawn point adds none.
 		SpawnControl.PauseSpawning = true;
 		var before = AlienKit.Aliens();
-		AlienKit.Step(90);
+		LevelKit.Step(90);
 		Assert.All(AlienKit.Aliens(), a => Assert.Contains(a, before));
 		Assert.Empty(Host.Errors);
 	}
@@ -48,10 +49,10 @@ public class AlienTests : GameTest
 		AlienKit.StartLevel("Forest", 4);
 		AlienObject alien = AlienKit.Aliens()[0];
 		AlienKit.Touch(alien, "OnTriggerEnter", AlienKit.CatchZone);
-		for (int i = 0; i < 20; i++) { Host.SetAxis("Horizontal", i % 2 == 0 ? 1f : -1f); AlienKit.Step(1); }
+		for (int i = 0; i < 20; i++) { Host.SetAxis("Horizontal", i % 2 == 0 ? 1f : -1f); LevelKit.Step(1); }
 		Assert.Equal(0, TheGame.I().Aliens);
 		Host.SetAxis("Horizontal", 0f);
-		AlienKit.Step(40);
+		LevelKit.Step(40);
 		Assert.Equal(1, TheGame.I().Aliens);
 	}
 
@@ -99,9 +100,9 @@ public class AlienTests : GameTest
 		Assert.True(TheGame.I().NextLevelUnlocked);
 		Assert.False(PowerUpManager.I().GetPowerUpObject(1).Activate());
 
-		AlienKit.Step((int)(ship.ShipStayTime * 30f) + 2);
+		LevelKit.Step((int)(ship.ShipStayTime * 30f) + 2);
 		Assert.False(ship.IsSpaceShipActive() || ship.ShipObject.activeSelf || AlienKit.StraightOnly());
-		AlienKit.Step((int)(ship.ShipReturnTime * 30f) + 2);
+		LevelKit.Step((int)(ship.ShipReturnTime * 30f) + 2);
 		Assert.True(ship.IsSpaceShipActive());
 
 		ship.gameObject.SendMessage("OnTriggerEnter", AlienKit.CharacterCollider);
@@ -112,14 +113,18 @@ public class AlienTests : GameTest
 	}
 
 	[Fact]
-	public void AnAlienWhoseFloorCheckFindsNoFloorIsRemoved()
+	public void AliensOnTheTrackPassTheirFloorCheckAndOnePushedOffTheTrackIsRemoved()
 	{
-		// Without the kit's floor answer: the physics stand-in has no world, so no floor is found.
 		LevelKit.StartLevel("Forest", 4);
 		var aliens = AlienKit.Aliens();
-		Assert.Equal(WorldManager.CurrentLevel.StartWithNoAliens, aliens.Count);
 		LevelKit.Step(1);
-		Assert.All(aliens, a => Assert.Null(AlienManager.I().GetAlien(a.gameObject.GetInstanceID())));
-		Assert.All(aliens, a => Assert.Equal(eAlienObjectState.ALIEN_STUNNED, a.AlienState));
+		Assert.All(aliens, a => Assert.NotNull(AlienManager.I().GetAlien(a.gameObject.GetInstanceID())));
+		AlienObject pushed = aliens[0];
+		pushed.transform.position += pushed.transform.right * 30f;
+		LevelKit.Step(61);   // its next check, two seconds on
+		Assert.Null(AlienManager.I().GetAlien(pushed.gameObject.GetInstanceID()));
+		Assert.Equal(eAlienObjectState.ALIEN_STUNNED, pushed.AlienState);
+		Assert.All(aliens.GetRange(1, aliens.Count - 1), a => Assert.NotNull(AlienManager.I().GetAlien(a.gameObject.GetInstanceID())));
+		Assert.Empty(Host.Errors);
 	}
 }

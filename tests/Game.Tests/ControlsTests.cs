@@ -81,6 +81,21 @@ public class ControlsTests : GameTest
 	}
 
 	[Fact]
+	public void AJumpComesDownOnTheFloorTheRunnersSensorFinds()
+	{
+		Start();
+		Transform ch = LevelKit.Character.transform;
+		LevelKit.Step(10);
+		Swipe(new Vector2(100, 100), new Vector2(100, 200));   // up: jump
+		LevelKit.Step(5);
+		Assert.True(ch.position.y > 1f && !CharacterObject.IsGrounded());
+		LevelKit.Step(40);
+		Assert.Equal(0f, ch.position.y);   // the tile floor's top
+		Assert.True(CharacterObject.IsGrounded());
+		Assert.Equal(Vector3.zero, PlayerControl.I().JumpMoveDirection);
+	}
+
+	[Fact]
 	public void LeavingATurnTileUnturnedCrashesButAJunctionLetsTheRunnerRunOn()
 	{
 		Start();

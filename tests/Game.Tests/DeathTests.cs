@@ -31,7 +31,7 @@ public class DeathTests : GameTest
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		Assert.Equal(TheGame.eGameState.STATE_DEATH, TheGame.GameState);
 		Assert.Equal(1, WorldManager.CurrentLevel.ConsecutiveAttempts);
-		AlienKit.Step(100);
+		LevelKit.Step(100);
 		Assert.True(LevelEndScreen.I().EndScreenPanel.gameObject.activeSelf);
 		Assert.True(LevelEndScreen.I().ScreenComponents[(int)LevelEndScreen.EndScreenTypes.ES_FAILURE].gameObject.activeSelf);
 		Assert.Equal(deaths + 1, PlayerProfile.I().GetTotalDeaths());
@@ -50,6 +50,27 @@ public class DeathTests : GameTest
 		PlayerControl.I().SetGodMode(false);
 		obstacle.SendMessage("OnTriggerEnter", AlienKit.CharacterCollider);
 		Assert.Equal(TheGame.eGameState.STATE_DEATH, TheGame.GameState);
+	}
+
+	[Fact]
+	public void AnObstacleTheRunnerHasPassedGoesBackToThePool()
+	{
+		GameObject prefab = new GameObject("Obstacle_Ice");
+		prefab.SetActive(false);
+		prefab.AddComponent<Renderer>();
+		prefab.AddComponent<ObstacleIce>();
+		Host.AddPrefab("Prefabs/Obstacles/Obstacle_Ice", prefab);
+		AlienKit.StartLevel("Ice", 4);
+		AlienObject alien = AlienKit.Aliens()[0];
+		// The alien's drop, as it asks for one (the level's spawn chance decides; asked until one comes).
+		for (int i = 0; i < 100 && !ObstacleManager.I().CreateObstacle(alien, LevelGenerator.I().GetObstacleLevelData()); i++) { }
+		GameObject obstacle = ObstacleManager.I().GetComponentInChildren<ObstacleIce>().gameObject;
+		LevelKit.Step(1);
+		Assert.True(obstacle.activeSelf);   // ahead: the level camera sees it
+		LevelKit.Step(60);
+		Assert.False(obstacle.activeSelf);
+		Assert.Equal("RecycleNode", obstacle.transform.parent.name);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
@@ -77,7 +98,7 @@ public class DeathTests : GameTest
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
 
-		AlienKit.Step(40);
+		LevelKit.Step(40);
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		gm.SendMessage("OnRegenStandard");
 		Assert.True(gui.CloneGelPanel.activeSelf);
@@ -86,15 +107,15 @@ public class DeathTests : GameTest
 		Assert.Equal(900, TheGame.I().CreditLevelScore);
 		Assert.Equal(0, Gels(GelAdvanced));
 
-		AlienKit.Step(40);
+		LevelKit.Step(40);
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		gm.SendMessage("OnRegenElite");
 		Assert.IsType<PowerUpInvincible>(PowerUpManager.I().CurrentInGamePowerUp);
-		AlienKit.Step(200);
+		LevelKit.Step(200);
 		Assert.True(PlayerControl.I().IsGodMode);
 
 		// With no gel left the death goes through and is counted.
-		AlienKit.Step(200);
+		LevelKit.Step(200);
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		Assert.False(gui.CloneGelPanel.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_DEATH, TheGame.GameState);
@@ -112,7 +133,7 @@ public class DeathTests : GameTest
 		Assert.True(panel.gameObject.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_PAUSED, TheGame.GameState);
 		Assert.Equal(0, WorldManager.CurrentLevel.ConsecutiveAttempts);
-		AlienKit.Step(1);
+		LevelKit.Step(1);
 
 		ItemBase gel = ItemBaseManager.GetItemFromHash(GelStandard);
 		PlayerProfile.I().SpendMoney(PlayerProfile.I().GetTotalMoneyRemaining() - gel.GetItemCost() + 1);
@@ -131,7 +152,7 @@ public class DeathTests : GameTest
 		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
 		Assert.True(PlayerControl.I().IsGodMode);
 
-		AlienKit.Step(40);
+		LevelKit.Step(40);
 		WorldManager.CurrentLevel.ConsecutiveAttempts = 4;
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		panel.GiveUp();

@@ -22,10 +22,9 @@ public class DebugTests : GameTest
 	[Fact]
 	public void ResetMessageBoxButtons()
 	{
-		WorldManager.LoadWorlds("Data/Worlds");
-		ItemBaseManager.Init();    // loaded at start by the game loader
-		new GameObject("Audio").AddComponent<AudioManager>();
-		Application.LoadLevel("GameMenus");
+		Host.OnLoadLevel = name => Scenes.Build(name);
+		Scenes.BuildStart();
+		Host.Step(40);    // the title is up and has loaded the menus and the story scene beside it
 		GameObject panel = new GameObject("ResetPanel");
 		ResetMessageBox box = new GameObject("Debug").AddComponent<ResetMessageBox>();
 		box.ResetPanel = panel;
@@ -49,7 +48,7 @@ public class DebugTests : GameTest
 
 		box.SendMessage("OnUnlock");
 		Assert.True(WorldManager.WorldOrder.All(w => p.IsWorldUnlocked(w) && p.IsLevelUnlocked(w, 15)));
-		Assert.Equal(new[] { "GameMenus", "GameMenus" }, Host.LevelsRequested);
+		Assert.Equal(new[] { "GameTitle", "GameMenus", "StoryLevel_New", "GameTitle" }, Host.LevelsRequested);
 
 		box = new GameObject("Debug").AddComponent<ResetMessageBox>();
 		box.SendMessage("OnResetYes");
@@ -57,7 +56,7 @@ public class DebugTests : GameTest
 		Assert.False(p.IsWorldUnlocked("Ice"));
 		Assert.True(p.IsLevelUnlocked("Forest", 1));
 		Assert.False(p.IsLevelUnlocked("Forest", 2));
-		Assert.Equal(3, Host.LevelsRequested.Count);
+		Assert.Equal(new[] { "GameTitle", "GameTitle" }, Host.LevelsRequested.GetRange(3, 2));
 		Assert.Empty(Host.Errors);
 	}
 

@@ -11,7 +11,6 @@ namespace GameTests;
 /// The host's part of the level scene (GameLevel) and its prefabs, which are not written as engine
 /// scenes: the level objects with the fields the game's code reads, the player rig, the tile, start
 /// and alien prefabs of the shipped tile sets, and the loading screen the menus leave behind.
-/// Entry points are documented in /work/team/levelkit.md.
 /// </summary>
 public static class LevelKit
 {
@@ -89,7 +88,7 @@ public static class LevelKit
 	/// (end_node1 on a junction: its side lane, to the left) and the colliders, so a floor collider's
 	/// parent.parent.parent is the root; ItemSpawnPoints/1,4,7 under the root.
 	/// Straights run TileLength along +z; a LEFT/RIGHT tile ends 10 to that side facing that way.
-	/// Colliders (Model children): "Floor" (tag FloorBlock, box 20 x 1 x length); on LEFT/RIGHT/JUNCTION a
+	/// Colliders (Model children): "Floor" (tag FloorBlock, box 20 x 1 x length, its top at 0); on LEFT/RIGHT/JUNCTION a
 	/// trigger "TurnTrigger" (layer 22, tag TurnLeft/TurnRight; a junction's is TurnLeft and it is
 	/// JunctionLeft), a junction's "KeepAddPath" / "ClearAddPath" (layer 22, tags of those names);
 	/// on straights the side walls "SlowLeft"/"SlowRight" (tags WallLeft/WallRight); obstacle tiles
@@ -115,7 +114,7 @@ public static class LevelKit
 			end.localRotation = Quaternion.Euler(new Vector3(0f, 90f * side, 0f));
 		}
 		else end.localPosition = new Vector3(0f, 0f, len);
-		Box(model, "Floor", new Vector3(0f, 0f, len / 2f), new Vector3(20f, 1f, len), false, 0, "FloorBlock");
+		Box(model, "Floor", new Vector3(0f, -0.5f, len / 2f), new Vector3(20f, 1f, len), false, 0, "FloorBlock");
 		if (turn || type == BlockProperty.BlockType.JUNCTION)
 		{
 			Box(model, "TurnTrigger", new Vector3(0f, 1f, 10f), new Vector3(20f, 4f, 4f), true, BlockProperty.LAYER_BLOCK_ACTION,
@@ -149,14 +148,19 @@ public static class LevelKit
 		return root;
 	}
 
-	/// A minimal alien: AlienObject with LocalAlienTransform ("Collider", a trigger box) and MeshObject
-	/// ("Mesh", an Animation with the clips AlienObject sets up), and a "Shadow" child.
+	/// A minimal alien: AlienObject with LocalAlienTransform ("Collider", a trigger box, with "Body", the
+	/// box on layer 20 above the ground that nets and taps find) and MeshObject ("Mesh", an Animation
+	/// with the clips AlienObject sets up), and a "Shadow" child.
 	public static GameObject MakeAlien(string name, bool friendly)
 	{
 		GameObject root = new GameObject(name);
 		root.SetActive(false);
 		Transform col = Child(root.transform, "Collider");
 		col.gameObject.AddComponent<BoxCollider>();
+		Transform body = Child(col, "Body");
+		body.localPosition = Vector3.up;
+		body.gameObject.layer = BlockProperty.LAYER_MONSTER;
+		body.gameObject.AddComponent<BoxCollider>();
 		Transform mesh = Child(root.transform, "Mesh");
 		Clips(mesh.gameObject.AddComponent<Animation>(), "run", "run_back", "run_l", "run_r", "duck", "jump", "Caught");
 		Child(root.transform, "Shadow");
@@ -213,11 +217,11 @@ public static class LevelKit
 		for (int i = 0; i < 300 && TheGame.GameState != TheGame.eGameState.STATE_PLAY; i++) Step(1);
 	}
 
-	// ---------------------------------------------------------------- during play (no physics world)
+	// ---------------------------------------------------------------- during play (trigger callbacks)
 
-	/// Steps frames doing the physics' floor part first each frame: the floor of the tile under the
-	/// character enters its trigger when it changed (BlockIdentifier, CharacterObject), and each alien's
-	/// collider gets the floor under it (AlienObject.CurrentBlockProperty).
+	/// Steps frames sending first each frame the floor trigger callbacks the physics would send: the
+	/// floor of the tile under the character enters its trigger when it changed (BlockIdentifier,
+	/// CharacterObject), and each alien's collider gets the floor under it (AlienObject.CurrentBlockProperty).
 	public static void Step(int frames, float dt = 1f / 30f)
 	{
 		for (int i = 0; i < frames; i++)
@@ -313,11 +317,12 @@ public static class LevelKit
 	/// The GameLevel scene. Objects by name: "GameManager" (TheGameBehaviour, LevelGenerator,
 	/// ObjectRecycler, WorldScripts, PowerUpManager, LevelPickupSpaceshipManager, ObstacleManager,
 	/// ItemInGamePickupManager; child "AlienManager"), "PathGenerator", "FloorPlane" (UVScroller),
-	/// "LevelManager", "IntroCamera", "PlayerRig" (PlayerControl; children "LevelCamera" = the game
+	/// "LevelManager", "IntroCamera", "PlayerRig" (PlayerControl, its "FloorSensor" 1 above the rig
+	/// casting onto the Default layer; children "LevelCamera" = the game
 	/// camera, tag MainCamera, with the "CameraLevelStart" clip whose event starts the countdown;
 	/// "Holder/Character" (CharacterObject, AccelerationControl, BlockIdentifier) with "Avatar",
 	/// "MonsterTaker", "CharacterCollider", "DeadAvatar"; "SpawnPoint" (SpawnControl)), "AudioManager",
-	/// "SFX" (SFXGlobalPlayer), "GUIRoot" (layer 10, its own camera) with "GUIScript" (its panels:
+	/// "SFX" (SFXGlobalPlayer), "GUIRoot" (layer 10, its cameras seeing that layer only) with "GUIScript" (its panels:
 	/// CloneGelPanel named "ResurrectPanel", TheDeathRepeatedPanel named "DieEnoughPanel", both off),
 	/// "MainGUIManager", "TutorialPanel", "TutorialManager", "LevelEndScreen" (EndScreenPanel off),
 	/// "FloatingMessages" (UIFloatingMessageManager).
@@ -377,6 +382,7 @@ public static class LevelKit
 		les.EndScreenPanel.gameObject.SetActive(false);
 		Wire(Child(gui.transform, "FloatingMessages").gameObject.AddComponent<UIFloatingMessageManager>());
 		foreach (Transform t in gui.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = BlockProperty.LAYER_UI;
+		foreach (Camera c in gui.GetComponentsInChildren<Camera>(true)) c.cullingMask = 1 << BlockProperty.LAYER_UI;
 		Wire(gm.AddComponent<PowerUpManager>());
 
 		// Player rig: the character first
@@ -419,6 +425,8 @@ public static class LevelKit
 		pc.JumpGravity = 150f;
 		pc.DuckTime = 1f;
 		Wire(pc);
+		pc.FloorSensor.transform.localPosition = Vector3.up;   // casts down onto the floors (Default layer)
+		pc.FloorLayerMask = 1 << 0;
 
 		LevelManager lm = Root("LevelManager").AddComponent<LevelManager>();
 		lm.IntroCamera = intro;

@@ -54,7 +54,11 @@ public class MenuCharacterTests : GameTest
 		SkipButton skip = ManualSingleton<SkipButton>.instance;
 		Assert.True(skip.Root.activeSelf);
 
-		bar.SendMessage("PickCharPlateGirl");
+		Vector3 girl = bar.BarCamera.WorldToScreenPoint(bar.SchoolGirlCharacter.transform.position);
+		Host.SetMouse(girl, true);   // a tap on the girl
+		Host.Step();
+		Host.SetMouse(girl, false);
+		Host.Step();
 		Assert.Equal(Types.AT_SCHOOLGIRL, PlayerProfile.I().GetPlayerCharacterType());
 		Assert.True(bar.MariaSelected.activeSelf);
 		Assert.False(bar.RaySelected.activeSelf);

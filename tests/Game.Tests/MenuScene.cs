@@ -112,6 +112,12 @@ static class MenuScene
 			b.RaySelected = Obj("RaySelected", bar);
 			b.MariaSelected = Obj("MariaSelected", bar);
 			b.BarCamera = Obj("BarCamera", bar).AddComponent<Camera>();
+			// Each stands before the camera with the collider a tap's ray hits.
+			foreach (var (c, x) in new[] { (b.SchoolGirlCharacter, -1.5f), (b.RobotDudeCharacter, 1.5f) })
+			{
+				c.transform.position = new Vector3(x, 0f, 5f);
+				c.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+			}
 		});
 		Wake(bar);
 		return bar.GetComponent<TheBarScript>();

@@ -15,26 +15,20 @@ public class PowerUpTests : GameTest
 	static void Touch(TouchPhase phase, int taps = 1)
 	{
 		Host.SetTouches(new Touch { position = new Vector2(200f, 200f), phase = phase, tapCount = taps });
-		AlienKit.Step(1);
+		LevelKit.Step(1);
 	}
 
 	static void Button(string name)
 	{
 		Host.SetButton(name, true);
-		AlienKit.Step(1);
+		LevelKit.Step(1);
 		Host.SetButton(name, false);
 	}
 
-	static void Seconds(float s) { AlienKit.Step((int)(s * 30f) + 2); }
+	static void Seconds(float s) { LevelKit.Step((int)(s * 30f) + 2); }
 
-	/// The alien's body collider as the game's alien prefabs hold it: layer 20, two levels under the AlienObject.
-	static Collider Body(AlienObject a)
-	{
-		GameObject hit = new GameObject("Hit") { layer = 20 };
-		hit.transform.parent = new GameObject("Body").transform;
-		hit.transform.parent.parent = a.transform;
-		return hit.AddComponent<BoxCollider>();
-	}
+	/// The alien's body collider: layer 20, two levels under the AlienObject.
+	static Collider Body(AlienObject a) => a.LocalAlienTransform.Find("Body").GetComponent<Collider>();
 
 	/// A prefab root (inactive while it is built) with a trigger collider and the given script.
 	static T Prefab<T>(string path) where T : Component
@@ -77,6 +71,26 @@ public class PowerUpTests : GameTest
 		Assert.True(CharacterObject.A().animation.IsPlaying("swipeBig"));
 		Assert.Equal(uses - 1, net.Usages);
 		Assert.Equal((uses - 1).ToString(), PowerUpManager.I().PowerUp2Usage.text);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AMegaNetSwipeCatchesTheHostileAliensAroundTheRunner()
+	{
+		AlienKit.StartLevel("Forest", 4, () => PlayerProfile.I().SetCurrentSpecialWeaponID(MegaNet));
+		List<AlienObject> hostiles = AlienKit.Aliens().FindAll(a => !a.IsFriendly);
+		AlienObject near = hostiles[0], far = hostiles[1];
+		Transform runner = LevelKit.Character.transform;
+		near.transform.position = runner.position + runner.forward * 10f;
+		far.transform.position = runner.position + runner.forward * 300f;
+		int caught = TheGame.I().Aliens;
+		Touch(TouchPhase.Began);
+		Touch(TouchPhase.Ended, 2);   // double tap: the big swipe
+		Host.SetTouches();
+		Seconds(0.5f);
+		Assert.Null(AlienManager.I().GetAlien(near.gameObject.GetInstanceID()));
+		Assert.True(TheGame.I().Aliens > caught);
+		Assert.False(far.HasBeenCaught);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -131,7 +145,7 @@ public class PowerUpTests : GameTest
 			ItemInGamePickup pickup = go.AddComponent<ItemInGamePickup>();
 			pickup.Item = ItemBaseManager.GetItems().Find(i => i.ItemName == name);
 			go.SendMessage("OnTriggerEnter", AlienKit.CharacterCollider);
-			AlienKit.Step(1);
+			LevelKit.Step(1);
 			Assert.True(go == null);
 			Assert.True(PowerUpManager.I().CurrentInGamePowerUp.IsActive);
 			return PowerUpManager.I().CurrentInGamePowerUp;
@@ -213,7 +227,7 @@ public class PowerUpTests : GameTest
 		GameObject pickup = new GameObject("Pickup");
 		pickup.AddComponent<ItemInGamePickup>().Item = ItemBaseManager.GetItems().Find(i => i.ItemPowerUpClassName == "PowerUpBeamField");
 		pickup.SendMessage("OnTriggerEnter", AlienKit.CharacterCollider);
-		AlienKit.Step(1);
+		LevelKit.Step(1);
 		PowerUp cloudUp = PowerUpManager.I().CurrentInGamePowerUp;
 		Assert.True(cloudUp is PowerUpBeamField && cloudUp.IsActive);
 		GameObject cloud = LevelKit.PlayerRig.GetComponentInChildren<PowerUp_CloudBeam_CloudSphereTrigger>().gameObject;
@@ -224,7 +238,7 @@ public class PowerUpTests : GameTest
 		int caught = TheGame.I().Aliens;
 		foreach (AlienObject a in new[] { stays, friendly }) cloud.SendMessage("OnTriggerEnter", Body(a));
 		cloud.SendMessage("OnTriggerEnter", leaving);
-		AlienKit.Step(15);
+		LevelKit.Step(15);
 		Assert.Equal(caught, TheGame.I().Aliens);
 		cloud.SendMessage("OnTriggerExit", leaving);
 		Assert.Equal(caught + 1, TheGame.I().Aliens);

@@ -110,6 +110,7 @@ public class TutorialTests : GameTest
 		Until(() => tm.PlayerFinishLevelMode, "second tutorial end");
 		Assert.False(SpawnControl.PauseSpawning);
 
+		Restart();   // the old level's track would lie under the new one
 		tm = Play(3);
 		Until(() => Message == "TO TURN\nPUSH RIGHT STICK TO LEFT/RIGHT", "turn prompt");
 		Until(() => LevelKit.Tiles().Exists(t => t.BlockName == "Forest_Left_Tutorial"), "turn tiles");
