@@ -1,7 +1,7 @@
 // The start: plays the Unity player's part for the game's first scenes. It boots the engine stand-in
-// (PlayerPrefs from GAME_PREFS_DIR), loads the start scene (TheGameLoader, ReloadMainScreen), builds
-// each scene the game asks for (see Scenes.cs), steps frames, quits through Application.Quit and
-// prints what the game did.
+// (PlayerPrefs from GAME_PREFS_DIR), loads the start scene (ReloadMainScreen), builds each scene the
+// game asks for (see Scenes.cs), steps frames, quits through Application.Quit and prints what the
+// game did.
 using System;
 using System.IO;
 using System.Linq;

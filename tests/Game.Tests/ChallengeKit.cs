@@ -3,23 +3,12 @@ using UnityEngine;
 namespace GameTests;
 
 /// <summary>
-/// Host-side scene parts for the challenge, end-screen and tutorial tests: a component whose
-/// inspector references are filled with blank child objects, the level's sound and GUI objects,
-/// aliens to hand to the game's catch events.
+/// The challenge tests' helpers: the level's GUI on the start's title as the HUD that shows the
+/// challenges, levels armed and runs started as the level does, aliens to hand to the game's catch
+/// events, tiles and the player's collider as trigger callbacks receive them.
 /// </summary>
 public static class ChallengeKit
 {
-	/// <summary>A scene component on a new object, its inspector references wired (LevelKit.Wire) before it wakes.</summary>
-	public static T Make<T>(string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		T c = go.AddComponent<T>();
-		LevelKit.Wire(c);
-		go.SetActive(true);
-		return c;
-	}
-
 	/// <summary>World data loaded, challenges built (title screen) and the level picked, and its challenges armed, as the level screen leaves it.</summary>
 	public static void Level(string world, int level)
 	{
@@ -31,14 +20,23 @@ public static class ChallengeKit
 		MiniMissionManager.ActivateValidMiniMissions();
 	}
 
-	/// <summary>The level scene's sound, game behaviour (raises the frame events in play) and in-game GUI, started.</summary>
+	/// <summary>
+	/// The start's title (sound, music, voice, speech bubble) and the level's GUI (Scenes.BuildLevelGUI),
+	/// which shows the challenges; the game behaviour, which raises the frame events in play. The
+	/// picked level's challenges are armed again after the title has built them anew.
+	/// </summary>
 	public static GUIScript Hud()
 	{
-		SoundManager.Create();
-		Make<AudioManager>("AudioManager").PlayOnStartup = false;
+		string world = WorldManager.CurrentWorld.WorldName;
+		int level_number = WorldManager.CurrentLevel.LevelNumber;
+		Host.OnLoadLevel = name => Scenes.Build(name);
+		Scenes.BuildStart();
+		Host.Step(3);
+		Level(world, level_number);
+		GameObject level = Scenes.Obj("TheLevel", null, false);
+		GUIScript gui = Scenes.BuildLevelGUI(level);
+		level.SetActive(true);
 		TheGameBehaviour.I();
-		var gui = Make<GUIScript>("GUI");
-		new GameObject("MiniMissionGUILabel").AddComponent<UILabel>();
 		Host.Step();
 		return gui;
 	}
@@ -108,13 +106,5 @@ public static class ChallengeKit
 	{
 		foreach (var m in MiniMissionManager.GetMissionsForLevel(world, level)) if (m != null && m.ID == id) return m;
 		return null;
-	}
-
-	/// <summary>The menus' speech bubble, story skip button and a gamepad button: they stay under the additively loaded level.</summary>
-	public static void MenuLeftovers()
-	{
-		new GameObject("MenuButton").AddComponent<IXTADORButtonMessage>().GroupName = "Menu";
-		Make<SpeechBubble>("SpeechBubble");
-		Make<SkipButton>("SkipButton");
 	}
 }

@@ -203,10 +203,10 @@ public class ChallengeTests : GameTest
 	[Fact]
 	public void TimePassingScoreMoneyAndLooksCompleteTheFrameChallenges()
 	{
-		PlayerProfile.I().EarnMoney(8000 - PlayerProfile.I().GetTotalMoneyRemaining());
-		PlayerProfile.I().CharacterSaveCustomisable(ItemBase.eCustomisable.eC_EXTRAS, "Santa");
 		Level("Forest", 1);
 		Hud();
+		PlayerProfile.I().SpendMoney(PlayerProfile.I().GetTotalMoneyRemaining() - 8000);
+		PlayerProfile.I().CharacterSaveCustomisable(ItemBase.eCustomisable.eC_EXTRAS, "Santa");
 		TheGame game = TheGame.I();
 		int score;
 

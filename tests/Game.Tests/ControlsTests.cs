@@ -135,10 +135,10 @@ public class ControlsTests : GameTest
 		Transform ch = LevelKit.Character.transform;
 		Host.SetAxis("Horizontal", 1f);
 		LevelKit.Step(150);
-		Assert.InRange(ch.localPosition.x, LevelKit.TileLimit - 0.5f, LevelKit.TileLimit + 0.01f);
+		Assert.InRange(ch.localPosition.x, Scenes.TileLimit - 0.5f, Scenes.TileLimit + 0.01f);
 		Host.SetAxis("Horizontal", -1f);
 		LevelKit.Step(150);
-		Assert.InRange(ch.localPosition.x, -LevelKit.TileLimit - 0.01f, -LevelKit.TileLimit + 0.5f);
+		Assert.InRange(ch.localPosition.x, -Scenes.TileLimit - 0.01f, -Scenes.TileLimit + 0.5f);
 		PlayerControl.I().AllowTilt(false);   // tilt masked: back to the middle
 		LevelKit.Step(150);
 		Assert.InRange(ch.localPosition.x, -0.5f, 0.5f);

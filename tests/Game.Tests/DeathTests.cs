@@ -55,11 +55,6 @@ public class DeathTests : GameTest
 	[Fact]
 	public void AnObstacleTheRunnerHasPassedGoesBackToThePool()
 	{
-		GameObject prefab = new GameObject("Obstacle_Ice");
-		prefab.SetActive(false);
-		prefab.AddComponent<Renderer>();
-		prefab.AddComponent<ObstacleIce>();
-		Host.AddPrefab("Prefabs/Obstacles/Obstacle_Ice", prefab);
 		AlienKit.StartLevel("Ice", 4);
 		AlienObject alien = AlienKit.Aliens()[0];
 		// The alien's drop, as it asks for one (the level's spawn chance decides; asked until one comes).

@@ -30,6 +30,18 @@ public abstract class GameTest
 		RestoreStatics();
 	}
 
+	/// <summary>
+	/// The start as the program runs it: the start scene, then each scene the game asks for built by
+	/// the example's builders (unless a test hands in its own), stepped until the title and its menus are up.
+	/// </summary>
+	protected static TitleScreenMenu Boot(int frames = 40)
+	{
+		Host.OnLoadLevel ??= name => Scenes.Build(name);
+		Scenes.BuildStart();
+		Host.Step(frames);
+		return TitleScreenMenu.I();
+	}
+
 	/// <summary>A restart of the program: a fresh world and fresh statics, the save file kept.</summary>
 	protected static void Restart()
 	{

@@ -290,9 +290,7 @@ public class GamepadTests : GameTest
 	public void APressOnPlayOpensThePlanetScreenWithoutPickingAPlanet()
 	{
 		PlayerPrefs.SetInt("INTRO", 1);
-		Host.OnLoadLevel = name => Scenes.Build(name);
-		Scenes.BuildStart();
-		Host.Step(40);
+		Boot();
 		GamepadProbe forest = WorldScreenMenu.I().PlanetEntries[0].UnlockedPlanet.AddComponent<GamepadProbe>();
 		Pad.Press("ButtonA");
 		Assert.True(WorldScreenMenu.WorldScreenMenuActive);
@@ -337,9 +335,10 @@ public class GamepadTests : GameTest
 	[Fact]
 	public void BarMenuPicksTheCharacterUnderTheHighlight()
 	{
-		MenuScene.Add<SoundManager>(MenuScene.Obj("SoundManager"));
-		TheBarScript bar = MenuScene.Bar();
+		Boot();
+		GameObject.Find("Bar").SendMessage("OnClick");
 		Host.Step(5);
+		TheBarScript bar = (TheBarScript)Object.FindObjectOfType(typeof(TheBarScript));
 		Assert.True(bar.RaySelected.activeSelf);
 		// The highlight is the pick: the menu's first plate (the girl) is picked as it starts.
 		Pad.Make<IXTADORBarMenu>("BarMenu", m => m.BarScript = bar);
@@ -363,21 +362,11 @@ public class GamepadTests : GameTest
 	[Fact]
 	public void ShopStickHighlightsTheItemsAPressesTheHighlightedOneAndBLeaves()
 	{
-		Host.OnLoadLevel = name =>
-		{
-			if (name != "GameShop") return;
-			ShopScene.StoreFront();
-			// The item panel's buy button is one of its action buttons, on A, shown while the panel is highlighted.
-			IXTADORButtonMessage buy = ShopItemPanelManager.I().ShopItemPrefab.GetComponent<ShopItemPanelGUIControl>().ItemBuyButtonControl;
-			buy.gameObject.tag = "ShopActionButton";
-			buy.GameStickButton = eIXTADORButtonEnum.IXTADOR_BUTTON_A;
-			buy.gameObject.SetActive(false);
-		};
 		PlayerProfile.I().SetFirstTimeShopFalse();   // no welcome bubble holding the buttons
-		TitleScreenMenu title = ShopScene.Title();
-		Host.Step();
-		title.OnClickShop();
+		TitleScreenMenu title = Boot();
+		GameObject.Find("Shop").SendMessage("OnClick");
 		Host.Step(10);
+
 		List<ShopItemPanelGUIControl> Items() => ShopScene.Panels().Where(p => !p.IsCategoryHeader).ToList();
 		ShopItemPanelGUIControl Lit() => Items().Single(p => p.SelectedPanel.activeSelf);
 		List<ShopItemPanelGUIControl> gadgets = Items();

@@ -12,25 +12,7 @@ public class LevelEndTests : GameTest
 	/// <summary>The level scene in play, its end screen with the success and failure sub-screens (by EndScreenTypes order).</summary>
 	static LevelEndScreen Play(string world, int level)
 	{
-		Action endScreens = () => LevelKit.OnSceneBuilt = _ =>
-		{
-			var les = LevelKit.GUIRoot.GetComponentsInChildren<LevelEndScreen>(true)[0];
-			les.ScreenComponents = new EndScreenComponents[3];
-			for (int i = 1; i < 3; i++)
-			{
-				var c = new GameObject(i == 1 ? "Success" : "Failure").AddComponent<EndScreenComponents>();
-				c.transform.parent = les.EndScreenPanel.transform;
-				LevelKit.Wire(c);
-				c.FloatMessageManager = LevelKit.GUIRoot.GetComponentsInChildren<UIFloatingMessageManager>(true)[0];
-				les.ScreenComponents[i] = c;
-			}
-			new GameObject("Splat").AddComponent<UITexture>().transform.parent = les.ScreenComponents[2].transform;
-			new GameObject("MiniMissionGUILabel").AddComponent<UILabel>().transform.parent = LevelKit.GUIRoot.transform;
-		};
-		ChallengeKit.MenuLeftovers();
-		LevelKit.StartLevel(world, level, endScreens);
-		var scenes = Host.OnLoadLevel;
-		Host.OnLoadLevel = name => { if (name == "GameShop") ShopScene.StoreFront(); else scenes(name); };
+		LevelKit.StartLevel(world, level);
 		return LevelEndScreen.I();
 	}
 
@@ -152,14 +134,17 @@ public class LevelEndTests : GameTest
 		Assert.Contains("GameShop", Host.LevelsRequested);
 		Assert.True(ShopItemPanelManager.I().IsInGameModeAdditive);
 
-		// Escape leaves for the planet menu, once the shop is closed.
+		// Escape leaves for the planet's close-up, once the shop is closed.
 		string tip = les.TipsLabel.text;
 		Escape();
 		Assert.Equal(tip, les.TipsLabel.text);
 		UnityEngine.Object.Destroy(GameObject.Find("StoreFront"));
 		Escape();
 		Assert.Equal("LOADING...", les.TipsLabel.text);
-		Assert.Equal("Forest", TheGame.GoToPlanetMenu);
+		Assert.True(SelectPlanet.IsZoomedPlanet && WorldScreenMenu.WorldScreenMenuActive);
+		Assert.Equal("Forest", GameObject.Find("Planet1").GetComponent<SelectPlanet>().WorldName);
+		Host.Step(5);
+		Assert.Null(GameObject.Find("TheLevel"));
 		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 
@@ -167,9 +152,6 @@ public class LevelEndTests : GameTest
 	public void PassingTheLastLevelOpensTheNextWorldWithItsStoryScenes()
 	{
 		var les = Play("Forest", 15);
-		StoryWorld.Hook();
-		var story = Host.OnLoadLevel;
-		Host.OnLoadLevel = name => { if (name == "GameLevel") LevelKit.BuildLevelScene(); else story(name); };
 		Catch(WorldManager.CurrentLevel.MinAliens);
 		TheGameBehaviour.I().FinishLevel();
 		Shown(les);

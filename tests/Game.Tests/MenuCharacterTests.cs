@@ -12,8 +12,7 @@ public class MenuCharacterTests : GameTest
 	[Fact]
 	public void TitleButtonFlipsTheCharacterDressesTheAvatarFromTheSavedLooksAndRenamesTheButton()
 	{
-		TitleScreenMenu title = MenuScene.Title();
-		Host.Step(3);
+		TitleScreenMenu title = Boot();
 		UILabel label = GameObject.Find("MenuChar").GetComponent<UILabel>();
 		Assert.Equal("SWITCH TO M4R14", label.text);
 		Assert.Contains("mh_char_male_body_redbilly", MenuScene.Worn(title.MainAvatar));
@@ -40,8 +39,7 @@ public class MenuCharacterTests : GameTest
 	[Fact]
 	public void BarPickIsSavedAndLeavingTheBarBringsBackTheTitleMissionScreen()
 	{
-		TitleScreenMenu title = MenuScene.Title();
-		Host.Step(3);
+		TitleScreenMenu title = Boot();
 		GameObject missions = GameObject.Find("MissionSelection");
 		title.SendMessage("OnClickBar");
 		Host.Step(5);

@@ -13,13 +13,11 @@ public class MenuLevelTests : GameTest
 	{
 		PlayerProfile.I().SaveMiniMission("MM_2", true, false, null);
 		PlayerPrefs.SetInt("INTRO", 1);
-		var menus = new MenuScene.Menus();
-		TitleScreenMenu title = MenuScene.Title(menus);
-		Host.Step(3);
+		TitleScreenMenu title = Boot();
 		GameObject missions = GameObject.Find("MissionSelection");
 		title.SendMessage("PlanetSelectionScreen");
 		Host.Step();
-		SelectPlanet forest = menus.Planet("Forest");
+		SelectPlanet forest = MenuScene.Planet("Forest");
 		forest.SendMessage("OnClick");
 		Host.Step(10);
 		Transform grid = forest.CloseUpObjects.transform.Find("Levels");
@@ -30,7 +28,7 @@ public class MenuLevelTests : GameTest
 		Assert.Equal(1, WorldManager.CurrentLevel.LevelNumber);
 		Assert.True(IXTADORInputControl.PauseProcessing);
 		Host.Step();
-		LoadLevelScreen screen = menus.Loading;
+		LoadLevelScreen screen = LoadLevelScreen.I();
 		Assert.True(screen.LoadingCamera.activeSelf);
 		Assert.False(screen.PausePanel.activeSelf);
 		Assert.Equal("1", screen.LevelTitle.text);

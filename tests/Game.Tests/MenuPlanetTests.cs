@@ -18,23 +18,21 @@ public class MenuPlanetTests : GameTest
 		MiniMissionManager.Init();
 		foreach (MiniMissionBase m in MiniMissionManager.RegisteredMiniMissions.Take(20))
 			PlayerProfile.I().SaveMiniMission(m.ID, true, false, null);
-		var menus = new MenuScene.Menus();
-		MenuScene.Title(menus);
-		Host.Step(4);
+		Boot();
 
 		Assert.Equal(20, MiniMissionManager.GetGameStars());
-		Assert.True(menus.World.PlanetEntries[0].UnlockedPlanet.activeSelf);
-		Assert.False(menus.World.PlanetEntries[0].LockedPlanet.activeSelf);
-		Assert.False(menus.World.PlanetEntries[0].UnlockedPlanet.transform.Find("CloseUp").gameObject.activeSelf);
+		Assert.True(WorldScreenMenu.I().PlanetEntries[0].UnlockedPlanet.activeSelf);
+		Assert.False(WorldScreenMenu.I().PlanetEntries[0].LockedPlanet.activeSelf);
+		Assert.False(WorldScreenMenu.I().PlanetEntries[0].UnlockedPlanet.transform.Find("CloseUp").gameObject.activeSelf);
 		// Ice: stars suffice, so it is unlocked in the profile and shown unlocked
 		Assert.Contains("ice", PlayerProfile.I().GetUnlockedPlanets());
-		Assert.True(menus.World.PlanetEntries[1].UnlockedPlanet.activeSelf);
-		Assert.False(menus.World.PlanetEntries[1].LockedPlanet.activeSelf);
+		Assert.True(WorldScreenMenu.I().PlanetEntries[1].UnlockedPlanet.activeSelf);
+		Assert.False(WorldScreenMenu.I().PlanetEntries[1].LockedPlanet.activeSelf);
 		// Lava: 30 stars still needed, stays locked
 		Assert.DoesNotContain("lava", PlayerProfile.I().GetUnlockedPlanets());
-		Assert.True(menus.World.PlanetEntries[2].LockedPlanet.activeSelf);
-		Assert.False(menus.World.PlanetEntries[2].UnlockedPlanet.activeSelf);
-		Assert.Equal("30", menus.World.PlanetEntries[2].LockedPlanet.GetComponent<LockedPlanet>().StarsLeft.text);
+		Assert.True(WorldScreenMenu.I().PlanetEntries[2].LockedPlanet.activeSelf);
+		Assert.False(WorldScreenMenu.I().PlanetEntries[2].UnlockedPlanet.activeSelf);
+		Assert.Equal("30", WorldScreenMenu.I().PlanetEntries[2].LockedPlanet.GetComponent<LockedPlanet>().StarsLeft.text);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -44,23 +42,21 @@ public class MenuPlanetTests : GameTest
 		PlayerProfile.I().SaveScore("Forest", 1, null, 1200, 2);
 		PlayerProfile.I().SaveScore("Forest", 2, null, 800, 1);
 		PlayerPrefs.SetInt("INTRO", 1);
-		var menus = new MenuScene.Menus();
-		TitleScreenMenu title = MenuScene.Title(menus);
-		Host.Step(3);
+		TitleScreenMenu title = Boot();
 		title.SendMessage("PlanetSelectionScreen");
 		Host.Step();
 		Assert.True(WorldScreenMenu.WorldScreenMenuActive);
-		SelectPlanet forest = menus.Planet("Forest");
+		SelectPlanet forest = MenuScene.Planet("Forest");
 		Camera cam = forest.MainMenuCamera;
 		Assert.True(cam.enabled);
 
 		forest.SendMessage("OnClick");
-		Host.Step(10);
+		Host.Step(20);
 		Assert.True(SelectPlanet.IsZoomedPlanet);
 		Assert.True(forest.CloseUpObjects.activeSelf);
-		Assert.True(menus.World.PlanetInfoButton.activeSelf);
-		Assert.Equal("PLANET SCORE", menus.Banner.BannerTitle.text);
-		Assert.Equal(2000.ToString("N0"), menus.Banner.PlayerScore.text);
+		Assert.True(WorldScreenMenu.I().PlanetInfoButton.activeSelf);
+		Assert.Equal("PLANET SCORE", ScoreBanner.I().BannerTitle.text);
+		Assert.Equal(2000.ToString("N0"), ScoreBanner.I().PlayerScore.text);
 		Assert.True(Vector3.Distance(cam.transform.position, forest.transform.Find("CameraPos").position) < 1f);
 		// Escape on the world screen does not leave it while a planet is zoomed
 		Host.SetKey(KeyCode.Escape, true); Host.Step(); Host.SetKey(KeyCode.Escape, false); Host.Step();
@@ -76,9 +72,9 @@ public class MenuPlanetTests : GameTest
 		Host.Step(15);
 		Assert.False(SelectPlanet.IsZoomedPlanet);
 		Assert.False(forest.CloseUpObjects.activeSelf);
-		Assert.False(menus.World.PlanetInfoButton.activeSelf);
-		Assert.Equal("TOTAL SCORE", menus.Banner.BannerTitle.text);
-		Assert.Equal(TheGame.I().TotalGameScore.ToString("N0"), menus.Banner.PlayerScore.text);
+		Assert.False(WorldScreenMenu.I().PlanetInfoButton.activeSelf);
+		Assert.Equal("TOTAL SCORE", ScoreBanner.I().BannerTitle.text);
+		Assert.Equal(TheGame.I().TotalGameScore.ToString("N0"), ScoreBanner.I().PlayerScore.text);
 		Host.Step(60);
 		Assert.True(Vector3.Distance(cam.transform.position, Find("WorldCamPos").transform.position) < 1f);
 		Assert.Empty(Host.Errors);
@@ -89,11 +85,9 @@ public class MenuPlanetTests : GameTest
 	{
 		PlayerProfile.I().SaveScore("Forest", 1, null, 500, 3);
 		PlayerProfile.I().SaveScore("Forest", 2, null, 300, 1);
-		var menus = new MenuScene.Menus();
-		MenuScene.Title(menus);
-		Host.Step(3);
+		Boot();
 
-		Transform grid = menus.Planet("Forest").CloseUpObjects.transform.Find("Levels");
+		Transform grid = MenuScene.Planet("Forest").CloseUpObjects.transform.Find("Levels");
 		MissionLabelScript[] labels = grid.GetComponentsInChildren<MissionLabelScript>(true);
 		Assert.Equal(15, labels.Length);
 		for (int i = 0; i < 15; i++)

@@ -9,47 +9,13 @@ using Assert = Xunit.Assert;
 /// <summary>Job 4: the settings panel of the title screen.</summary>
 public class MenuSettingsTests : GameTest
 {
-	/// <summary>The settings panel's content, on the title's (inactive) SettingsPanel.</summary>
-	static SettingsMenu Settings(GameObject panel)
-	{
-		UISlider Slider(string name, string handler) =>
-			MenuScene.Add<UISlider>(MenuScene.Obj(name, panel), s => { s.eventReceiver = panel; s.functionName = handler; });
-		var button = MenuScene.Obj("SubtitlesButton", panel);
-		button.AddComponent<UIButtonMessage>();
-		MenuScene.Add<IXTADORSettingsMenu>(panel, m => { m.MenuButtons = new() { button }; m.SettingsMenu = panel; });
-		return MenuScene.Add<SettingsMenu>(panel, s =>
-		{
-			s.SubtitleSetting = MenuScene.Label("SubtitleSetting", button);
-			s.Music = Slider("Music", "OnSliderMusicChange"); s.SFX = Slider("SFX", "OnSliderSFXChange");
-			s.VO = Slider("VO", "OnSliderVOChange"); s.Tilt = Slider("Tilt", "OnSliderTiltChange");
-		});
-	}
-
-	/// <summary>The story level: a story screen whose script root holds the intro scene.</summary>
-	static void StoryLevel()
-	{
-		if (ManualSingleton<SkipButton>.instance == null)
-		{
-			var skip = MenuScene.Obj("SkipButton", null, false);
-			MenuScene.Add<SkipButton>(skip, s => s.Root = MenuScene.Obj("SkipRoot", skip));
-			MenuScene.Wake(skip);
-		}
-		var screen = MenuScene.Obj("StoryScreen");
-		var scripts = MenuScene.Obj("StoryScripts", screen);
-		MenuScene.Obj("GameIntro", scripts, false).AddComponent("CutsceneBase");
-		screen.AddComponent<StoryScreen>().StoryScriptRoot = scripts;
-	}
-
 	[Fact]
 	public void SlidersStoreVolumesAndTiltToggleSubtitlesBackClosesAndPlayIntroAsksForTheIntro()
 	{
 		PlayerPrefs.SetInt("INTRO", 1);
-		TitleScreenMenu title = MenuScene.Title();
-		Action<string> menus = Host.OnLoadLevel;
-		Host.OnLoadLevel = name => { menus(name); if (name == "StoryLevel_New") StoryLevel(); };
-		SettingsMenu settings = Settings(title.SettingsPanel);
-		Host.Step(3);
-		title.SendMessage("OnClickSettings");
+		TitleScreenMenu title = Boot();
+		SettingsMenu settings = title.SettingsPanel.GetComponent<SettingsMenu>();
+		GameObject.Find("Settings").SendMessage("OnClick");
 		Host.Step();
 		Assert.True(title.SettingsPanel.activeSelf);
 		// the sliders show the stored values (unset: full volume, tilt 0.225) without writing them back
@@ -70,7 +36,7 @@ public class MenuSettingsTests : GameTest
 		Assert.Equal(0.4f, sources[0].volume, 4);
 		Assert.Equal(ambience * 0.3f, sources[1].volume, 4);
 		Assert.Equal(effects * 0.3f, sources[2].volume, 4);
-		var voice = MenuScene.Obj("Voice").AddComponent<AudioSource>();
+		var voice = Scenes.Add<AudioSource>("Voice", null);
 		ManualSingleton<SoundManager>.instance.Play(voice, new AudioClip(), SoundManager.Channel.CHANNEL_SPEECH);
 		Assert.Equal(0.5f, voice.volume, 4);
 
@@ -78,11 +44,11 @@ public class MenuSettingsTests : GameTest
 		settings.Tilt.sliderValue = 0.5f;
 		Assert.Equal(0.5f, CloudPrefs.getFloat("TILT"));
 		for (int i = 0; i < 2; i++)   // two level starts: the second steers as fast as the first
-			MenuScene.Obj("Runner", MenuScene.Obj("Player", MenuScene.Obj("Level"))).AddComponent<AccelerationControl>();
+			Scenes.Add<AccelerationControl>("Runner", Scenes.Obj("Player", Scenes.Obj("Level")));
 		Assert.Equal(1.5f, AccelerationControl.TiltAdjustmentFactor, 4);
 		Assert.Equal(4f * 1.5f * 2f, AccelerationControl.TiltFactor, 4);
 
-		settings.SendMessage("OnSubtitlesToggle");
+		GameObject.Find("SubtitlesButton").SendMessage("OnClick");
 		Assert.False(PlayerProfile.I().ShowSubtitles);
 		Assert.Equal("OFF", settings.SubtitleSetting.text);
 
@@ -91,7 +57,7 @@ public class MenuSettingsTests : GameTest
 		Host.Step(40);
 		Assert.True(title.SettingsPanel.activeSelf);
 		Assert.False(title.TitleScreenObjects.activeSelf);
-		settings.SendMessage("OnClickSettingsBack");
+		GameObject.Find("SettingsMenu/Back").SendMessage("OnClick");
 		Assert.True(title.TitleScreenObjects.activeSelf);
 		Host.Step(40);
 		Assert.False(title.SettingsPanel.activeSelf);
@@ -99,16 +65,16 @@ public class MenuSettingsTests : GameTest
 		Assert.True(title.BackdropCamera.enabled);
 
 		// play intro: the panel and the mission screen go away and the story system runs GameIntro
-		title.SendMessage("OnClickSettings");
+		GameObject.Find("Settings").SendMessage("OnClick");
 		Host.Step();
 		GameObject missions = GameObject.Find("MissionSelection");
-		settings.SendMessage("OnPlayIntro");
+		GameObject.Find("PlayIntroButton").SendMessage("OnClick");
 		Host.Step(3);
 		Assert.False(title.SettingsPanel.activeSelf);
 		Assert.False(missions.activeSelf);
 		Assert.True(TitleScreenMenu.IntroFix);
 		Assert.True(Singleton<StorySystem>.instance.Running);
-		Assert.True(GameObject.Find("StoryScripts/GameIntro") != null);
+		Assert.True(GameObject.Find("StoryScreen/StoryScriptRoot/GameIntro") != null);
 		Assert.Empty(Host.Errors);
 	}
 }

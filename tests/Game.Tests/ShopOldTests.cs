@@ -24,9 +24,8 @@ public class ShopOldTests : GameTest
 	[Fact]
 	public void OlderShopFillsTabsBuysUpgradesEquipsAndGoesBack()
 	{
-		Host.OnLoadLevel = name => { if (name == "GameShop") ShopScene.OldShop(); };
-		TitleScreenMenu title = ShopScene.Title();
-		Host.Step();
+		Host.OnLoadLevel = name => { if (name == "GameShop") ShopScene.OldShop(); else Scenes.Build(name); };
+		TitleScreenMenu title = Boot();
 		title.OnClickShopOld();
 		Host.Step(3);
 		Assert.True(TitleScreenMenu.I() == null);   // the title scene was replaced

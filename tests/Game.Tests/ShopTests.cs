@@ -17,10 +17,8 @@ public class ShopTests : GameTest
 	/// <summary>The title screen, then its shop button: the shop scene is loaded on top.</summary>
 	static TitleScreenMenu OpenShop()
 	{
-		Host.OnLoadLevel = name => { if (name == "GameShop") ShopScene.StoreFront(); };
-		TitleScreenMenu title = ShopScene.Title();
-		Host.Step();
-		title.OnClickShop();
+		TitleScreenMenu title = Boot();
+		GameObject.Find("Shop").SendMessage("OnClick");
 		Host.Step(5);
 		return title;
 	}
@@ -83,12 +81,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void FirstVisitFromTheStartGreetsOnceAndHidesTheStoreCards()
 	{
-		ShopScene.Services();
-		Host.OnLoadLevel = name => { if (!Scenes.Build(name) && name == "GameShop") ShopScene.StoreFront(); };
-		Scenes.BuildTitle();   // the start's title: no gamepad button starts before the shop
-		Host.Step();
-		GameObject.Find("Shop").SendMessage("OnClick");
-		Host.Step(5);
+		OpenShop();
 		Assert.Empty(Host.Errors);
 		Assert.True(SpeechBubble.instance.RootOfUI.active);
 		Assert.False(PlayerProfile.I().IsFirstTimeShop());

@@ -17,8 +17,7 @@ public class SoundTests : GameTest
 		PlayerProfile.I().MusicVolume = 0.5f;
 		PlayerProfile.I().SFXVolume = 0.8f;
 		PlayerProfile.I().SpeechVolume = 0.6f;
-		StoryWorld.Title();
-		Host.Step();
+		Boot();
 		AudioManager am = AudioManager.I();
 		AudioSource[] s = Sources();
 
@@ -45,9 +44,9 @@ public class SoundTests : GameTest
 		Assert.Equal(0.6f, VOUI.instance.audio.volume, 4);
 
 		// Buttons play their UI event on the trigger they are set for, and only while enabled.
-		var click = StoryWorld.Obj("Click").AddComponent<UIButtonSoundEvent>();
+		var click = Scenes.Obj("Click").AddComponent<UIButtonSoundEvent>();
 		click.Event = "PICKUP";
-		var press = StoryWorld.Obj("Press").AddComponent<UIButtonSoundEvent>();
+		var press = Scenes.Obj("Press").AddComponent<UIButtonSoundEvent>();
 		press.Event = "PICKUP";
 		press.trigger = UIButtonSoundEvent.Trigger.OnPress;
 		press.gameObject.SendMessage("OnClick");
@@ -64,7 +63,7 @@ public class SoundTests : GameTest
 		Assert.True(s[3].isPlaying);
 
 		// An animated object plays its start event, and events its animation sends.
-		var anim = StoryWorld.Obj("Animated");
+		var anim = Scenes.Obj("Animated");
 		anim.SetActive(false);
 		var ae = anim.AddComponent<AnimationAudioEvent>();
 		ae.SourceToUse = anim.AddComponent<AudioSource>();
@@ -84,8 +83,7 @@ public class SoundTests : GameTest
 	public void SpeechDucksTheOtherChannelsAndSameNamedEventsArePickedByWeight()
 	{
 		PlayerProfile.I().SFXVolume = 0.5f;
-		StoryWorld.Title();
-		Host.Step();
+		Boot();
 		AudioManager am = AudioManager.I();
 		AudioSource[] s = Sources();
 		am.PlayMenuMusic();
@@ -103,7 +101,7 @@ public class SoundTests : GameTest
 		Assert.Equal(0.5f, s[1].volume, 4);
 
 		// A sting on the second music channel silences the first while it plays.
-		var sting = StoryWorld.Obj("Sting").AddComponent<AudioSource>();
+		var sting = Scenes.Obj("Sting").AddComponent<AudioSource>();
 		SoundManager.instance.PlayEvent(sting, "DUDE;WINSTING", SoundManager.Channel.CHANNEL_MUSIC2);
 		Host.Step();
 		Assert.Equal(0f, s[0].volume, 4);
@@ -125,8 +123,7 @@ public class SoundTests : GameTest
 	[Fact]
 	public void CharacterMusicPlaysItsPlaylistTrackAfterTrackAndAmbienceLoops()
 	{
-		StoryWorld.Title();
-		Host.Step();
+		Boot();
 		AudioManager am = AudioManager.I();
 		AudioSource music = Sources()[0];
 		am.PlayMenuMusic();

@@ -9,19 +9,10 @@ namespace GameTests;
 using Assert = Xunit.Assert;
 
 /// Jobs 1, 2 and 26: the start scene, the title screen and the profile kept across a restart,
-/// with the scenes built as the example (the start) builds them.
+/// with the scenes built as the example (the start) builds them; and every screen reached from the start.
 public class StartTests : GameTest
 {
 	static string SaveFile => Path.Combine(Environment.GetEnvironmentVariable("GAME_PREFS_DIR"), "prefs.json");
-
-	/// Loads the start scene and steps until the title and its menus are up.
-	static TitleScreenMenu Boot(int frames = 40)
-	{
-		Host.OnLoadLevel = name => Scenes.Build(name);
-		Scenes.BuildStart();
-		Host.Step(frames);
-		return TitleScreenMenu.I();
-	}
 
 	static void Release(KeyCode key)
 	{
@@ -32,34 +23,39 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void StartLoadsItemsAndProfileKeepsScreenAwakeResetsLoadsTitleAndSavesOnQuit()
+	public void StartResetsLoadsTheTitleWhoseLoaderLoadsItemsAndProfileKeepsScreenAwakeAndSavesOnQuit()
 	{
 		CloudPrefs.SYNC_HIGHEST_setInt("lvl_score_ice_2", 700);
 		Host.OnLoadLevel = name => Scenes.Build(name);
 		Scenes.BuildStart();
-		Assert.NotEmpty(ItemBaseManager.AllItems.ItemList);
-		Assert.Equal(700, TheGame.I().TotalGameScore);
-		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
-
+		Assert.Empty(Host.LevelsRequested);
 		Host.Step();
-		Assert.Equal(0, TheGame.I().TotalGameScore);
 		Assert.Equal(new[] { "GameTitle" }, Host.LevelsRequested);
+		Assert.NotEmpty(ItemBaseManager.AllItems.ItemList);
+		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 		Assert.NotNull(TitleScreenMenu.I());
 		TheGameLoader loader = (TheGameLoader)UnityEngine.Object.FindObjectOfType(typeof(TheGameLoader));
 		Assert.NotNull(loader);
 
+		Assert.Equal(700, TheGame.I().TotalGameScore);   // loaded after the game's reset
+
 		// The loader's own quit handler saves (the engine's Application.Quit would save anyway).
 		Assert.False(File.Exists(SaveFile));
 		loader.SendMessage("OnApplicationQuit");
-		Host.Reset();
+		Assert.Empty(Host.Errors);
+		Restart();
 		Assert.Equal(35000, PlayerProfile.I().GetMoneyEarned());
+
+		// A returning player's planet screen shows the saved total.
+		Boot();
+		Assert.Equal("700", ScoreBanner.I().PlayerScore.text);
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void ASecondLoaderDestroysItselfWithoutLoadingAgain()
 	{
-		Scenes.BuildStart();
+		Boot(1);
 		Screen.sleepTimeout = 30;   // seconds, as a scene could set it
 		GameObject second = new GameObject("GameLoader");
 		second.AddComponent<TheGameLoader>();
@@ -195,5 +191,115 @@ public class StartTests : GameTest
 		Assert.False(WorldScreenMenu.WorldScreenMenuActive);
 		Assert.True(title.TitleScreenObjects.activeSelf);
 		Assert.Empty(Host.Errors);
+	}
+
+	static void Click(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, path + " not found");
+		go.SendMessage("OnClick");
+	}
+
+	/// Steps (the floors' trigger part included) until done, at most the given frames.
+	static bool StepUntil(Func<bool> done, int frames = 600)
+	{
+		for (int i = 0; i < frames && !done(); i++) Scenes.Step();
+		return done();
+	}
+
+	/// The level waits for the start press; pressed, it plays for two seconds.
+	static void PressStart()
+	{
+		Assert.True(StepUntil(() => LevelManager.I().IsLevelReady));
+		Click("LoadingButton");
+		Assert.True(StepUntil(() => TheGame.GameState == TheGame.eGameState.STATE_PLAY));
+		Scenes.Step(60);
+	}
+
+	/// Escape pauses the run; the pause panel's Finish ends it on the end screen.
+	static void PauseAndFinish()
+	{
+		Release(KeyCode.Escape);
+		Assert.Equal(TheGame.eGameState.STATE_PAUSED, TheGame.GameState);
+		Click("LevelLoading/Camera/PausePanel/Finish");
+		Assert.True(StepUntil(() => LevelEndScreen.I().AllDisplayed));
+	}
+
+	/// From the start alone: the host builds each scene the game asks for and sends only the button
+	/// messages and input Unity would deliver.
+	[Fact]
+	public void FromTheStartAPlayerReachesEveryScreenAndComesBack()
+	{
+		PlayerPrefs.SetInt("INTRO", 1);
+		TitleScreenMenu title = Boot();
+		Click("Title/TitleScreenMenu/Panel/Menu/Settings");
+		Host.Step(40);
+		Assert.True(title.SettingsPanel.activeSelf);
+		Click("Title/SettingsMenu/Back");
+		Host.Step(40);
+		Assert.False(title.SettingsPanel.activeSelf);
+		Assert.True(title.TitleScreenObjects.activeSelf);
+
+		// Play, Forest, level 1: the end screen's next level, replay, shop, and back to the planet.
+		Click("Title/TitleScreenMenu/Panel/Menu/Play");
+		Host.Step(40);
+		Click("Planet1");
+		Host.Step(40);
+		Click("Planet1/CloseUp/Levels/MissionLabel(Clone)");
+		PressStart();
+		PauseAndFinish();
+		Click("NextButton");
+		PressStart();
+		Assert.Equal(2, WorldManager.CurrentLevel.LevelNumber);
+		PauseAndFinish();
+		Click("ReplayButton");
+		PressStart();
+		Assert.Equal(2, WorldManager.CurrentLevel.LevelNumber);
+		PauseAndFinish();
+		Click("ShopButton");
+		Assert.True(StepUntil(() => ShopItemPanelManager.I() != null));
+		Scenes.Step(30);
+		Click("StoreFront/Back");
+		Assert.True(StepUntil(() => GameObject.Find("StoreFront") == null));
+		Click("MenuButton");
+		Scenes.Step(30);
+		Assert.Null(GameObject.Find("TheLevel"));
+		Assert.True(SelectPlanet.IsZoomedPlanet);
+		Click("Planet1/CloseUp/Back");
+		Host.Step(40);
+		Release(KeyCode.Escape);
+		Host.Step(40);
+		Assert.True(title.TitleScreenObjects.activeSelf);
+		Assert.False(WorldScreenMenu.WorldScreenMenuActive);
+
+		// The title's shop and back.
+		Click("Title/TitleScreenMenu/Panel/Menu/Shop");
+		Assert.True(StepUntil(() => ShopItemPanelManager.I() != null));
+		Click("StoreFront/Back");
+		Assert.True(StepUntil(() => GameObject.Find("StoreFront") == null));
+		Host.Step(10);
+		Assert.True(title.TitleScreenObjects.activeSelf);
+
+		// The bar: M4R14 picked, and back.
+		Click("Title/TitleScreenMenu/Panel/Menu/Bar");
+		Host.Step(10);
+		Click("TheBar/PlateGirl");
+		Release(KeyCode.Escape);
+		Host.Step(10);
+		Assert.Null(GameObject.Find("TheBar"));
+		Assert.Equal("SWITCH TO RAY", GameObject.Find("MenuChar").GetComponent<UILabel>().text);
+
+		// The intro from the settings, skipped: the ship intro in the bar, a pick, skipped again.
+		Click("Title/TitleScreenMenu/Panel/Menu/Settings");
+		Host.Step(10);
+		Click("Title/SettingsMenu/PlayIntroButton");
+		Assert.True(StepUntil(() => GameObject.Find("StoryScreen/StoryScriptRoot/GameIntro") != null));
+		Host.Step(60);
+		Click("SkipButton/Camera/Anchor/Panel/BottomRightAnchor/Button");
+		Assert.True(StepUntil(() => TheBarScript.IsIntroMode && TheBarScript.IntroModeReadyForTouch, 3000));
+		Click("TheBar/PlateRay");
+		Click("SkipButton/Camera/Anchor/Panel/BottomRightAnchor/Button");
+		Assert.True(StepUntil(() => !Singleton<StorySystem>.instance.Running, 3000));
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 }

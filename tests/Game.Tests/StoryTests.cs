@@ -19,7 +19,7 @@ public class StoryTests : GameTest
 			if (done()) return true;
 			Host.Step();
 			SpeechBubble b = SpeechBubble.instance;
-			if (b != null && b.RootOfUI.active && b.RootOfSubtitles.active
+			if (b != null && b.RootOfUI.active && b.RootOfSubtitles.active && b.Label.text != ""
 				&& (shown.Count == 0 || shown[shown.Count - 1] != b.Label.text))
 				shown.Add(b.Label.text);
 		}
@@ -37,9 +37,7 @@ public class StoryTests : GameTest
 	[Fact]
 	public void IntroTalksShowsTheSectionsHandsOnToTheBarAndFinishes()
 	{
-		StoryWorld.Title();
-		StoryWorld.Hook();
-		Host.Step();
+		Boot();
 		Camera worldCam = GameObject.Find("MissionSelection/MainMenuCamera").camera;
 		worldCam.enabled = true;
 
@@ -87,10 +85,8 @@ public class StoryTests : GameTest
 	[Fact]
 	public void SubtitlesOffHideTheTextAndSkipOrGamepadYSkipsTheSceneOrTheLine()
 	{
-		StoryWorld.Title();
-		StoryWorld.Hook();
 		PlayerProfile.I().ShowSubtitles = false;
-		Host.Step();
+		Boot();
 		StorySystem story = Singleton<StorySystem>.instance;
 		story.StartScene("GameIntro");
 		SpeechBubble bubble = SpeechBubble.instance;
@@ -119,9 +115,7 @@ public class StoryTests : GameTest
 	[Fact]
 	public void PlanetUnlockedStandardSceneTalksWithZubZubOrTheShipAndDucksTheMusic()
 	{
-		StoryWorld.Title();
-		StoryWorld.Hook();
-		Host.Step();
+		Boot();
 		AudioManager.I().PlayMenuMusic();
 		AudioSource music = AudioManager.I().gameObject.GetComponents<AudioSource>()[0];
 		Host.Step();
@@ -148,8 +142,7 @@ public class StoryTests : GameTest
 	[Fact]
 	public void OneOffVoiceLinePlaysOnVOUIWithItsSubtitleAndRandomLinesPickOneOfTheirKeys()
 	{
-		StoryWorld.Title();
-		Host.Step();
+		Boot();
 		VOUI vo = VOUI.instance;
 		TextManager.PlayVO("LC_SHIP_LEVEL_FAIL_10");
 		Assert.True(vo.IsPlaying());
@@ -165,19 +158,13 @@ public class StoryTests : GameTest
 		Assert.False(SpeechBubble.instance.RootOfUI.active); // slid out
 
 		// A locked planet's tap says one of PLANET_LOCKED_10.._30.
-		var planet = StoryWorld.Obj("LockedPlanet");
-		planet.SetActive(false);
-		var locked = planet.AddComponent<LockedPlanet>();
-		locked.StarsLeft = StoryWorld.Add<UILabel>("StarsLeft", planet);
-		locked.StarsRequired = 99;
-		locked.LockedPlanetName = "Ghost";
-		planet.SetActive(true);
+		var planet = GameObject.Find("Planet4Locked");
 		WorldScreenMenu.WorldScreenMenuActive = true;
 		vo.MakeInterruptable = true;
 		var said = new HashSet<string>();
 		for (int i = 0; i < 20; i++)
 		{
-			planet.SendMessage("PlanetLocked");
+			planet.SendMessage("OnClick");
 			Host.Step();
 			said.Add(SpeechBubble.instance.Label.text);
 		}
@@ -188,9 +175,8 @@ public class StoryTests : GameTest
 	[Fact]
 	public void OlderIntroShipIntroAndTemplateScenesRunTheSameWay()
 	{
-		StoryWorld.Title();
-		StoryWorld.Hook(older: true);
-		Host.Step();
+		StoryWorld.Older();
+		Boot();
 		StorySystem story = Singleton<StorySystem>.instance;
 		story.StartScene("GameIntro");
 		Assert.True(StepUntil(() => TheBarScript.IsIntroMode && TheBarScript.IntroModeReadyForTouch));
@@ -202,8 +188,9 @@ public class StoryTests : GameTest
 		Assert.Equal(T("INTRO_SHIP_70"), shown[shown.Count - 1]);
 
 		shown.Clear();
+		int titles = Host.LevelsRequested.FindAll(n => n == "GameTitle").Count;
 		story.StartScene("TemplateScene");
-		Assert.True(StepUntil(() => Host.LevelsRequested.Contains("GameTitle")));
+		Assert.True(StepUntil(() => Host.LevelsRequested.FindAll(n => n == "GameTitle").Count > titles));
 		Assert.Equal(new[] { "First", "Second", "Third" }, shown);
 		Assert.False(story.Running);
 		Assert.Empty(Host.Errors);

@@ -56,8 +56,7 @@ public class TrackTests : GameTest
 	[Fact]
 	public void TurnsKeepTheirSpacingNeverThreeOneWayAndJunctionsKeepClearOfTurns()
 	{
-		LevelKit.RegisterPrefabs();
-		WorldManager.LoadWorlds("Data/Worlds");
+		Boot();
 		WorldManager.SetCurrentWorld("Forest");
 		WorldManager.LoadLevel(4);
 		new GameObject("Recycler").AddComponent<ObjectRecycler>();
@@ -103,7 +102,7 @@ public class TrackTests : GameTest
 		int[] weights = { 3, 1, 1, 0 };
 		for (int i = 0; i < weights.Length; i++)
 			list.Add(new BlockData { BlockID = i + 1, Weight = weights[i], BlockType = BlockProperty.BlockType.STRAIGHT, BlockName = "S" + i,
-				PrefabObject = Host.AddPrefab("Kit/S" + i, LevelKit.MakeTile("S" + i, BlockProperty.BlockType.STRAIGHT)) });
+				PrefabObject = Host.AddPrefab("Kit/S" + i, Scenes.MakeTile("S" + i, BlockProperty.BlockType.STRAIGHT)) });
 		BlockDataHolder holder = new BlockDataHolder(list) { sectiondata_list = new List<BlockDataSection>() };
 		BlockLaneManager lane = new BlockLaneManager(holder);
 		int[] count = new int[4];

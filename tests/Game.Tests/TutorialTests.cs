@@ -13,19 +13,7 @@ public class TutorialTests : GameTest
 	/// <summary>A Forest tutorial level in play; the tutorial's track sets wired as the scene holds them.</summary>
 	static TutorialManager Play(int level, Action setup = null)
 	{
-		Action wire = () => LevelKit.OnSceneBuilt = _ =>
-		{
-			var tm = LevelKit.GUIRoot.GetComponentsInChildren<TutorialManager>(true)[0];
-			var tutorialTiles = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorialTiles", typeof(BlockDataHolder));
-			var forest = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTiles", typeof(BlockDataHolder));
-			tm.TiltObstacle = tm.SlideObstacle = tm.JumpObstacle = tm.TurnObstacle = tm.StraightObstacle = tm.SwipeObstacle = tutorialTiles;
-			tm.TutorialLevel1 = tm.TutorialLevel2 = tm.TutorialLevel3 = forest;
-			// The panel's prompt icons are animated meshes.
-			foreach (Transform icon in LevelKit.GUIRoot.GetComponentsInChildren<TutorialPanel>(true)[0].transform)
-				if (icon.GetComponent<Animation>() == null) icon.gameObject.AddComponent<Animation>();
-		};
-		ChallengeKit.MenuLeftovers();
-		LevelKit.StartLevel("Forest", level, () => { setup?.Invoke(); wire(); });
+		LevelKit.StartLevel("Forest", level, setup);
 		return TutorialManager.I();
 	}
 

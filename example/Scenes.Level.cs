@@ -1,0 +1,392 @@
+// GameLevel (loaded additively over the menus): the level under its root "TheLevel", which the level
+// end destroys; and the prefabs the shipped tile sets and worlds name.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	public const float TileLength = 40f;
+	public const float TileLimit = 8f;
+
+	/// <summary>
+	/// "TheLevel", its children made in the order their Start must run: "GameManager" (TheGameBehaviour,
+	/// LevelGenerator, ObjectRecycler, WorldScripts, LevelPickupSpaceshipManager, ObstacleManager,
+	/// ItemInGamePickupManager, PowerUpManager; child "AlienManager"), "PathGenerator", "FloorPlane"
+	/// (UVScroller), "IntroCamera", "SFX" (SFXGlobalPlayer), "GUIRoot" (BuildLevelGUI); "PlayerRig"
+	/// (PlayerControl; "LevelCamera", the game camera, with the "CameraLevelStart" clip whose event
+	/// starts the countdown; "Holder/Character" (CharacterObject, AccelerationControl, BlockIdentifier)
+	/// with "Avatar" (its clips, the swipes' "AlienCaught" event, the big swipe's "BigSwipeCatch" event,
+	/// PowerSwipeNet, AvatarAnimEvents), "MonsterTaker", "CharacterCollider", the catch zone and
+	/// "DeadAvatar"; "SpawnPoint" (SpawnControl)); "LevelManager" last.
+	/// </summary>
+	static void BuildLevel()
+	{
+		GameObject level = Root("TheLevel");
+		GameObject gm = Obj("GameManager", level);
+		Obj("PathGenerator", level);
+		GameObject floor = Obj("FloorPlane", level);
+		floor.AddComponent<Renderer>();
+		floor.AddComponent<UVScroller>();
+		GameObject intro = Obj("IntroCamera", level);
+		gm.AddComponent<TheGameBehaviour>();
+		LevelGenerator lg = gm.AddComponent<LevelGenerator>();
+		lg.FloorPlane = floor;
+		Wire(lg);
+		gm.AddComponent<ObjectRecycler>().InitialList = new ObjectRecyclePrefabDef[0];
+		WorldScripts ws = gm.AddComponent<WorldScripts>();
+		ws.FloorPlane = floor;
+		Wire(gm.AddComponent<LevelPickupSpaceshipManager>());
+		gm.GetComponent<LevelPickupSpaceshipManager>().ShipObject.SetActive(false);
+		gm.AddComponent<ObstacleManager>();
+		gm.AddComponent<ItemInGamePickupManager>();
+		Obj("AlienManager", gm).AddComponent<AlienManager>();
+		Wire(Obj("SFX", level).AddComponent<SFXGlobalPlayer>());
+
+		BuildLevelGUI(level);
+		Wire(gm.AddComponent<PowerUpManager>());
+
+		// Player rig: the character made first, so that it starts first
+		GameObject ch = Obj("Character", null, false);
+		string[] clips = { "run", "run_celebrate", "run_tired", "slide_l", "slide_r", "run_l", "run_r", "duck_02",
+			"jump", "swipe", "swipeBig", "run_boost", "slide_boost_l", "slide_boost_r", "run_boost_l", "run_boost_r", "duck_boost",
+			"jump_boost", "swipe_boost", "ko_wall", "ko_dead", "ko_down", "get_ready" };
+		GameObject avatar = Avatar("Avatar", ch, clips).gameObject;
+		foreach (string clip in new[] { "swipe", "swipe_boost" })
+			avatar.animation[clip].clip.AddEvent(new AnimationEvent { functionName = "AlienCaught", time = 0.1f });
+		avatar.animation["swipeBig"].clip.AddEvent(new AnimationEvent { functionName = "BigSwipeCatch", time = 0.1f });
+		avatar.AddComponent<PowerSwipeNet>();
+		avatar.AddComponent<AudioSource>();
+		Wire(avatar.AddComponent<AvatarAnimEvents>());
+		Obj("MonsterTaker", ch);
+		GameObject chCol = Obj("CharacterCollider", ch);
+		chCol.tag = "CharacterCollider";
+		chCol.layer = (int)LAYERS.CHARACTER;
+		chCol.AddComponent<BoxCollider>();
+		GameObject zone = Obj("CatchZone", ch);
+		zone.layer = BlockProperty.LAYER_MONSTER_TAKER;
+		zone.AddComponent<BoxCollider>();
+		CharacterObject co = ch.AddComponent<CharacterObject>();
+		co.DeadAvatar = Obj("DeadAvatar", ch);
+		ch.AddComponent<AccelerationControl>();
+		ch.AddComponent<BlockIdentifier>();
+		GameObject rig = Obj("PlayerRig", level);
+		ch.transform.parent = Obj("Holder", rig).transform;
+		ch.SetActive(true);
+		GameObject cam = Obj("LevelCamera", rig);
+		cam.transform.localPosition = new Vector3(0f, 8f, -20f);
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>().cullingMask = ~(1 << BlockProperty.LAYER_UI);
+		Animation camAnim = cam.AddComponent<Animation>();
+		camAnim.AddClip(new AnimationClip { name = "CameraLevelStart" }, "CameraLevelStart");
+		camAnim["CameraLevelStart"].clip.AddEvent(new AnimationEvent { functionName = "StartCountDown", time = 0.1f });
+		cam.AddComponent<CameraAnimationEvents>();
+		cam.AddComponent<GrayscaleEffect>().enabled = false;
+		ws.GameCamera = cam.GetComponent<Camera>();
+		Wire(ws);
+		Obj("SpawnPoint", rig).AddComponent<SpawnControl>();
+		PlayerControl pc = rig.AddComponent<PlayerControl>();
+		pc.DefaultSpeedOnStartup = 100f;
+		pc.JumpSpeed = 60f;
+		pc.JumpGravity = 150f;
+		pc.DuckTime = 1f;
+		Wire(pc);
+		pc.FloorSensor.transform.localPosition = Vector3.up;   // casts down onto the floors (Default layer)
+		pc.FloorLayerMask = 1 << 0;
+
+		LevelManager lm = Add<LevelManager>("LevelManager", level);
+		lm.IntroCamera = intro;
+		lm.GameManager = gm;
+		lm.GameCamera = cam.GetComponent<Camera>();
+		Wire(lm);
+	}
+
+	/// <summary>
+	/// The level's GUI under parent: "GUIRoot" (layer 10, its own camera) with "GUIScript" (its panels:
+	/// CloneGelPanel "ResurrectPanel", the DeathRepeatedPanel "DieEnoughPanel", both off), "MainGUIManager",
+	/// "TutorialPanel" (its prompt icons animated), "TutorialManager" (the tutorial's track sets),
+	/// "MiniMissionGUILabel", "LevelEndScreen" (EndScreenPanel off, with its success and failure screens
+	/// and the next, replay, shop and menu buttons) and "FloatingMessages" (UIFloatingMessageManager).
+	/// </summary>
+	public static GUIScript BuildLevelGUI(GameObject parent)
+	{
+		GameObject gui = Obj("GUIRoot", parent);
+		Cam("GUICamera", gui);
+		GUIScript gs = Add<GUIScript>("GUIScript", gui);
+		gs.CloneGelPanel = Obj("ResurrectPanel", gs.gameObject);
+		gs.TheDeathRepeatedPanel = Obj("DieEnoughPanel", gs.gameObject);
+		Wire(gs);
+		DeathRepeatedPanel repeated = gs.TheDeathRepeatedPanel.AddComponent<DeathRepeatedPanel>();
+		Wire(repeated);
+		repeated.YesButton.AddComponent<UILabel>();
+		repeated.YesButton.AddComponent<UIButtonMessage>();
+		repeated.YesButton.AddComponent<IXTADORButtonMessage>().GroupName = "DieEnough";
+		gs.CloneGelPanel.SetActive(false);
+		gs.TheDeathRepeatedPanel.SetActive(false);
+		gs.PausePanel.SetActive(false);
+		Wire(Add<MainGUIManager>("MainGUIManager", gui));
+		GameObject tp = Obj("TutorialPanel", gui);
+		foreach (string n in new[] { "tutorial_arrow_D", "tutorial_arrow_L", "tutorial_arrow_R", "tutorial_arrow_U", "tutorial_particle_touch1",
+			"tutorial_particle_touch2", "tutorial_particle_arrow_D", "tutorial_particle_arrow_L", "tutorial_particle_arrow_R",
+			"tutorial_particle_arrow_U", "tutorial_HUD_ipad", "tutorial_left_stick", "tutorial_right_stick", "tutorial_shoulder_left",
+			"tutorial_shoulder_right", "tutorial_alternative_right_stick", "tutorial_button_x", "tutorial_button_b" })
+			Obj(n, tp);
+		foreach (Transform icon in tp.transform) icon.gameObject.AddComponent<Animation>();
+		Wire(tp.AddComponent<TutorialPanel>());
+		TutorialManager tm = Add<TutorialManager>("TutorialManager", gui);
+		tm.TiltObstacle = tm.SlideObstacle = tm.JumpObstacle = tm.TurnObstacle = tm.StraightObstacle = tm.SwipeObstacle =
+			(BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorialTiles", typeof(BlockDataHolder));
+		tm.TutorialLevel1 = tm.TutorialLevel2 = tm.TutorialLevel3 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTiles", typeof(BlockDataHolder));
+		Label("MiniMissionGUILabel", gui);
+		BuildLevelEnd(gui);
+		UIFloatingMessageManager floating = Add<UIFloatingMessageManager>("FloatingMessages", gui);
+		Wire(floating);
+		foreach (EndScreenComponents c in gui.GetComponentsInChildren<EndScreenComponents>(true)) c.FloatMessageManager = floating;
+		UI(gui);
+		return gs;
+	}
+
+	/// <summary>
+	/// The level end screen: its panel (off) with the tip title, the next, replay, shop and menu
+	/// buttons and the sub-screens in EndScreenTypes order (none, success, failure: with its "Splat").
+	/// </summary>
+	static void BuildLevelEnd(GameObject gui)
+	{
+		LevelEndScreen les = Add<LevelEndScreen>("LevelEndScreen", gui);
+		Wire(les);
+		GameObject panel = les.EndScreenPanel.gameObject;
+		Label("TipTitle", panel);
+		Button("NextButton", panel, les.gameObject, "OnLoadNextLevel");
+		Button("ReplayButton", panel, les.gameObject, "OnClickReplay");
+		Button("ShopButton", panel, les.gameObject, "OnClickShopEndScreen");
+		Button("MenuButton", panel, les.gameObject, "LEGoToMainMenu");
+		les.ScreenComponents = new EndScreenComponents[3];
+		for (int i = 1; i < 3; i++) Wire(les.ScreenComponents[i] = Add<EndScreenComponents>(i == 1 ? "Success" : "Failure", panel));
+		Add<UITexture>("Splat", les.ScreenComponents[2].gameObject);
+		panel.SetActive(false);
+	}
+
+	// ---------------------------------------------------------------- during play
+
+	/// <summary>
+	/// Steps frames doing the physics' trigger part for the floors first each frame (there is no
+	/// physics world): the floor of the tile under the character enters its trigger when it changed
+	/// (BlockIdentifier, CharacterObject), and each alien's collider gets the floor under it. Without
+	/// a character it is a plain step.
+	/// </summary>
+	public static void Step(int frames = 1, float dt = 1f / 30f)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			CharacterObject character = CharacterObject.I();
+			if (character != null)
+			{
+				BlockProperty under = TileUnder(character.transform.position);
+				if (under != null && under.gameObject != BlockIdentifier.CurrentBlock) StandOn(under.gameObject);
+				foreach (AlienObject ao in UnityEngine.Object.FindObjectsOfType(typeof(AlienObject)))
+				{
+					BlockProperty at = TileUnder(ao.transform.position);
+					if (at != null && at != ao.CurrentBlockProperty && ao.LocalAlienTransform != null)
+						ao.LocalAlienTransform.gameObject.SendMessage("OnTriggerEnter", Part(at.gameObject, "Floor"), SendMessageOptions.DontRequireReceiver);
+				}
+			}
+			Host.Step(1, dt);
+		}
+	}
+
+	/// <summary>The live tile whose floor covers that point (seen from above), or null.</summary>
+	public static BlockProperty TileUnder(Vector3 p)
+	{
+		foreach (BlockProperty bp in UnityEngine.Object.FindObjectsOfType(typeof(BlockProperty)))
+		{
+			Transform f = bp.transform.Find("Mesh/Model/Floor");
+			if (f == null) continue;
+			Bounds b = f.GetComponent<BoxCollider>().bounds;
+			if (Mathf.Abs(p.x - b.center.x) <= b.extents.x && Mathf.Abs(p.z - b.center.z) <= b.extents.z) return bp;
+		}
+		return null;
+	}
+
+	/// <summary>The tile (a BlockProperty root) the player stands on: its floor enters the character's trigger.</summary>
+	public static void StandOn(GameObject tile)
+	{
+		CharacterObject.I().gameObject.SendMessage("OnTriggerEnter", Part(tile, "Floor"), SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>A collider of a tile by its Model child name ("Floor", "TurnTrigger", "SlowLeft", "FloorDeath" ...).</summary>
+	public static Collider Part(GameObject tile, string name)
+	{
+		return tile.transform.Find("Mesh/Model/" + name).GetComponent<Collider>();
+	}
+
+	// ---------------------------------------------------------------- prefabs
+
+	/// <summary>
+	/// Every prefab the shipped tile sets and worlds name: tiles by their data BlockType, start
+	/// blocks, aliens (friendly from the data), obstacles; and the power-ups' particle effects.
+	/// </summary>
+	static void LevelPrefabs()
+	{
+		HashSet<string> registered = new HashSet<string>();
+		foreach (string fx in new[] { "particle_boost_recharge_smoke", "particle_boost_recharge_full" })
+		{
+			GameObject go = Obj(fx, null, false);
+			go.AddComponent<ParticleSystem>();
+			Host.AddPrefab("Prefabs/PowerUps/" + fx, go);
+		}
+		void Tile(JsonElement b)
+		{
+			string path = b.GetProperty("PrefabObject").GetString();
+			if (registered.Add(path))
+				Host.AddPrefab(path, MakeTile(LastPart(path), Enum.Parse<BlockProperty.BlockType>(b.GetProperty("BlockType").GetString())));
+		}
+		void Alien(JsonElement a)
+		{
+			string path = a.GetProperty("AlienPrefab").GetString();
+			if (registered.Add(path))
+				Host.AddPrefab(path, MakeAlien(LastPart(path), a.TryGetProperty("IsFriendly", out JsonElement f) && f.GetBoolean()));
+		}
+		string data = Path.Combine(Host.ResourcesRoot, "Data");
+		foreach (string file in Directory.GetFiles(Path.Combine(data, "Blocks"), "*.json"))
+		{
+			JsonElement root = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+			// An obstacle prefab Prefabs/Obstacles/Obstacle_World has the world's obstacle class, ObstacleWorld.
+			if (root.TryGetProperty("obstacle_data", out JsonElement obstacle) && obstacle.ValueKind == JsonValueKind.Object && registered.Add(obstacle.GetProperty("ObstaclePrefab").GetString()))
+			{
+				string path = obstacle.GetProperty("ObstaclePrefab").GetString();
+				GameObject go = Obj(LastPart(path), null, false);
+				go.AddComponent<Renderer>();
+				go.AddComponent(typeof(ObstacleObject).Assembly.GetType(LastPart(path).Replace("_", "")));
+				Host.AddPrefab(path, go);
+			}
+			foreach (JsonElement b in Each(root, "blockdata_list")) Tile(b);
+			foreach (JsonElement s in Each(root, "sectiondata_list"))
+			{
+				foreach (JsonElement b in Each(s, "AllowedTiles")) Tile(b);
+				foreach (JsonElement a in Each(s, "AliensForSection")) Alien(a);
+			}
+			foreach (JsonElement a in Each(root, "default_alien_list")) Alien(a);
+		}
+		foreach (string file in Directory.GetFiles(Path.Combine(data, "Worlds"), "*.json"))
+			foreach (JsonElement l in Each(JsonDocument.Parse(File.ReadAllText(file)).RootElement, "Levels"))
+			{
+				string start = l.GetProperty("LevelStartPrefab").GetString();
+				if (registered.Add(start)) Host.AddPrefab(start, MakeTile(LastPart(start), BlockProperty.BlockType.STRAIGHT));
+			}
+	}
+
+	/// <summary>The number a collect-the-numbers challenge places on the track, with its label.</summary>
+	static void ChallengePrefabs()
+	{
+		GameObject number = Obj("NumberItem", null, false);
+		number.AddComponent<MiniMission_CollectNumbers_Object>().TheLabelX = Label("Label", number);
+		Host.AddPrefab("Prefabs/MiniMissions/NumberItem", number);
+	}
+
+	static IEnumerable<JsonElement> Each(JsonElement e, string name)
+	{
+		if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty(name, out JsonElement a) && a.ValueKind == JsonValueKind.Array)
+			foreach (JsonElement x in a.EnumerateArray()) yield return x;
+	}
+
+	static string LastPart(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
+
+	/// <summary>
+	/// A tile as the game reads it: BlockProperty on the root; Mesh/Model holds start_node, end_node
+	/// (end_node1 on a junction: its side lane, to the left) and the colliders, so a floor collider's
+	/// parent.parent.parent is the root; ItemSpawnPoints/1,4,7 under the root.
+	/// Straights run TileLength along +z; a LEFT/RIGHT tile ends 10 to that side facing that way.
+	/// Colliders (Model children): "Floor" (tag FloorBlock, box 20 x 1 x length, its top at 0); on LEFT/RIGHT/JUNCTION a
+	/// trigger "TurnTrigger" (layer 22, tag TurnLeft/TurnRight; a junction's is TurnLeft and it is
+	/// JunctionLeft), a junction's "KeepAddPath" / "ClearAddPath" (layer 22, tags of those names);
+	/// on straights the side walls "SlowLeft"/"SlowRight" (tags WallLeft/WallRight); obstacle tiles
+	/// whose name holds "Gap" have "FloorDeath" (layer 15), others "DuckDeath" and "RockCollider".
+	/// Lane limits: LimitLeft -TileLimit, LimitRight TileLimit.
+	/// </summary>
+	public static GameObject MakeTile(string name, BlockProperty.BlockType type)
+	{
+		GameObject root = Obj(name, null, false);
+		BlockProperty bp = root.AddComponent<BlockProperty>();
+		bp.TheBlockType = type;
+		bp.LimitLeft = -TileLimit;
+		bp.LimitRight = TileLimit;
+		GameObject model = Obj("Model", Obj("Mesh", root));
+		bool turn = type == BlockProperty.BlockType.LEFT || type == BlockProperty.BlockType.RIGHT;
+		float len = turn ? 20f : TileLength;
+		Obj("start_node", model);
+		Transform end = Obj("end_node", model).transform;
+		if (turn)
+		{
+			float side = type == BlockProperty.BlockType.LEFT ? -1f : 1f;
+			end.localPosition = new Vector3(10f * side, 0f, 10f);
+			end.localRotation = Quaternion.Euler(new Vector3(0f, 90f * side, 0f));
+		}
+		else end.localPosition = new Vector3(0f, 0f, len);
+		Box(model, "Floor", new Vector3(0f, -0.5f, len / 2f), new Vector3(20f, 1f, len), 0, "FloorBlock");
+		if (turn || type == BlockProperty.BlockType.JUNCTION)
+			Box(model, "TurnTrigger", new Vector3(0f, 1f, 10f), new Vector3(20f, 4f, 4f), BlockProperty.LAYER_BLOCK_ACTION,
+				type == BlockProperty.BlockType.RIGHT ? "TurnRight" : "TurnLeft");
+		if (type == BlockProperty.BlockType.JUNCTION)
+		{
+			bp.JunctionLeft = true;
+			Transform end1 = Obj("end_node1", model).transform;
+			end1.localPosition = new Vector3(-10f, 0f, 10f);
+			end1.localRotation = Quaternion.Euler(new Vector3(0f, -90f, 0f));
+			Box(model, "KeepAddPath", new Vector3(-10f, 1f, 10f), new Vector3(2f, 4f, 20f), BlockProperty.LAYER_BLOCK_ACTION, "KeepAddPath");
+			Box(model, "ClearAddPath", new Vector3(0f, 1f, 30f), new Vector3(20f, 4f, 2f), BlockProperty.LAYER_BLOCK_ACTION, "ClearAddPath");
+		}
+		if (!turn && type != BlockProperty.BlockType.JUNCTION)
+		{
+			Box(model, "SlowLeft", new Vector3(-10f, 1f, len / 2f), new Vector3(1f, 4f, len), 0, "WallLeft");
+			Box(model, "SlowRight", new Vector3(10f, 1f, len / 2f), new Vector3(1f, 4f, len), 0, "WallRight");
+		}
+		if (type == BlockProperty.BlockType.STRAIGHT_OBSTACLE)
+		{
+			if (name.Contains("Gap")) Box(model, "FloorDeath", new Vector3(0f, 0f, 20f), new Vector3(20f, 1f, 6f), BlockProperty.LAYER_DEATH_FALL, "Untagged");
+			else
+			{
+				Box(model, "DuckDeath", new Vector3(0f, 3f, 20f), new Vector3(20f, 2f, 2f), 0, "Untagged");
+				Box(model, "RockCollider", new Vector3(0f, 1f, 20f), new Vector3(6f, 2f, 2f), 0, "Untagged");
+			}
+		}
+		GameObject spawns = Obj("ItemSpawnPoints", root);
+		foreach (int id in new[] { 1, 4, 7 }) Obj(id.ToString(), spawns).transform.localPosition = new Vector3(id - 4, 0f, len / 2f);
+		return root;
+	}
+
+	static void Box(GameObject parent, string name, Vector3 pos, Vector3 size, int layer, string tag)
+	{
+		GameObject go = Obj(name, parent);
+		go.transform.localPosition = pos;
+		go.layer = layer;
+		go.tag = tag;
+		go.AddComponent<BoxCollider>().size = size;
+	}
+
+	/// <summary>
+	/// An alien: AlienObject with LocalAlienTransform ("Collider", a trigger box, with "Body", the box on
+	/// layer 20 above the ground that nets and taps find) and MeshObject ("Mesh", an Animation with the
+	/// clips AlienObject sets up), and a "Shadow" child.
+	/// </summary>
+	public static GameObject MakeAlien(string name, bool friendly)
+	{
+		GameObject root = Obj(name, null, false);
+		GameObject col = Obj("Collider", root);
+		col.AddComponent<BoxCollider>();
+		GameObject body = Obj("Body", col);
+		body.transform.localPosition = Vector3.up;
+		body.layer = BlockProperty.LAYER_MONSTER;
+		body.AddComponent<BoxCollider>();
+		GameObject mesh = Animated("Mesh", root, "run", "run_back", "run_l", "run_r", "duck", "jump", "Caught");
+		Obj("Shadow", root);
+		root.AddComponent<AudioSource>();
+		AlienObject ao = root.AddComponent<AlienObject>();
+		ao.IsFriendly = friendly;
+		ao.LocalAlienTransform = col.transform;
+		ao.MeshObject = mesh;
+		col.AddComponent<AlienTriggerHandler>().MyAlienObject = ao;
+		return root;
+	}
+}
