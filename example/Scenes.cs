@@ -49,7 +49,8 @@ public static partial class Scenes
 	static void Assets()
 	{
 		if (characters != null && characters[1] != null) return;
-		characters = new GameObject[] { null, Character("mh_char_male"), Character("mh_char_girl"), Character("mh_char_gentleman") };
+		List<string> looks = Looks();
+		characters = new GameObject[] { null, Character("mh_char_male", looks), Character("mh_char_girl", looks), Character("mh_char_gentleman", looks) };
 		LevelPrefabs();
 		ChallengePrefabs();
 		MenuPrefabs();
@@ -71,11 +72,11 @@ public static partial class Scenes
 	}
 
 	/// <summary>A character model: a skinned part per look and slot, named prefix_part_look.</summary>
-	static GameObject Character(string prefix)
+	static GameObject Character(string prefix, List<string> looks)
 	{
 		GameObject go = Obj(prefix, null, false);
 		foreach (string part in new[] { "body", "extras", "jetpack", "net" })
-			foreach (string look in Looks())
+			foreach (string look in looks)
 				Obj(prefix + "_" + part + "_" + look, go).AddComponent<SkinnedMeshRenderer>();
 		return Host.AddPrefab("Prefabs/Characters/" + prefix, go);
 	}

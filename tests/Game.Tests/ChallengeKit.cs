@@ -29,9 +29,7 @@ public static class ChallengeKit
 	{
 		string world = WorldManager.CurrentWorld.WorldName;
 		int level_number = WorldManager.CurrentLevel.LevelNumber;
-		Host.OnLoadLevel = name => Scenes.Build(name);
-		Scenes.BuildStart();
-		Host.Step(3);
+		GameTest.Boot(3);
 		Level(world, level_number);
 		GameObject level = Scenes.Obj("TheLevel", null, false);
 		GUIScript gui = Scenes.BuildLevelGUI(level);

@@ -22,9 +22,7 @@ public class DebugTests : GameTest
 	[Fact]
 	public void ResetMessageBoxButtons()
 	{
-		Host.OnLoadLevel = name => Scenes.Build(name);
-		Scenes.BuildStart();
-		Host.Step(40);    // the title is up and has loaded the menus and the story scene beside it
+		Boot();    // the title is up and has loaded the menus and the story scene beside it
 		GameObject panel = new GameObject("ResetPanel");
 		ResetMessageBox box = new GameObject("Debug").AddComponent<ResetMessageBox>();
 		box.ResetPanel = panel;

@@ -34,7 +34,7 @@ public abstract class GameTest
 	/// The start as the program runs it: the start scene, then each scene the game asks for built by
 	/// the example's builders (unless a test hands in its own), stepped until the title and its menus are up.
 	/// </summary>
-	protected static TitleScreenMenu Boot(int frames = 40)
+	internal static TitleScreenMenu Boot(int frames = 40)
 	{
 		Host.OnLoadLevel ??= name => Scenes.Build(name);
 		Scenes.BuildStart();

@@ -26,9 +26,7 @@ public static class LevelKit
 	public static void LoadLevel(string world, int level, Action setup = null)
 	{
 		PlayerPrefs.SetInt("INTRO", 1);
-		Host.OnLoadLevel ??= name => Scenes.Build(name);
-		Scenes.BuildStart();
-		Host.Step();
+		GameTest.Boot(1);
 		PlayerProfile.I().UnlockWorld(world);
 		Host.Step(40);
 		GameObject.Find("Play").SendMessage("OnClick");

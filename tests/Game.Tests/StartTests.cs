@@ -26,8 +26,7 @@ public class StartTests : GameTest
 	public void StartResetsLoadsTheTitleWhoseLoaderLoadsItemsAndProfileKeepsScreenAwakeAndSavesOnQuit()
 	{
 		CloudPrefs.SYNC_HIGHEST_setInt("lvl_score_ice_2", 700);
-		Host.OnLoadLevel = name => Scenes.Build(name);
-		Scenes.BuildStart();
+		Boot(0);
 		Assert.Empty(Host.LevelsRequested);
 		Host.Step();
 		Assert.Equal(new[] { "GameTitle" }, Host.LevelsRequested);
