@@ -18,6 +18,7 @@ static class Program
 		int earnedBefore = PlayerPrefs.GetInt("TotalMoneyEarned");
 		Console.WriteLine("Save: " + save + (PlayerPrefs.HasKey("TotalMoneyEarned") ? " (found, " + earnedBefore + " earned so far)" : " (new)"));
 		Host.OnLoadLevel = name => Scenes.Build(name);
+		Host.SetJoystickNames("GameStick");   // the device's controller, connected
 
 		Scenes.BuildStart();
 		Host.Step(90);   // 3 seconds: title, menus, menu intro

@@ -5,7 +5,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>
-	/// "TheBar" (TheBarScript, its AudioSource): the characters "MH_char_girl" and "MH_char_spaceman"
+	/// "TheBar" (TheBarScript, its AudioSource, its gamepad menu): the characters "MH_char_girl" and "MH_char_spaceman"
 	/// (tapped through their colliders), the plates that pick them, the selection markers, the bar
 	/// camera, the first-time and normal panels and TheSHIPAI/MH_char_SHIP.
 	/// </summary>
@@ -14,6 +14,7 @@ public static partial class Scenes
 		GameObject bar = Root("TheBar");
 		bar.AddComponent<AudioSource>();
 		TheBarScript b = bar.AddComponent<TheBarScript>();
+		bar.AddComponent<IXTADORBarMenu>().BarScript = b;
 		// Each stands before the camera with the collider a tap's ray hits.
 		b.SchoolGirlCharacter = Avatar("MH_char_girl", bar, "bar_idle", "bar_select_girl", "bar_select_male");
 		b.SchoolGirlCharacter.transform.position = new Vector3(-1.5f, 0f, 5f);

@@ -5,8 +5,8 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>
-	/// "MissionSelection": MainMenuCamera (the main camera), WorldCamPos, ScoreBanner, and WorldScreen
-	/// (WorldScreenMenu, GSWorldMenu) with the flying ship, the planet info button and per world a
+	/// "MissionSelection": MainMenuCamera (the main camera), WorldCamPos, ScoreBanner ("TOTAL SCORE"),
+	/// and WorldScreen (WorldScreenMenu, GSWorldMenu) with the flying ship, the planet info button and per world a
 	/// locked planet "PlanetNLocked" (LockedPlanet) and an unlocked one "PlanetN" (SelectPlanet, with
 	/// CameraPos, Labels/PlanetName, PlanetSelected and its CloseUp: Back, DescriptionObject and the
 	/// level grid "Levels"). "LevelLoading" (LoadLevelScreen): its Camera (off until a level is picked) with the start
@@ -26,6 +26,7 @@ public static partial class Scenes
 		b.PlayerStars = Label("PlayerStars", banner);
 		b.PlayerMoney = Label("PlayerMoney", banner);
 		b.BannerTitle = Label("BannerTitle", banner);
+		b.BannerTitle.text = "TOTAL SCORE";
 
 		GameObject screen = Obj("WorldScreen", selection);
 		WorldScreenMenu worlds = screen.AddComponent<WorldScreenMenu>();

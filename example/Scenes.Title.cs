@@ -1,5 +1,6 @@
 // GameTitle: the game loader, sound, music, voice, the speech bubble, the skip button and the title
 // screen with its menu, exit pop-up, settings panel and avatar.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
@@ -7,11 +8,12 @@ public static partial class Scenes
 	/// <summary>
 	/// GameLoader (TheGameLoader: the title is loaded again after a level, and only the first loader
 	/// stays), SoundManager, AudioManager, VOUI, SpeechBubble (its camera and gamepad button),
-	/// SkipButton (Camera/Anchor/Panel/BottomRightAnchor/Button), "TitleScreen" with the title's camera
-	/// (a level destroys it as it starts), and "Title": TitleScreenMenu and GSTitleScreen with the
-	/// title objects "TitleScreenMenu" (titles, panel and menu: Play,
-	/// Settings, Bar, Shop, Exit, MenuChar, MenuVersion; exit pop-up; avatar), the backdrop and its
-	/// camera, and the settings panel "SettingsMenu" (off).
+	/// SkipButton (Camera/Anchor/Panel/BottomRightAnchor/Button), "TitleScreen" (a level destroys it
+	/// as it starts), the gamepad's ControllerConnection with its message prefab, and "Title":
+	/// TitleScreenMenu and GSTitleScreen with the title objects "TitleScreenMenu" (the title's camera,
+	/// hidden with them; titles, panel and menu: Play, Settings, Bar, Shop, Exit, MenuChar, MenuVersion,
+	/// Achievements, LeaderBoards; exit pop-up; avatar), the backdrop and its camera, and the settings
+	/// panel "SettingsMenu" (off).
 	/// </summary>
 	static void BuildTitle()
 	{
@@ -29,12 +31,14 @@ public static partial class Scenes
 		BuildSpeechBubble();
 		BuildSkipButton();
 
-		GameObject camera = Cam("TitleScreenCamera", Root("TitleScreen")).gameObject;
+		Root("TitleScreen");
+		Root("ControllerConnection").AddComponent<IXTADORControllerConnection>().ControllerMessagePrefab =
+			Host.AddPrefab("GUI/ControllerMessage", Obj("ControllerMessage", null, false));
 		GameObject root = Root("Title");
 		TitleScreenMenu title = root.AddComponent<TitleScreenMenu>();
 		GSTitleScreen gs = root.AddComponent<GSTitleScreen>();
-		title.TitleScreenCamera = camera;
 		GameObject objects = title.TitleScreenObjects = Obj("TitleScreenMenu", root);
+		title.TitleScreenCamera = Cam("TitleScreenCamera", objects).gameObject;
 		title.Titles = Animated("Titles", objects, "NewTitleMenuDisappear");
 		title.Panel = Animated("Panel", objects, "PanelDisappear");
 		title.Menu = Animated("Menu", title.Panel, "TitleMenuIntro");
@@ -43,11 +47,14 @@ public static partial class Scenes
 		GameObject bar = Button("Bar", title.Menu, root, "OnClickBar");
 		GameObject shop = Button("Shop", title.Menu, root, "OnClickShop");
 		GameObject exit = Button("Exit", title.Menu, root, "OnClickExit");
-		Button("MenuChar", title.Menu, root, "OnClickChangeChar").AddComponent<UILabel>();
+		UILabel character = Button("MenuChar", title.Menu, root, "OnClickChangeChar").AddComponent<UILabel>();
 		Label("MenuVersion", title.Menu);
+		Button("Achievements", title.Menu, root, "OnGameCenterAchievements");
+		Button("LeaderBoards", title.Menu, root, "OnGameCenterLeaderboard");
 		gs.MenuButtons = new UIButtonMessage[] {
 			title.MenuPlay.GetComponent<UIButtonMessage>(), title.MenuSettings.GetComponent<UIButtonMessage>(),
-			bar.GetComponent<UIButtonMessage>(), shop.GetComponent<UIButtonMessage>(), exit.GetComponent<UIButtonMessage>() };
+			bar.GetComponent<UIButtonMessage>(), shop.GetComponent<UIButtonMessage>(), exit.GetComponent<UIButtonMessage>(),
+			character.GetComponent<UIButtonMessage>() };
 		title.ExitGamePopUp = Obj("ExitGamePopUp", objects);
 		Button("Yes", title.ExitGamePopUp, root, "OnConfirmExitYes");
 		Button("No", title.ExitGamePopUp, root, "OnConfirmExitNo");
@@ -57,23 +64,25 @@ public static partial class Scenes
 		title.UIBackDrop = Obj("UIBackDrop", root);
 		title.BackdropCamera = Cam("BackdropCamera", root);
 		title.SettingsPanel = BuildSettings(root);
-		UI(camera.transform.parent.gameObject);
 		UI(root);
 	}
 
 	/// <summary>
-	/// The settings panel: SettingsMenu and its gamepad menu (subtitles, play intro), the four volume
-	/// and tilt sliders, the subtitles, play-intro and back buttons.
+	/// The settings panel: SettingsMenu and its gamepad menu (the sliders, subtitles, play intro), the
+	/// four volume and tilt sliders (each moved by the stick), the subtitles, play-intro and back buttons.
 	/// </summary>
 	static GameObject BuildSettings(GameObject parent)
 	{
 		GameObject panel = Obj("SettingsMenu", parent, false);
 		SettingsMenu settings = panel.AddComponent<SettingsMenu>();
+		List<GameObject> rows = new List<GameObject>();
 		UISlider Slider(string name, string handler)
 		{
 			UISlider s = Add<UISlider>(name, panel);
 			s.eventReceiver = panel;
 			s.functionName = handler;
+			s.gameObject.AddComponent<IXTADORSliderControl>();
+			rows.Add(s.gameObject);
 			return s;
 		}
 		settings.Music = Slider("Music", "OnSliderMusicChange");
@@ -85,7 +94,7 @@ public static partial class Scenes
 		GameObject intro = Button("PlayIntroButton", panel, panel, "OnPlayIntro");
 		Button("Back", panel, panel, "OnClickSettingsBack");
 		IXTADORSettingsMenu pad = panel.AddComponent<IXTADORSettingsMenu>();
-		pad.MenuButtons = new System.Collections.Generic.List<GameObject> { subtitles, intro };
+		pad.MenuButtons = new List<GameObject>(rows) { subtitles, intro };
 		pad.SettingsMenu = panel;
 		return panel;
 	}

@@ -37,6 +37,7 @@ public abstract class GameTest
 	internal static TitleScreenMenu Boot(int frames = 40)
 	{
 		Host.OnLoadLevel ??= name => Scenes.Build(name);
+		Host.SetJoystickNames("GameStick");   // the device's controller, connected
 		Scenes.BuildStart();
 		Host.Step(frames);
 		return TitleScreenMenu.I();

@@ -15,8 +15,6 @@ public class GamepadProbe : MonoBehaviour
 	void PlanetGoBack() { Got.Add("PlanetGoBack"); }
 	void MoveInfoPanelIn() { Got.Add("MoveInfoPanelIn"); }
 	void OnLoadShop() { Got.Add("OnLoadShop"); }
-	void OnSubtitlesToggle() { Got.Add("OnSubtitlesToggle"); }
-	void OnPlayIntro() { Got.Add("OnPlayIntro"); }
 
 	/// <summary>The last entry, and clears the record.</summary>
 	public string Take()

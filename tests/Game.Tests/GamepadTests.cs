@@ -136,23 +136,15 @@ public class GamepadTests : GameTest
 	}
 
 	[Fact]
-	public void LostControllerShowsItsMessageAndRaisesTheEvent()
+	public void UnpluggingThePadPausesTheLevelAndShowsTheMessageUntilItIsBack()
 	{
-		GameObject message = new GameObject("ControllerMessage");
-		message.SetActive(false);
-		Host.AddPrefab("GUI/ControllerMessage", message);
-		Host.SetJoystickNames("GameStick");
-		IXTADORControllerConnection conn = new GameObject("Connection").AddComponent<IXTADORControllerConnection>();
-		conn.ControllerMessagePrefab = message;
+		LevelKit.StartLevel("Forest", 1);
 		List<bool> events = new List<bool>();
 		IXTADORControllerConnection.eJoystickConnection += c => events.Add(c);
-		Host.Step(40);
-		Assert.Empty(events);
-
 		Host.SetJoystickNames();
-		Host.Step(31);
+		LevelKit.Step(31);
 		Assert.Equal(new[] { false }, events);
-		Assert.False(IXTADORControllerConnection.IsControllerConnected);
+		Assert.Equal(TheGame.eGameState.STATE_PAUSED, TheGame.GameState);
 		Assert.NotNull(GameObject.Find("ControllerMessage(Clone)"));
 		Host.SetButton("ButtonA", true);
 		Host.Step();
@@ -303,25 +295,23 @@ public class GamepadTests : GameTest
 	[Fact]
 	public void SettingsAndShopControlMenus()
 	{
-		// Settings: vertical only; the hovered slider follows the left stick; A toggles subtitles.
-		GamepadProbe settings = Pad.Probe("SettingsMenu");
-		UISlider music = new GameObject("MusicSlider").AddComponent<UISlider>();
-		music.gameObject.AddComponent<IXTADORSliderControl>();
-		List<GameObject> rows = new List<GameObject> { new GameObject("SubtitlesButton"), music.gameObject, new GameObject("IntroButton") };
-		Pad.Make<IXTADORSettingsMenu>("SettingsSelect", m => { m.MenuButtons = rows; m.SettingsMenu = settings.gameObject; });
+		// Settings: a row per slider, then subtitles and play intro; the hovered slider follows the left stick, A presses.
+		PlayerPrefs.SetInt("INTRO", 1);
+		SettingsMenu settings = Boot().SettingsPanel.GetComponent<SettingsMenu>();
+		GameObject.Find("Settings").SendMessage("OnClick");
 		Host.Step();
+		UISlider[] sliders = { settings.Music, settings.SFX, settings.VO, settings.Tilt };
+		for (int i = 0; i < sliders.Length; i++)
+		{
+			Pad.Push("Horizontal", -1f, 4);
+			Pad.Push("Vertical", -1f);
+		}
+		Assert.Equal(new[] { 0.9, 0.9, 0.9, 0.125 }, sliders.Select(s => System.Math.Round(s.sliderValue, 3)));
 		Pad.Press("ButtonA");
-		Assert.Equal("OnSubtitlesToggle", settings.Take());
+		Assert.Equal("OFF", settings.SubtitleSetting.text);
 		Pad.Push("Vertical", -1f);
-		Host.SetAxis("Horizontal", -1f);
-		Host.Step(10);
-		Host.SetAxis("Horizontal", 0f);
-		Assert.Equal(0.75f, music.sliderValue, 3);
-		Pad.Push("Vertical", -1f);
-		Pad.Push("Horizontal", 1f, 5);
-		Assert.Equal(0.75f, music.sliderValue, 3);
 		Pad.Press("ButtonA");
-		Assert.Equal("OnPlayIntro", settings.Take());
+		Assert.True(Singleton<StorySystem>.instance.Running);
 
 		// Shop controls: the selected child is scaled up.
 		GameObject shopBar = new GameObject("ShopControls");
@@ -339,10 +329,7 @@ public class GamepadTests : GameTest
 		GameObject.Find("Bar").SendMessage("OnClick");
 		Host.Step(5);
 		TheBarScript bar = (TheBarScript)Object.FindObjectOfType(typeof(TheBarScript));
-		Assert.True(bar.RaySelected.activeSelf);
 		// The highlight is the pick: the menu's first plate (the girl) is picked as it starts.
-		Pad.Make<IXTADORBarMenu>("BarMenu", m => m.BarScript = bar);
-		Host.Step();
 		Assert.Equal(AvatarCharacter.AvatarTypes.AT_SCHOOLGIRL, PlayerProfile.I().GetPlayerCharacterType());
 		Assert.True(bar.MariaSelected.activeSelf);
 		Pad.Push("Horizontal", 1f);

@@ -33,6 +33,10 @@ public class MenuCharacterTests : GameTest
 		Assert.Contains("mh_char_male_net_redbilly", MenuScene.Worn(title.MainAvatar));
 		Assert.DoesNotContain("mh_char_girl_net_school", MenuScene.Worn(title.MainAvatar));
 		Assert.Equal("SWITCH TO M4R14", label.text);
+
+		Pad.Push("Vertical", 1f);               // the pad: up from Play to the character button, A
+		Pad.Press("ButtonA");
+		Assert.Equal(Types.AT_SCHOOLGIRL, PlayerProfile.I().GetPlayerCharacterType());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -47,19 +51,18 @@ public class MenuCharacterTests : GameTest
 		Assert.Contains("TheBar", Host.LevelsRequested);
 		Assert.False(title.TitleScreenObjects.activeSelf);
 		Assert.False(missions.activeSelf);
-		Assert.True(bar.RaySelected.activeSelf);
-		Assert.False(bar.MariaSelected.activeSelf);
+		Assert.True(bar.MariaSelected.activeSelf);   // the pad menu's first plate, picked as it starts
 		SkipButton skip = ManualSingleton<SkipButton>.instance;
 		Assert.True(skip.Root.activeSelf);
 
-		Vector3 girl = bar.BarCamera.WorldToScreenPoint(bar.SchoolGirlCharacter.transform.position);
-		Host.SetMouse(girl, true);   // a tap on the girl
+		Vector3 ray = bar.BarCamera.WorldToScreenPoint(bar.RobotDudeCharacter.transform.position);
+		Host.SetMouse(ray, true);   // a tap on Ray
 		Host.Step();
-		Host.SetMouse(girl, false);
+		Host.SetMouse(ray, false);
 		Host.Step();
-		Assert.Equal(Types.AT_SCHOOLGIRL, PlayerProfile.I().GetPlayerCharacterType());
-		Assert.True(bar.MariaSelected.activeSelf);
-		Assert.False(bar.RaySelected.activeSelf);
+		Assert.Equal(Types.AT_ROCKABILLY, PlayerProfile.I().GetPlayerCharacterType());
+		Assert.True(bar.RaySelected.activeSelf);
+		Assert.False(bar.MariaSelected.activeSelf);
 		Assert.True(TheBarScript.HasCharacterSelected);
 		Assert.True(bar.audio.isPlaying);
 
@@ -67,18 +70,18 @@ public class MenuCharacterTests : GameTest
 		bar.SetIntroMode();
 		PressEscape();
 		Assert.True(bar != null);
+		Assert.False(title.ExitGamePopUp.activeSelf);   // the bar's Escape is not the title's
 		skip.OnSkipButtonClick();
 		Host.Step();
 		Assert.True(bar != null);
 		Assert.False(TheBarScript.IsIntroMode);
 		Assert.False(title.TitleScreenObjects.activeSelf);
 
-		bar.SendMessage("PickCharPlateRay");
-		Assert.Equal(Types.AT_ROCKABILLY, PlayerProfile.I().GetPlayerCharacterType());
 		bar.SendMessage("PickCharPlateGirl");
 		PressEscape();
 		Assert.True(bar == null);
 		Assert.True(title.TitleScreenObjects.activeSelf);
+		Assert.False(title.ExitGamePopUp.activeSelf);
 		Assert.True(missions.activeSelf);
 		// the title shows the character picked in the bar
 		Assert.Equal(Types.AT_SCHOOLGIRL, title.MainAvatar.GetCurrentAvatarType());

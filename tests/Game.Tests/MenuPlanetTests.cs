@@ -49,6 +49,8 @@ public class MenuPlanetTests : GameTest
 		SelectPlanet forest = MenuScene.Planet("Forest");
 		Camera cam = forest.MainMenuCamera;
 		Assert.True(cam.enabled);
+		Assert.Equal("TOTAL SCORE", ScoreBanner.I().BannerTitle.text);
+		Assert.Equal(TheGame.I().TotalGameScore.ToString("N0"), ScoreBanner.I().PlayerScore.text);
 
 		forest.SendMessage("OnClick");
 		Host.Step(20);

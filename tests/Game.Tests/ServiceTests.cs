@@ -56,10 +56,6 @@ public class ServiceAchievementTests : GameTest
 		Assert.True(gc.IsUserAuth());
 		gc.CheckForLevelEndAchievements();
 		Assert.Equal("CA17", Reported());
-		gc.ShowAchievements();
-		gc.ShowLeaderboard();
-		Assert.Equal(new[] { "showAchievementsOverlay()", "showLeaderboardsOverlay()" }, GameCircle.Asked);
-		GameCircle.Asked.Clear();
 
 		// Forest 15 with Ice open; 1000 aliens, three planets, total play time, both characters, 1000 plays.
 		AtLevel("Forest", 15);
@@ -85,6 +81,17 @@ public class ServiceAchievementTests : GameTest
 		Assert.Equal("CA1,CA12,CA2,CA3,CA5,CA7", Reported());
 		Assert.True(p.IsCharFinished(AvatarCharacter.AvatarTypes.AT_SCHOOLGIRL));
 		Assert.False(p.IsCharFinished(AvatarCharacter.AvatarTypes.AT_ROCKABILLY));
+	}
+
+	[Fact]
+	public void SignedInTheTitlesButtonsOpenTheOverlays()
+	{
+		StartService(true);
+		Boot();
+		GameObject.Find("Achievements").SendMessage("OnClick");
+		GameObject.Find("LeaderBoards").SendMessage("OnClick");
+		Assert.Equal(new[] { "showAchievementsOverlay()", "showLeaderboardsOverlay()" }, GameCircle.Asked);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]

@@ -270,6 +270,10 @@ public class StartTests : GameTest
 		Host.Step(40);
 		Assert.True(title.TitleScreenObjects.activeSelf);
 		Assert.False(WorldScreenMenu.WorldScreenMenuActive);
+		Release(KeyCode.Escape);                // the exit pop-up, also after a level
+		Assert.True(title.ExitGamePopUp.activeSelf);
+		Release(KeyCode.Escape);
+		Assert.False(title.ExitGamePopUp.activeSelf);
 
 		// The title's shop and back.
 		Click("Title/TitleScreenMenu/Panel/Menu/Shop");

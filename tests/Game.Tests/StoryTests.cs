@@ -182,7 +182,8 @@ public class StoryTests : GameTest
 		Assert.True(StepUntil(() => TheBarScript.IsIntroMode && TheBarScript.IntroModeReadyForTouch));
 		Assert.Equal(T("GAME_INTRO_10"), shown[0]);
 		Assert.Contains(T("GAME_INTRO_280"), shown);
-		Assert.Equal(new[] { T("INTRO_SHIP_10"), T("INTRO_SHIP_20") }, shown.GetRange(shown.Count - 2, 2));
+		// the bar's pad menu picks its first plate as it opens: the ship may answer that pick already
+		Assert.Equal(new[] { T("INTRO_SHIP_10"), T("INTRO_SHIP_20") }, shown.GetRange(shown.IndexOf(T("INTRO_SHIP_10")), 2));
 		GameObject.Find("SkipButton/Camera/Anchor/Panel/BottomRightAnchor/Button").SendMessage("OnClick");
 		Assert.True(StepUntil(() => !story.Running));
 		Assert.Equal(T("INTRO_SHIP_70"), shown[shown.Count - 1]);
