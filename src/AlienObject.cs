@@ -1079,11 +1079,13 @@ public class AlienObject : MonoBehaviour
 	}
 
     /// <summary>
-    /// Deregisters by instance id whenever the object is disabled, not only when destroyed.
+    /// Deregisters by instance id whenever the object is disabled, not only when destroyed, and
+    /// leaves the player's catch zone.
     /// </summary>
     public void OnDisable()
     {
         AlienManager.I().RemoveAlienFromList(gameObject.GetInstanceID());
+        PlayerControl.I().DeregisterAlienInTargetZone(this);
     }
 
     public bool IsAudioPlaying()

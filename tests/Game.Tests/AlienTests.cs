@@ -71,6 +71,24 @@ public class AlienTests : GameTest
 	}
 
 	[Fact]
+	public void ACaughtAlienBackInPlayIsNotCaughtWithoutEnteringTheZone()
+	{
+		AlienKit.StartLevel("Forest", 4);
+		AlienObject alien = AlienKit.Aliens()[0];
+		AlienKit.Touch(alien, "OnTriggerEnter", AlienKit.CatchZone);
+		for (int i = 0; i < 30 && TheGame.I().Aliens == 0; i++) LevelKit.Step(1);
+		// The player keeps ducking (pad A) until the pool has put the caught alien back in play.
+		for (int i = 0; i < 300 && (alien.HasBeenCaught || !alien.gameObject.activeSelf); i++)
+		{
+			if (!PlayerControl.I().IsDucking()) { Host.SetButton("ButtonA", true); LevelKit.Step(1); Host.SetButton("ButtonA", false); }
+			LevelKit.Step(1);
+		}
+		Assert.False(alien.HasBeenCaught);
+		LevelKit.Step(90);
+		Assert.Equal(1, TheGame.I().Aliens);
+	}
+
+	[Fact]
 	public void SixthCatchRaisesTheMultiplierAndAFriendlyCostsAndBreaksIt()
 	{
 		AlienKit.StartLevel("Forest", 4);
