@@ -311,8 +311,9 @@ public class SelectPlanet : MonoBehaviour {
 
 	private void OnClick()
 	{
-		// Ignores clicks on a planet that is already zoomed or zooming in.
-		if (PlanetState == eSelectPlanetState.PL_ZOOM_TO_PLANET)
+		// Ignores clicks on the zoomed planet (the input delay covers zooming in); a planet left
+		// in this state when the menus showed another planet's close-up directly takes them.
+		if (PlanetState == eSelectPlanetState.PL_ZOOM_TO_PLANET && IsZoomedPlanet)
 		{
 			return;
 		}

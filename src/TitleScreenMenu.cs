@@ -210,14 +210,15 @@ public class TitleScreenMenu : MonoBehaviour {
             // behind the planet view.
             SetMenuPositionUp();
 
+            // The planet as the menus hold it: zooming into another planet turned it off, and
+            // its view is set once it has started.
+            GameObject planet = System.Array.Find(WorldScreenMenu.I().PlanetEntries, e => e.Name == TheGame.GoToPlanetMenu).UnlockedPlanet;
             TheGame.GoToPlanetMenu = string.Empty;
 
-            GameObject planet = GameObject.Find(P);
-
-            // Throws if no object named P exists in the loaded menus.
             ShowPlanetSelectionDirectly();
 
-            planet.SendMessage("SetPlanetViewImmediatley");
+            planet.SetActive(true);
+            planet.GetComponent<SelectPlanet>().Invoke("SetPlanetViewImmediatley", 0.0f);
 
         }
 

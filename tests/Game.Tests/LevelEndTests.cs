@@ -166,6 +166,22 @@ public class LevelEndTests : GameTest
 		Assert.Equal("Ice", WorldManager.CurrentWorld.WorldName);
 		Assert.Equal(1, WorldManager.CurrentLevel.LevelNumber);
 		Restarted();
+
+		// Its end screen's menu: back to the new planet's close-up.
+		TheGame.GameState = TheGame.eGameState.STATE_DEATH;
+		Shown(les);
+		GameObject.Find("MenuButton").SendMessage("OnClick");
+		Host.Step(5);
+		SelectPlanet ice = MenuScene.Planet("Ice");
+		Assert.True(ice.gameObject.active && ice.CloseUpObjects.active);
+		Assert.False(MenuScene.Planet("Forest").gameObject.active);
+		// Back to the planets: Forest opens again.
+		Host.Step(30);
+		Escape();
+		Host.Step(30);
+		MenuScene.Planet("Forest").SendMessage("OnClick");
+		Host.Step(30);
+		Assert.True(MenuScene.Planet("Forest").CloseUpObjects.active);
 		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 }
