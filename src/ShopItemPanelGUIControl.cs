@@ -873,9 +873,10 @@ public class ShopItemPanelGUIControl : MonoBehaviour
             UpdateItemDetails();
 
 
-            // Update parent if sub-panel
+            // Update parent if sub-panel, its upgrades marker with it
             if (ParentGUIControl != null)
             {
+                ParentGUIControl.ItemFullyUpgraded = ItemBaseManager.GetDependedItems(ParentGUIControl.ItemData).TrueForAll(item => item.IsFullyUpgraded());
                 ParentGUIControl.UpdateItemDetails();
             }
 

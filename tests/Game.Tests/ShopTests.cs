@@ -132,16 +132,24 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void SpeedBoostShowsOwnedAndTheUpgradesMarkerShowsBelowLevelFive()
+	public void SpeedBoostShowsOwnedAndTheUpgradesMarkerShowsBelowLevelFiveUntilTheLastUpgrade()
 	{
 		ShopScene.Item("Mega Net").ModifyItemCount(1);
 		ShopScene.Item("Mega Net Uses").ModifyItemLevel(5);
 		ShopScene.Item("Mega Net Recharge").ModifyItemLevel(4);
+		PlayerProfile.I().EarnMoney(100000);
 		OpenShop();
 		ShopItemPanelGUIControl boost = ShopScene.Panel("Speed Boost");
 		Assert.True(boost.ItemHasBoughtTick.gameObject.active);
 		Assert.False(boost.ItemBuyBackgroundRoot.active);
-		Assert.True(ShopScene.Panel("Mega Net").transform.Find("UpgradesAvailable").gameObject.active);
+		ShopItemPanelGUIControl net = ShopScene.Panel("Mega Net");
+		Assert.True(net.transform.Find("UpgradesAvailable").gameObject.active);
+
+		// Its last upgrade bought: the marker goes.
+		net.transform.Find("Upgrades").GetComponentsInChildren<ShopItemPanelGUIControl>()
+			.First(p => p.ItemData.ItemName == "Mega Net Recharge").SendMessage("OnClickUpgrade");
+		Assert.Equal(5, ShopScene.Item("Mega Net Recharge").GetItemCurrentLevel());
+		Assert.False(net.transform.Find("UpgradesAvailable").gameObject.active);
 	}
 
 	[Fact]
