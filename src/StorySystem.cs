@@ -31,6 +31,7 @@ public class StorySystem : Singleton<StorySystem>
 		Camera speech_bubble_camera = null;
 		GameObject go = GameObject.Find("SpeechBubble/Camera");
 		GameObject back_cam = GameObject.Find ("BackgroundRoot/BackgroundCamera");
+		GameObject skip_cam = GameObject.Find("SkipButton/Camera");
 		
 		if (go != null)
 		{
@@ -38,8 +39,8 @@ public class StorySystem : Singleton<StorySystem>
 		}
 		
 		
-		// Disables every enabled camera except the scene, UI, speech bubble and background
-		// cameras, recording them so TurnOnMostCameras can restore exactly those.
+		// Disables every enabled camera except the scene, UI, speech bubble, background and skip
+		// button cameras, recording them so TurnOnMostCameras can restore exactly those.
 		Object[] os = FindSceneObjectsOfType(typeof(Camera));
 		TurnedOffCameras = new List<Camera>(10);
 		for (int i = 0; i < os.Length; i++)
@@ -56,7 +57,7 @@ public class StorySystem : Singleton<StorySystem>
 						{
 							// Assumes the background object carries a Camera component whenever it
 							// is found.
-							if (back_cam == null || cam.GetInstanceID() != back_cam.camera.GetInstanceID())
+							if ((back_cam == null || cam.GetInstanceID() != back_cam.camera.GetInstanceID()) && cam.gameObject != skip_cam)
 							{
 								TurnedOffCameras.Add(cam);
 								cam.enabled = false;

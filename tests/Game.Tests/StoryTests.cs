@@ -45,10 +45,12 @@ public class StoryTests : GameTest
 		story.StartScene("GameIntro");
 		Assert.Contains("StoryLevel_New", Host.LevelsRequested);
 		var sections = new List<string>();
-		bool camOff = false;
+		bool camOff = false, skipUnseen = false;
+		Camera skipCam = ManualSingleton<SkipButton>.instance.Root.camera;   // the skip button's
 		Assert.True(StepUntil(() =>
 		{
 			camOff |= !worldCam.enabled;
+			skipUnseen |= !skipCam.enabled;
 			var intro = GameObject.Find("INTRO(Clone)");
 			if (intro != null)
 				foreach (Transform t in intro.transform)
@@ -56,6 +58,7 @@ public class StoryTests : GameTest
 			return GameObject.Find("TheBar") != null;
 		}));
 		Assert.True(camOff);
+		Assert.False(skipUnseen);
 		Assert.Equal(new[] { T("GAME_INTRO_10"), T("GAME_INTRO_20"), T("GAME_INTRO_30") }, shown.GetRange(0, 3));
 		Assert.Contains(T("GAME_INTRO_320a"), shown);
 		Assert.Equal(T("INTRO_SHIP_10"), shown[shown.Count - 1]);
