@@ -104,8 +104,11 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The level's GUI under parent: "GUIRoot" (layer 10, its own camera) with "GUIScript" (its panels:
-	/// CloneGelPanel "ResurrectPanel", the DeathRepeatedPanel "DieEnoughPanel", both off), "MainGUIManager",
+	/// The level's GUI under parent: "GUIRoot" (layer 10, its own camera) with "GUIScript" (its panels,
+	/// both off, each with its gamepad menu over its buttons: CloneGelPanel "ResurrectPanel", the gels'
+	/// and the no button sending to parent's "GameManager", with the gel counts; the DeathRepeatedPanel
+	/// "DieEnoughPanel", its buy, give-up and in-app shop buttons and its "MessageBox", the "DieEnough"
+	/// pad group, with YES/OK (tap and pad A) and NO sending to the panel), "MainGUIManager",
 	/// "TutorialPanel" (its prompt icons animated), "TutorialManager" (the tutorial's track sets),
 	/// "MiniMissionGUILabel", "LevelEndScreen" (EndScreenPanel off, with its success and failure screens
 	/// and the next, replay, shop and menu buttons) and "FloatingMessages" (UIFloatingMessageManager).
@@ -115,14 +118,24 @@ public static partial class Scenes
 		GameObject gui = Obj("GUIRoot", parent);
 		Cam("GUICamera", gui);
 		GUIScript gs = Add<GUIScript>("GUIScript", gui);
-		gs.CloneGelPanel = Obj("ResurrectPanel", gs.gameObject);
-		gs.TheDeathRepeatedPanel = Obj("DieEnoughPanel", gs.gameObject);
+		GameObject resurrect = gs.CloneGelPanel = Obj("ResurrectPanel", gs.gameObject);
+		RebirthButtons(resurrect, parent.transform.Find("GameManager")?.gameObject, "OnRegenStandard", "OnRegenAdvanced", "OnRegenElite", "OnDontUseCloneGel");
+		gs.CloneRegenStandard = Label("CloneRegenStandard", resurrect);
+		gs.CloneRegenAdvanced = Label("CloneRegenAdvanced", resurrect);
+		gs.CloneRegenElite = Label("CloneRegenElite", resurrect);
+		GameObject dieEnough = gs.TheDeathRepeatedPanel = Obj("DieEnoughPanel", gs.gameObject);
 		Wire(gs);
-		DeathRepeatedPanel repeated = gs.TheDeathRepeatedPanel.AddComponent<DeathRepeatedPanel>();
-		Wire(repeated);
+		DeathRepeatedPanel repeated = dieEnough.AddComponent<DeathRepeatedPanel>();
+		RebirthButtons(dieEnough, dieEnough, "OnBuyStandard", "OnBuyAdvanced", "OnBuyElite", "GiveUp", "GoToInAppShop");
+		repeated.MessageBox = Obj("MessageBox", dieEnough);
+		repeated.MessageBox.AddComponent<IXTADORButtonGroup>().GroupName = "DieEnough";
+		repeated.MessageString = Label("MessageString", repeated.MessageBox);
+		repeated.YesButton = Button("YesButton", repeated.MessageBox, dieEnough, "HideMessageBox");
 		repeated.YesButton.AddComponent<UILabel>();
-		repeated.YesButton.AddComponent<UIButtonMessage>();
-		repeated.YesButton.AddComponent<IXTADORButtonMessage>().GroupName = "DieEnough";
+		Pad(repeated.YesButton, dieEnough, "HideMessageBox", eIXTADORButtonEnum.IXTADOR_BUTTON_A, "DieEnough");
+		repeated.NoButton = Button("NoButton", repeated.MessageBox, dieEnough, "HideMessageBox");
+		repeated.NoButtonImage = Obj("NoButtonImage", repeated.MessageBox);
+		Wire(repeated);
 		gs.CloneGelPanel.SetActive(false);
 		gs.TheDeathRepeatedPanel.SetActive(false);
 		gs.PausePanel.SetActive(false);
@@ -146,6 +159,14 @@ public static partial class Scenes
 		foreach (EndScreenComponents c in gui.GetComponentsInChildren<EndScreenComponents>(true)) c.FloatMessageManager = floating;
 		UI(gui);
 		return gs;
+	}
+
+	/// <summary>A rebirth panel's buttons, named after the function each sends to target, and its gamepad menu over them.</summary>
+	static void RebirthButtons(GameObject panel, GameObject target, params string[] functions)
+	{
+		UIButtonMessage[] buttons = new UIButtonMessage[functions.Length];
+		for (int i = 0; i < functions.Length; i++) buttons[i] = Button(functions[i], panel, target, functions[i]).GetComponent<UIButtonMessage>();
+		panel.AddComponent<GSRebirthScreen>().MenuButtons = buttons;
 	}
 
 	/// <summary>

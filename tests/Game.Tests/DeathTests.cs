@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -68,22 +69,25 @@ public class DeathTests : GameTest
 		Assert.Empty(Host.Errors);
 	}
 
+	/// A tap on the panel's button of that name.
+	static void Tap(GameObject panel, string button) { panel.transform.Find(button).gameObject.SendMessage("OnClick"); }
+
 	[Fact]
 	public void TheCloneGelPanelPausesAndEachGelRevivesAsItsTierSays()
 	{
-		AlienKit.StartLevel("Forest", 4, () => { foreach (string g in new[] { GelStandard, GelAdvanced, GelElite }) ItemBaseManager.GetItemFromHash(g).ModifyItemCount(1); });
+		AlienKit.StartLevel("Forest", 4, () => { foreach (string g in new[] { GelStandard, GelAdvanced, GelElite, GelElite }) ItemBaseManager.GetItemFromHash(g).ModifyItemCount(1); });
 		GUIScript gui = GUIScript.I();
-		GameObject gm = LevelKit.GameManager;
+		GameObject panel = gui.CloneGelPanel;
 		TheGame.I().CreditLevelScore = 1000;
 		TheGame.I().Multiplier = 3;
 
 		LevelKit.Touch("OnTriggerEnter", Wall());
-		Assert.True(gui.CloneGelPanel.activeSelf);
+		Assert.True(panel.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_PAUSED, TheGame.GameState);
 		Assert.Equal(0f, Time.timeScale);
-		Assert.Equal("1", gui.CloneRegenStandard.text);
-		gm.SendMessage("OnRegenStandard");
-		Assert.False(gui.CloneGelPanel.activeSelf);
+		Assert.Equal(new[] { "1", "1", "2" }, new[] { gui.CloneRegenStandard, gui.CloneRegenAdvanced, gui.CloneRegenElite }.Select(l => l.text));
+		Tap(panel, "OnRegenStandard");
+		Assert.False(panel.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
 		Assert.Equal(900, TheGame.I().CreditLevelScore);
 		Assert.Equal(0.9f, TheGame.I().ScoreFactor, 4);
@@ -93,54 +97,71 @@ public class DeathTests : GameTest
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
 
+		// The pad: the menu starts on the first gel; right moves on, A or X takes it.
 		LevelKit.Step(40);
 		LevelKit.Touch("OnTriggerEnter", Wall());
-		gm.SendMessage("OnRegenStandard");
-		Assert.True(gui.CloneGelPanel.activeSelf);
-		gm.SendMessage("OnRegenAdvanced");
-		Assert.False(gui.CloneGelPanel.activeSelf);
+		Pad.Press("ButtonA");
+		Assert.True(panel.activeSelf);
+		Pad.Push("Horizontal", 1f);
+		Pad.Press("ButtonX");
+		Assert.False(panel.activeSelf);
 		Assert.Equal(900, TheGame.I().CreditLevelScore);
 		Assert.Equal(0, Gels(GelAdvanced));
 
 		LevelKit.Step(40);
 		LevelKit.Touch("OnTriggerEnter", Wall());
-		gm.SendMessage("OnRegenElite");
+		Tap(panel, "OnRegenElite");
 		Assert.IsType<PowerUpInvincible>(PowerUpManager.I().CurrentInGamePowerUp);
 		LevelKit.Step(200);
 		Assert.True(PlayerControl.I().IsGodMode);
 
-		// With no gel left the death goes through and is counted.
+		// "No": the death goes through and the gel is kept.
 		LevelKit.Step(200);
 		LevelKit.Touch("OnTriggerEnter", Wall());
-		Assert.False(gui.CloneGelPanel.activeSelf);
+		Tap(panel, "OnDontUseCloneGel");
+		Assert.False(panel.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_DEATH, TheGame.GameState);
-		Assert.Equal(1, WorldManager.CurrentLevel.ConsecutiveAttempts);
+		Assert.Equal(1, Gels(GelElite));
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void AfterFourAttemptsTheRepeatedDeathPanelSellsAGelOrGivesUp()
 	{
+		// A failed run; a look in the shop from the end screen (its speech bubble takes the pad and gives it back); played again.
 		AlienKit.StartLevel("Forest", 4);
+		LevelKit.Touch("OnTriggerEnter", Wall());
+		LevelEndTests.Shown(LevelEndScreen.I());
+		GameObject.Find("ShopButton").SendMessage("OnClick");
+		Host.Step(10);
+		GameObject.Find("StoreFront/Back").SendMessage("OnClick");
+		Host.Step(60);
+		GameObject.Find("ReplayButton").SendMessage("OnClick");
+		LevelEndTests.Restarted();
+
 		DeathRepeatedPanel panel = AlienKit.RepeatedDeathPanel;
 		WorldManager.CurrentLevel.ConsecutiveAttempts = 4;
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		Assert.True(panel.gameObject.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_PAUSED, TheGame.GameState);
 		Assert.Equal(0, WorldManager.CurrentLevel.ConsecutiveAttempts);
-		LevelKit.Step(1);
 
+		// The pad: A on the first gel, too dear: the OK box; A again closes it.
 		ItemBase gel = ItemBaseManager.GetItemFromHash(GelStandard);
 		PlayerProfile.I().SpendMoney(PlayerProfile.I().GetTotalMoneyRemaining() - gel.GetItemCost() + 1);
-		panel.OnBuyStandard();
+		Pad.Press("ButtonA");
 		Assert.True(panel.MessageBox.activeSelf);
 		Assert.Equal("YOU DON'T HAVE ENOUGH ZHILLINGS!", panel.MessageString.text);
-		Assert.Equal("HideMessageBox", panel.YesButton.GetComponent<UIButtonMessage>().functionName);
+		Pad.Press("ButtonA");
+		Assert.False(panel.MessageBox.activeSelf);
 
 		PlayerProfile.I().EarnMoney(1);
-		panel.OnBuyStandard();
-		string buy = panel.YesButton.GetComponent<UIButtonMessage>().functionName;
-		panel.SendMessage(buy);
+		Tap(panel.gameObject, "OnBuyStandard");
+		Assert.StartsWith("BUY AND USE REBIRTH STANDARD", panel.MessageString.text);
+		panel.NoButton.SendMessage("OnClick");
+		Assert.False(panel.MessageBox.activeSelf);
+		Tap(panel.gameObject, "OnBuyStandard");
+		panel.YesButton.SendMessage("OnClick");
 		Assert.Equal(0, PlayerProfile.I().GetTotalMoneyRemaining());
 		Assert.Equal(0, gel.GetItemCount());
 		Assert.False(panel.gameObject.activeSelf);
@@ -152,9 +173,9 @@ public class DeathTests : GameTest
 		WorldManager.CurrentLevel.ConsecutiveAttempts = 4;
 		LevelKit.Touch("OnTriggerEnter", Wall());
 		Assert.Equal(1000.ToString("N0"), panel.UserZhillings.text);   // opened again: the money held now
-		panel.GiveUp();
+		Tap(panel.gameObject, "GiveUp");
 		Assert.False(panel.gameObject.activeSelf);
 		Assert.Equal(TheGame.eGameState.STATE_DEATH, TheGame.GameState);
-		Assert.Empty(Host.Errors);
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 }

@@ -204,7 +204,7 @@ public class GamepadTests : GameTest
 	}
 
 	[Fact]
-	public void PlanetRebirthAndLevelMenusMoveSidewaysAndPress()
+	public void PlanetAndLevelMenusMoveSidewaysAndPress()
 	{
 		// Planet screen: the shown planet of each entry (Forest unlocked, Ice and Lava locked).
 		PlayerProfile.I().UnlockWorld("Forest");
@@ -233,30 +233,6 @@ public class GamepadTests : GameTest
 		Assert.Empty(Probe(1, true).Got);
 		WorldScreenMenu.WorldScreenMenuActive = false;
 		SelectPlanet.IsZoomedPlanet = false;
-
-		// Rebirth panel: sideways, X presses too; nothing while the store is open.
-		GamepadProbe target = Pad.Probe("Target");
-		UIButtonMessage[] buttons = new[] { "Revive", "GiveUp" }.Select(n =>
-		{
-			UIButtonMessage b = Pad.Probe(n).gameObject.AddComponent<UIButtonMessage>();
-			b.target = target.gameObject;
-			b.functionName = "OnPressed";
-			return b;
-		}).ToArray();
-		GSRebirthScreen rebirth = new GameObject("Rebirth").AddComponent<GSRebirthScreen>();
-		rebirth.MenuButtons = buttons;
-		Host.Step();
-		Pad.Push("Horizontal", -1f);
-		Assert.Equal("hover GiveUp", buttons[1].GetComponent<GamepadProbe>().Take());
-		GameObject store = new GameObject("StoreFront");
-		Pad.Push("Horizontal", -1f);
-		Pad.Press("ButtonX");
-		Assert.Empty(target.Got);
-		GameObject.Destroy(store);
-		Host.Step();
-		Pad.Press("ButtonX");
-		Assert.Equal("press GiveUp", target.Take());
-		rebirth.gameObject.SetActive(false);
 
 		// Level grid: unlocked labels only; B, L and Y go up to the planet menu.
 		GamepadProbe planet = Pad.Probe("Planet");

@@ -16,18 +16,18 @@ public class LevelEndTests : GameTest
 		return LevelEndScreen.I();
 	}
 
-	static void Shown(LevelEndScreen les)
+	internal static void Shown(LevelEndScreen les)
 	{
 		for (int i = 0; i < 900 && !(les.AllDisplayed && les.EndScreenPanel.gameObject.activeSelf); i++) Host.Step();
 		Assert.True(les.AllDisplayed, "timeScale " + Time.timeScale + " " + string.Join("\n", Host.Errors));
 	}
 
 	/// <summary>After a restart: the level waits for the start press, then plays.</summary>
-	static void Restarted()
+	internal static void Restarted()
 	{
-		for (int i = 0; i < 200 && !LevelManager.I().IsLevelReady; i++) Host.Step();
+		for (int i = 0; i < 200 && !LevelManager.I().IsLevelReady; i++) LevelKit.Step(1);
 		LoadLevelScreen.I().StartLevel();
-		for (int i = 0; i < 300 && TheGame.GameState != TheGame.eGameState.STATE_PLAY; i++) Host.Step();
+		for (int i = 0; i < 300 && TheGame.GameState != TheGame.eGameState.STATE_PLAY; i++) LevelKit.Step(1);
 		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
 	}
 
