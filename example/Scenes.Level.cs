@@ -170,16 +170,20 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The level end screen: its panel (off) with the tip title, the next, replay, shop and menu
-	/// buttons and the sub-screens in EndScreenTypes order (none, success, failure: with its "Splat").
+	/// The level end screen: its panel (off) with the tip title, the next ("NextLevel"), share, rate,
+	/// replay, shop and menu buttons and the sub-screens in EndScreenTypes order (none, success,
+	/// failure: with its "Splat").
 	/// </summary>
 	static void BuildLevelEnd(GameObject gui)
 	{
 		LevelEndScreen les = Add<LevelEndScreen>("LevelEndScreen", gui);
+		GameObject panel = (les.EndScreenPanel = Add<UIPanel>("EndScreenPanel", les.gameObject)).gameObject;
+		les.NextLevel = Button("NextLevel", panel, les.gameObject, "OnLoadNextLevel").AddComponent<UISprite>();
+		les.TwitterButton = Button("TwitterButton", panel, les.gameObject, "SocialLinkTwitter");
+		les.FacebookButton = Button("FacebookButton", panel, les.gameObject, "SocialLinkFacebook");
+		les.RateMeButton = Button("RateMeButton", panel, les.gameObject, "SocialRateMeButton");
 		Wire(les);
-		GameObject panel = les.EndScreenPanel.gameObject;
 		Label("TipTitle", panel);
-		Button("NextButton", panel, les.gameObject, "OnLoadNextLevel");
 		Button("ReplayButton", panel, les.gameObject, "OnClickReplay");
 		Button("ShopButton", panel, les.gameObject, "OnClickShopEndScreen");
 		Button("MenuButton", panel, les.gameObject, "LEGoToMainMenu");

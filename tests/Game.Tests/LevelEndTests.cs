@@ -39,7 +39,7 @@ public class LevelEndTests : GameTest
 		Host.Step();
 	}
 
-	static void Catch(int n)
+	internal static void Catch(int n)
 	{
 		int score;
 		for (int i = 0; i < n; i++) TheGame.I().AlienCollected(100, out score);
@@ -87,7 +87,7 @@ public class LevelEndTests : GameTest
 		Shown(les);
 		Assert.Equal(money + credit, profile.GetTotalMoneyRemaining());
 
-		les.OnLoadNextLevel();
+		les.NextLevel.gameObject.SendMessage("OnClick");
 		Assert.Equal(5, WorldManager.CurrentLevel.LevelNumber);
 		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
 		Restarted();
@@ -107,7 +107,7 @@ public class LevelEndTests : GameTest
 		TheGame.GameState = TheGame.eGameState.STATE_DEATH;
 		Shown(les);
 		Assert.Equal("FAILED", les.MissionTitel2.text);
-		Assert.False(les.NextLevel.gameObject.activeSelf);
+		Assert.DoesNotContain(les.EndScreenPanel.GetComponentsInChildren<UIButtonMessage>(), b => b.functionName == "OnLoadNextLevel");
 		Assert.False(les.ScreenComponents[1].gameObject.activeSelf);
 		Assert.False(les.TwitterButton.activeSelf || les.FacebookButton.activeSelf || les.RateMeButton.activeSelf);
 		Assert.Same(les.RockaDudeFailureScreen, les.ScreenComponents[2].transform.FindChild("Splat").GetComponent<UITexture>().material);

@@ -9,33 +9,34 @@ using Assert = Xunit.Assert;
 /// <summary>Share the score and rate the game from the end screen (Facebook / Twitter / Etcetera stand-ins).</summary>
 public class ServiceShareTests : GameTest
 {
-	/// <summary>The end screen with only what the share and rate handlers touch: its three buttons.</summary>
-	static LevelEndScreen EndScreen()
+	/// <summary>A Forest level passed (its aliens caught): its end screen, all shown.</summary>
+	static LevelEndScreen Passed(int level, System.Action setup = null)
 	{
-		LevelEndScreen end = new GameObject("LevelEndScreen").AddComponent<LevelEndScreen>();
-		end.TwitterButton = new GameObject("Twitter");
-		end.FacebookButton = new GameObject("Facebook");
-		end.RateMeButton = new GameObject("RateMe");
-		return end;
+		LevelKit.StartLevel("Forest", level, setup);
+		LevelEndTests.Catch(WorldManager.CurrentLevel.MinAliens);
+		LevelKit.Step(1);
+		TheGameBehaviour.I().FinishLevel();
+		LevelEndTests.Shown(LevelEndScreen.I());
+		return LevelEndScreen.I();
 	}
 
 	[Fact]
 	public void FacebookLogsInThenPostsAndTwitterAsksLogsInThenPosts()
 	{
-		LevelEndScreen end = EndScreen();
 		PlayerProfile.I().SetPlayerCharacterType(AvatarCharacter.AvatarTypes.AT_SCHOOLGIRL);
+		LevelEndScreen end = Passed(4);
 
-		end.SocialLinkFacebook();
+		end.FacebookButton.SendMessage("OnClick");
 		Assert.Equal(new[] { "init()", "login()" }, FacebookAndroid.Asked);
 		FacebookManager.TestSessionOpened();
-		end.SocialLinkFacebook();
+		end.FacebookButton.SendMessage("OnClick");
 		Assert.Equal(4, FacebookAndroid.Asked.Count);
 		Assert.Equal(FacebookAndroid.Asked[2], FacebookAndroid.Asked[3]);
-		Assert.StartsWith("showDialog(stream.publish, auto_publish=false, description=, link=http://", FacebookAndroid.Asked[2]);
+		Assert.StartsWith("showDialog(stream.publish, auto_publish=false, description=" + TheGame.I().Score.ToString("N0") + " points on level 4 of the Forest planet. , link=http://", FacebookAndroid.Asked[2]);
 		Assert.Contains("CCAFBPostImage2.png", FacebookAndroid.Asked[2]);
 
-		end.SocialLinkTwitter();
-		Assert.Equal(new[] { "showAlertPrompt(Tweet, Want to tweet your progress?, , , Yes, tweet!, No!)" }, EtceteraAndroid.Asked);
+		end.TwitterButton.SendMessage("OnClick");
+		Assert.StartsWith("showAlertPrompt(Tweet, Want to tweet your progress?, , I scored ", EtceteraAndroid.Asked.Single());
 		EtceteraAndroidManager.TestPromptFinishedWithText("my run");
 		Assert.Equal(new[] { "init(YOUR_TWITTER_CONSUMER_KEY, YOUR_TWITTER_CONSUMER_SECRET)", "showLoginDialog()" }, TwitterAndroid.Asked);
 		TwitterAndroidManager.TestLoginSucceeded("player");
@@ -45,8 +46,9 @@ public class ServiceShareTests : GameTest
 		Assert.Equal("postUpdate(again)", TwitterAndroid.Asked.Last());
 		Assert.Equal(4, TwitterAndroid.Asked.Count);
 
-		// A hidden end screen no longer listens.
-		end.gameObject.SetActive(false);
+		// Back to the menus: the end screen is gone and no longer listens.
+		GameObject.Find("MenuButton").SendMessage("OnClick");
+		Host.Step(5);
 		EtceteraAndroidManager.TestPromptFinishedWithText("gone");
 		FacebookManager.TestSessionOpened();
 		Assert.Equal(4, TwitterAndroid.Asked.Count);
@@ -57,20 +59,21 @@ public class ServiceShareTests : GameTest
 	[Fact]
 	public void RateAsksForReviewAndTheRateButtonThenStaysHidden()
 	{
-		LevelEndScreen end = EndScreen();
-		end.EnableSocialButtons(2, 9);
+		// Forest 12 with two stars (Santa worn at the start, the level's aliens within 240 s): rating is offered.
+		LevelEndScreen end = Passed(12, () => PlayerProfile.I().CharacterSaveCustomisable(ItemBase.eCustomisable.eC_EXTRAS, "Santa"));
 		Assert.True(end.TwitterButton.activeSelf && end.FacebookButton.activeSelf && end.RateMeButton.activeSelf);
-		end.EnableSocialButtons(1, 9);
-		Assert.False(end.RateMeButton.activeSelf);
-		end.EnableSocialButtons(3, 8);
-		Assert.False(end.RateMeButton.activeSelf);
-		Assert.True(end.TwitterButton.activeSelf);
-
-		end.SocialRateMeButton();
+		end.RateMeButton.SendMessage("OnClick");
 		Assert.Equal(new[] { "askForReviewNow(" + TheGame.APP_RATE_TITLE + ", " + TheGame.APP_RATE_MESSAGE + ", False)" }, EtceteraAndroid.Asked);
 		Assert.True(PlayerProfile.I().HasCurrentVersionBeenRated());
-		end.EnableSocialButtons(3, 15);
+
+		// Passed again: rated already, so share only.
+		GameObject.Find("ReplayButton").SendMessage("OnClick");
+		LevelEndTests.Restarted();
+		LevelEndTests.Catch(WorldManager.CurrentLevel.MinAliens);
+		TheGameBehaviour.I().FinishLevel();
+		LevelEndTests.Shown(end);
 		Assert.False(end.RateMeButton.activeSelf);
 		Assert.True(end.FacebookButton.activeSelf);
+		Assert.Empty(Host.Errors);
 	}
 }

@@ -247,7 +247,7 @@ public class StartTests : GameTest
 		Click("Planet1/CloseUp/Levels/MissionLabel(Clone)");
 		PressStart();
 		PauseAndFinish();
-		Click("NextButton");
+		Click("NextLevel");
 		PressStart();
 		Assert.Equal(2, WorldManager.CurrentLevel.LevelNumber);
 		PauseAndFinish();
