@@ -250,17 +250,25 @@ public static partial class Scenes
 
 	/// <summary>
 	/// Every prefab the shipped tile sets and worlds name: tiles by their data BlockType, start
-	/// blocks, aliens (friendly from the data), obstacles; and the power-ups' particle effects.
+	/// blocks, aliens (friendly from the data), obstacles; and the power-ups' particle effects, the
+	/// collect barrier (with its particles) and the collector cloud (with its catch ring).
 	/// </summary>
 	static void LevelPrefabs()
 	{
 		HashSet<string> registered = new HashSet<string>();
-		foreach (string fx in new[] { "particle_boost_recharge_smoke", "particle_boost_recharge_full" })
+		foreach (string fx in new[] { "particle_boost_recharge_smoke", "particle_boost_recharge_full", "PowerUpBeamCloud/catch_ring" })
 		{
-			GameObject go = Obj(fx, null, false);
+			GameObject go = Obj(LastPart(fx), null, false);
 			go.AddComponent<ParticleSystem>();
 			Host.AddPrefab("Prefabs/PowerUps/" + fx, go);
 		}
+		// The barrier and the cloud are triggers on Ignore Raycast (2), out of the runner's floor cast.
+		GameObject barrier = Obj("CollectBarrier", null, false), cloud = Obj("collector_cloud", null, false);
+		foreach (GameObject go in new[] { barrier, cloud }) { go.layer = 2; go.AddComponent<BoxCollider>(); }
+		barrier.AddComponent<PowerUp_CollectBarrier_TriggerScript>().Barrier = Add<ParticleSystem>("BarrierParticles", barrier);
+		cloud.AddComponent<PowerUp_CloudBeam_CloudSphereTrigger>().ParticleRing = (GameObject)Resources.Load("Prefabs/PowerUps/PowerUpBeamCloud/catch_ring", typeof(GameObject));
+		Host.AddPrefab("Prefabs/PowerUps/CollectBarrier", barrier);
+		Host.AddPrefab("Prefabs/PowerUps/PowerUpBeamCloud/collector_cloud", cloud);
 		void Tile(JsonElement b)
 		{
 			string path = b.GetProperty("PrefabObject").GetString();

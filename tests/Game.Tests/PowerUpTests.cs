@@ -30,17 +30,6 @@ public class PowerUpTests : GameTest
 	/// The alien's body collider: layer 20, two levels under the AlienObject.
 	static Collider Body(AlienObject a) => a.LocalAlienTransform.Find("Body").GetComponent<Collider>();
 
-	/// A prefab root (inactive while it is built) with a trigger collider and the given script.
-	static T Prefab<T>(string path) where T : Component
-	{
-		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		go.SetActive(false);
-		go.AddComponent<BoxCollider>();
-		T script = go.AddComponent<T>();
-		Host.AddPrefab(path, go);
-		return script;
-	}
-
 	static AlienObject Friendly() => AlienManager.I().CreateAlien(1000, true).GetComponent<AlienObject>();
 
 	[Fact]
@@ -193,10 +182,6 @@ public class PowerUpTests : GameTest
 	[Fact]
 	public void CollectBarrierCatchesHostileAliensItTouchesOnlyWhileItRuns()
 	{
-		GameObject ps = new GameObject("BarrierParticles");
-		PowerUp_CollectBarrier_TriggerScript prefab = Prefab<PowerUp_CollectBarrier_TriggerScript>("Prefabs/PowerUps/CollectBarrier");
-		ps.transform.parent = prefab.transform;
-		prefab.Barrier = ps.AddComponent<ParticleSystem>();
 		AlienKit.StartLevel("Forest", 4, () => PlayerProfile.I().SetCurrentSpecialWeaponID(CollectBarrier));
 		PowerUp barrier = PowerUpManager.I().GetPowerUpObject(2);
 		Assert.IsType<PowerUpCollectBarrier>(barrier);
@@ -236,11 +221,6 @@ public class PowerUpTests : GameTest
 	[Fact]
 	public void CollectorCloudCatchesHostileAliensInsideItAfterADelayOrAtOnceWhenLeavingUntilItsTimeEnds()
 	{
-		GameObject ring = new GameObject("catch_ring");
-		ring.SetActive(false);
-		ring.AddComponent<ParticleSystem>();
-		Host.AddPrefab("Prefabs/PowerUps/PowerUpBeamCloud/catch_ring", ring);
-		Prefab<PowerUp_CloudBeam_CloudSphereTrigger>("Prefabs/PowerUps/PowerUpBeamCloud/collector_cloud").ParticleRing = ring;
 		AlienKit.StartLevel("Forest", 4);
 		GameObject pickup = new GameObject("Pickup");
 		pickup.AddComponent<ItemInGamePickup>().Item = ItemBaseManager.GetItems().Find(i => i.ItemPowerUpClassName == "PowerUpBeamField");
