@@ -327,7 +327,7 @@ public static partial class Scenes
 	static string LastPart(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
 
 	/// <summary>
-	/// A tile as the game reads it: BlockProperty on the root; Mesh/Model holds start_node, end_node
+	/// A tile as the game reads it: BlockProperty (BlockName the tile's name) on the root; Mesh/Model holds start_node, end_node
 	/// (end_node1 on a junction: its side lane, to the left) and the colliders, so a floor collider's
 	/// parent.parent.parent is the root; ItemSpawnPoints/1,4,7 under the root.
 	/// Straights run TileLength along +z; a LEFT/RIGHT tile ends 10 to that side facing that way.
@@ -342,6 +342,7 @@ public static partial class Scenes
 	{
 		GameObject root = Obj(name, null, false);
 		BlockProperty bp = root.AddComponent<BlockProperty>();
+		bp.BlockName = name;
 		bp.TheBlockType = type;
 		bp.LimitLeft = -TileLimit;
 		bp.LimitRight = TileLimit;

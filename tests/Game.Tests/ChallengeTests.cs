@@ -376,21 +376,29 @@ public class ChallengeTests : GameTest
 		Assert.False(ducks.Completed);
 		Repeat(10, EventPlayerDuck, 3f);
 		Assert.True(ducks.Completed);
-
-		// Forest 7: run over three venus-trap gaps without jumping there (counted when the next tile is entered).
-		var gaps = Run("Forest", 7)[2];
-		var straight = Tile("Straight", BlockProperty.BlockType.STRAIGHT);
-		foreach (bool jump in new[] { false, true, false })
-		{
-			EventPlayerNewTileEntered(Tile("Tile_VenusGap", BlockProperty.BlockType.STRAIGHT_OBSTACLE));
-			if (jump) EventPlayerJump();
-			EventPlayerNewTileEntered(straight = Tile("Straight", BlockProperty.BlockType.STRAIGHT));
-			Assert.False(gaps.Completed);
-		}
-		EventPlayerNewTileEntered(Tile("Tile_VenusGap", BlockProperty.BlockType.STRAIGHT_OBSTACLE));
-		EventPlayerNewTileEntered(straight);
-		Assert.True(gaps.Completed);
 		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>Forest 7 from the start tile on: three venus-trap gaps run over without a jump there (counted when the next tile is entered).</summary>
+	[Fact]
+	public void VenusGapsRunOverWithoutAJumpCompleteTheGapChallenge()
+	{
+		LevelKit.StartLevel("Forest", 7, LevelSetupTests.NoAliens);
+		var gaps = Mission("Forest", 7, "MM_23");
+		LevelGenerator.I().ClearDefaultPathQueue();
+		for (int i = 0; i < 4; i++) { LevelGenerator.I().AddBlockToDefaultQueue("Forest_VenusGap"); LevelGenerator.I().AddBlockToDefaultQueue("Forest_Straight1"); }
+		int gap = 0;
+		for (long id = 0; id < 60 && !gaps.Completed; id++)
+		{
+			BlockProperty tile = null;
+			for (int i = 0; i < 60 && (tile = LevelKit.Tiles().Find(t => t.BlockID == id)) == null; i++) Host.Step();
+			LevelKit.StandOn(tile.gameObject);
+			if (tile.BlockName == "Forest_VenusGap" && ++gap == 2) Pad.Press("ButtonY");   // the second one jumped
+			Host.Step();
+		}
+		Assert.Equal(4, gap);
+		Assert.True(gaps.Completed);
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 
 	[Fact]
