@@ -336,6 +336,9 @@ public static partial class Scenes
 	/// JunctionLeft), a junction's "KeepAddPath" / "ClearAddPath" (layer 22, tags of those names);
 	/// on straights the side walls "SlowLeft"/"SlowRight" (tags WallLeft/WallRight); obstacle tiles
 	/// whose name holds "Gap" have "FloorDeath" (layer 15), others "DuckDeath" and "RockCollider".
+	/// The tutorial's tiles (named ..._Tutorial), layer 22: a turn tile's "TutorialBlock" at its start
+	/// (tag TutorialBlock: lets the turn through), an obstacle's "Counter" past it (tag TutorialCounter,
+	/// with the duck counter on a "Duck" tile, else the jump counter).
 	/// Lane limits: LimitLeft -TileLimit, LimitRight TileLimit.
 	/// </summary>
 	public static GameObject MakeTile(string name, BlockProperty.BlockType type)
@@ -385,18 +388,26 @@ public static partial class Scenes
 				Box(model, "RockCollider", new Vector3(0f, 1f, 20f), new Vector3(6f, 2f, 2f), 0, "Untagged");
 			}
 		}
+		if (name.EndsWith("_Tutorial"))
+		{
+			bool obstacle = type == BlockProperty.BlockType.STRAIGHT_OBSTACLE;
+			GameObject t = Box(model, obstacle ? "Counter" : "TutorialBlock", new Vector3(0f, 1f, obstacle ? 30f : 2f), new Vector3(20f, 4f, 2f),
+				BlockProperty.LAYER_BLOCK_ACTION, obstacle ? "TutorialCounter" : "TutorialBlock");
+			if (obstacle) t.AddComponent(name.Contains("Duck") ? typeof(TutorialDuckCounter) : typeof(TutorialJumpCounter));
+		}
 		GameObject spawns = Obj("ItemSpawnPoints", root);
 		foreach (int id in new[] { 1, 4, 7 }) Obj(id.ToString(), spawns).transform.localPosition = new Vector3(id - 4, 0f, len / 2f);
 		return root;
 	}
 
-	static void Box(GameObject parent, string name, Vector3 pos, Vector3 size, int layer, string tag)
+	static GameObject Box(GameObject parent, string name, Vector3 pos, Vector3 size, int layer, string tag)
 	{
 		GameObject go = Obj(name, parent);
 		go.transform.localPosition = pos;
 		go.layer = layer;
 		go.tag = tag;
 		go.AddComponent<BoxCollider>().size = size;
+		return go;
 	}
 
 	/// <summary>

@@ -65,30 +65,18 @@ public class TutorialTests : GameTest
 		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 
-	/// <summary>The tutorial tile's counter collider, which counts the obstacle as passed.</summary>
-	static void Counter<T>(string tile) where T : Component
-	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Blocks/Forest/" + tile);
-		var c = new GameObject("Counter");
-		c.transform.parent = prefab.transform;
-		c.layer = BlockProperty.LAYER_BLOCK_ACTION;
-		c.tag = "TutorialCounter";
-		c.AddComponent<BoxCollider>();
-		c.AddComponent<BlockColliderProperty>().MasterBlockProperty = prefab.GetComponent<BlockProperty>();
-		c.AddComponent<T>();
-	}
-
 	static void PassCounters(string tile, int n)
 	{
 		for (int i = 0; i < 30 * 120 && LevelKit.Tiles().FindAll(t => t.BlockName == tile).Count < n; i++) LevelKit.Step(1);
+		LevelKit.Step(1);   // the newest tile set up
 		foreach (var t in LevelKit.Tiles().FindAll(t => t.BlockName == tile))
-			foreach (string m in new[] { "OnTriggerEnter", "OnTriggerExit" }) LevelKit.Touch(m, t.transform.Find("Counter").GetComponent<Collider>());
+			foreach (string m in new[] { "OnTriggerEnter", "OnTriggerExit" }) LevelKit.Touch(m, LevelKit.Part(t.gameObject, "Counter"));
 	}
 
 	[Fact]
 	public void TheSecondAndThirdTutorialsWaitForDucksJumpsTurnsAndABoost()
 	{
-		var tm = Play(2, () => { Counter<TutorialDuckCounter>("Forest_Duck4_Tutorial"); Counter<TutorialJumpCounter>("Forest_Spiderweb_Tutorial"); });
+		var tm = Play(2);
 		Until(() => Message == "TO DUCK\nPUSH RIGHT STICK DOWN\nOR PRESS A", "duck prompt");
 		LevelKit.Step(30 * 10);
 		Assert.Equal("", Message);
@@ -100,9 +88,16 @@ public class TutorialTests : GameTest
 
 		Restart();   // the old level's track would lie under the new one
 		tm = Play(3);
-		Until(() => Message == "TO TURN\nPUSH RIGHT STICK TO LEFT/RIGHT", "turn prompt");
-		Until(() => LevelKit.Tiles().Exists(t => t.BlockName == "Forest_Left_Tutorial"), "turn tiles");
-		for (int i = 0; i < 3; i++) tm.TutorialTurnComplete();
+		// Each turn tile's tutorial trigger opens the turn; the pad turns (X left, B right; the junction is run past).
+		GameObject tile = null;
+		foreach (var (name, button) in new[] { ("Forest_Left_Tutorial", "ButtonX"), ("Forest_Right_Tutorial", "ButtonB"), ("Forest_Right_Tutorial", "ButtonB") })
+		{
+			Until(() => BlockIdentifier.CurrentBlockProperty.BlockName == name && BlockIdentifier.CurrentBlock != tile, name);
+			tile = BlockIdentifier.CurrentBlock;
+			LevelKit.Touch("OnTriggerEnter", LevelKit.Part(tile, "TutorialBlock"));
+			Pad.Press(button);
+			LevelKit.Touch("OnTriggerEnter", LevelKit.Part(tile, "TurnTrigger"));
+		}
 		Until(() => Message == "TO BOOST\nPRESS LEFT TRIGGER", "boost prompt");
 		Host.SetButton("ButtonL", true);
 		LevelKit.Step(1);
