@@ -339,6 +339,7 @@ public static partial class Scenes
 	/// The tutorial's tiles (named ..._Tutorial), layer 22: a turn tile's "TutorialBlock" at its start
 	/// (tag TutorialBlock: lets the turn through), an obstacle's "Counter" past it (tag TutorialCounter,
 	/// with the duck counter on a "Duck" tile, else the jump counter).
+	/// The touch items, under the root: "LightBeam" on a Forest straight, "orb" and "flame" on a Ghost one.
 	/// Lane limits: LimitLeft -TileLimit, LimitRight TileLimit.
 	/// </summary>
 	public static GameObject MakeTile(string name, BlockProperty.BlockType type)
@@ -395,6 +396,15 @@ public static partial class Scenes
 				BlockProperty.LAYER_BLOCK_ACTION, obstacle ? "TutorialCounter" : "TutorialBlock");
 			if (obstacle) t.AddComponent(name.Contains("Duck") ? typeof(TutorialDuckCounter) : typeof(TutorialJumpCounter));
 		}
+		// The touch challenges' items on the straights (triggers on Ignore Raycast, 2): a light beam on the
+		// Forest's (MM_42), an orb and a flame on the Ghost's (MM_233, MM_234).
+		if (name.Contains("_Straight"))
+			foreach (string item in name.StartsWith("Forest") ? new[] { "LightBeam" } : name.StartsWith("Ghost") ? new[] { "orb", "flame" } : new string[0])
+			{
+				GameObject go = Box(root, item, new Vector3(0f, 1f, len / 2f), new Vector3(2f, 2f, 2f), 2, "Untagged");
+				if (item == "LightBeam") go.AddComponent<LightBeamTouchTrigger>();
+				else go.AddComponent<MiniMIssion_ItemCollectOnTouch>();
+			}
 		GameObject spawns = Obj("ItemSpawnPoints", root);
 		foreach (int id in new[] { 1, 4, 7 }) Obj(id.ToString(), spawns).transform.localPosition = new Vector3(id - 4, 0f, len / 2f);
 		return root;

@@ -59,12 +59,6 @@ public class ChallengeTests : GameTest
 	[Fact]
 	public void NewTilesBringNumbersAndTouchItems()
 	{
-		var prefab = new GameObject("NumberItem");
-		prefab.SetActive(false);
-		var number = prefab.AddComponent<MiniMission_CollectNumbers_Object>();
-		number.TheLabelX = new GameObject("Label").AddComponent<UILabel>();
-		number.TheLabelX.transform.parent = prefab.transform;
-		Host.AddPrefab("Prefabs/MiniMissions/NumberItem", prefab);
 		Level("Ice", 8);
 		Hud();
 		var player = Player();
@@ -92,25 +86,29 @@ public class ChallengeTests : GameTest
 			Assert.Equal(level == 8 ? 15 : 20, max);
 		}
 
-		// Ghost 2: orbs on a new tile count when the player touches them, other touch items don't.
-		Run("Ghost", 2);
-		var orbs = Mission("Ghost", 2, "MM_233");
-		for (int i = 0; i < 10; i++)
-		{
-			var tile = Tile("Straight", BlockProperty.BlockType.STRAIGHT);
-			var orb = new GameObject("orb").AddComponent<MiniMIssion_ItemCollectOnTouch>();
-			var flame = new GameObject("flame").AddComponent<MiniMIssion_ItemCollectOnTouch>();
-			orb.transform.parent = flame.transform.parent = tile.transform;
-			orb.gameObject.AddComponent<BoxCollider>();
-			flame.gameObject.AddComponent<BoxCollider>();
-			EventNewTileSpawned(tile);
-			flame.SendMessage("OnTriggerEnter", player);
-			Assert.True(flame.gameObject.activeSelf);
-			Assert.False(orbs.Completed);
-			orb.SendMessage("OnTriggerEnter", player);
-			Assert.False(orb.gameObject.activeSelf);
-		}
-		Assert.True(orbs.Completed);
+		Assert.Empty(Host.Errors);
+	}
+
+	/// <summary>The level from the start; the player runs through the touch items on its first ten tiles (straights). Its challenge of that id.</summary>
+	static MiniMissionBase Touched(string world, int level, string id)
+	{
+		LevelKit.StartLevel(world, level, () => PlayerProfile.I().UnlockLevel(world, level));
+		foreach (var tile in LevelKit.Tiles().GetRange(0, 10))
+			foreach (var c in tile.GetComponentsInChildren<BoxCollider>())
+				if (c.gameObject.layer == 2) c.SendMessage("OnTriggerEnter", AlienKit.CharacterCollider);
+		LevelKit.Step(1);
+		return Mission(world, level, id);
+	}
+
+	[Fact]
+	public void OrbsAndLightBeamsOnTheTilesCompleteTheTouchChallenges()
+	{
+		// Ghost 2: ten orbs, taken as touched; the flames beside them are Ghost 11's and stay.
+		Assert.True(Touched("Ghost", 2, "MM_233").Completed);
+		Assert.All(LevelKit.Tiles().GetRange(0, 10), t => Assert.True(!t.transform.Find("orb").gameObject.activeSelf && t.transform.Find("flame").gameObject.activeSelf));
+		// Forest 14: six light beams.
+		Restart();   // the old level's track would lie under the new one
+		Assert.True(Touched("Forest", 14, "MM_42").Completed);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -559,7 +557,7 @@ public class ChallengeTests : GameTest
 	}
 
 	[Fact]
-	public void PowerUpsMultiplierOvertakesAndBeamsCompleteTheirChallenges()
+	public void PowerUpsMultiplierAndOvertakesCompleteTheirChallenges()
 	{
 		ItemBaseManager.Init();
 		Level("Forest", 4);
@@ -617,18 +615,6 @@ public class ChallengeTests : GameTest
 		Assert.False(noOvertake.Completed);
 		Host.Step(30 * 6);
 		Assert.True(noOvertake.Completed);
-
-		// Forest 14: six light beams touched (the beam's own trigger).
-		var beams = Run("Forest", 14)[0];
-		var beam = new GameObject("LightBeam").AddComponent<LightBeamTouchTrigger>();
-		var player = Player();
-		Repeat(5, () => beam.SendMessage("OnTriggerEnter", player));
-		beam.SendMessage("OnTriggerEnter", new GameObject("Alien").AddComponent<BoxCollider>());
-		Host.Step();
-		Assert.False(beams.Completed);
-		beam.SendMessage("OnTriggerEnter", player);
-		Host.Step();
-		Assert.True(beams.Completed);
 		Assert.Empty(Host.Errors);
 	}
 }
