@@ -327,9 +327,9 @@ public static partial class Scenes
 	static string LastPart(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
 
 	/// <summary>
-	/// A tile as the game reads it: BlockProperty (BlockName the tile's name) on the root; Mesh/Model holds start_node, end_node
-	/// (end_node1 on a junction: its side lane, to the left) and the colliders, so a floor collider's
-	/// parent.parent.parent is the root; ItemSpawnPoints/1,4,7 under the root.
+	/// A tile as the game reads it: BlockProperty (BlockName the tile's name) on the root; Mesh/Model
+	/// holds start_node, end_node (end_node1 on a junction: its side lane, to the left) and the
+	/// colliders, so a floor collider's parent.parent.parent is the root; ItemSpawnPoints/1,4,7 under the root.
 	/// Straights run TileLength along +z; a LEFT/RIGHT tile ends 10 to that side facing that way.
 	/// Colliders (Model children): "Floor" (tag FloorBlock, box 20 x 1 x length, its top at 0); on LEFT/RIGHT/JUNCTION a
 	/// trigger "TurnTrigger" (layer 22, tag TurnLeft/TurnRight; a junction's is TurnLeft and it is
