@@ -104,8 +104,11 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The level's GUI under parent: "GUIRoot" (layer 10, its own camera) with "GUIScript" (its panels:
-	/// CloneGelPanel "ResurrectPanel", the DeathRepeatedPanel "DieEnoughPanel", both off), "MainGUIManager",
+	/// The level's GUI under parent: "GUIRoot" (layer 10, its own camera) with "GUIScript" (its panels,
+	/// both off, each with its gamepad menu over its buttons: CloneGelPanel "ResurrectPanel", the gels'
+	/// and the no button sending to parent's "GameManager", with the gel counts; the DeathRepeatedPanel
+	/// "DieEnoughPanel", its buy, give-up and in-app shop buttons and its "MessageBox", the "DieEnough"
+	/// pad group, with YES/OK (tap and pad A) and NO sending to the panel), "MainGUIManager",
 	/// "TutorialPanel" (its prompt icons animated), "TutorialManager" (the tutorial's track sets),
 	/// "MiniMissionGUILabel", "LevelEndScreen" (EndScreenPanel off, with its success and failure screens
 	/// and the next, replay, shop and menu buttons) and "FloatingMessages" (UIFloatingMessageManager).
@@ -115,14 +118,24 @@ public static partial class Scenes
 		GameObject gui = Obj("GUIRoot", parent);
 		Cam("GUICamera", gui);
 		GUIScript gs = Add<GUIScript>("GUIScript", gui);
-		gs.CloneGelPanel = Obj("ResurrectPanel", gs.gameObject);
-		gs.TheDeathRepeatedPanel = Obj("DieEnoughPanel", gs.gameObject);
+		GameObject resurrect = gs.CloneGelPanel = Obj("ResurrectPanel", gs.gameObject);
+		RebirthButtons(resurrect, parent.transform.Find("GameManager")?.gameObject, "OnRegenStandard", "OnRegenAdvanced", "OnRegenElite", "OnDontUseCloneGel");
+		gs.CloneRegenStandard = Label("CloneRegenStandard", resurrect);
+		gs.CloneRegenAdvanced = Label("CloneRegenAdvanced", resurrect);
+		gs.CloneRegenElite = Label("CloneRegenElite", resurrect);
+		GameObject dieEnough = gs.TheDeathRepeatedPanel = Obj("DieEnoughPanel", gs.gameObject);
 		Wire(gs);
-		DeathRepeatedPanel repeated = gs.TheDeathRepeatedPanel.AddComponent<DeathRepeatedPanel>();
-		Wire(repeated);
+		DeathRepeatedPanel repeated = dieEnough.AddComponent<DeathRepeatedPanel>();
+		RebirthButtons(dieEnough, dieEnough, "OnBuyStandard", "OnBuyAdvanced", "OnBuyElite", "GiveUp", "GoToInAppShop");
+		repeated.MessageBox = Obj("MessageBox", dieEnough);
+		repeated.MessageBox.AddComponent<IXTADORButtonGroup>().GroupName = "DieEnough";
+		repeated.MessageString = Label("MessageString", repeated.MessageBox);
+		repeated.YesButton = Button("YesButton", repeated.MessageBox, dieEnough, "HideMessageBox");
 		repeated.YesButton.AddComponent<UILabel>();
-		repeated.YesButton.AddComponent<UIButtonMessage>();
-		repeated.YesButton.AddComponent<IXTADORButtonMessage>().GroupName = "DieEnough";
+		Pad(repeated.YesButton, dieEnough, "HideMessageBox", eIXTADORButtonEnum.IXTADOR_BUTTON_A, "DieEnough");
+		repeated.NoButton = Button("NoButton", repeated.MessageBox, dieEnough, "HideMessageBox");
+		repeated.NoButtonImage = Obj("NoButtonImage", repeated.MessageBox);
+		Wire(repeated);
 		gs.CloneGelPanel.SetActive(false);
 		gs.TheDeathRepeatedPanel.SetActive(false);
 		gs.PausePanel.SetActive(false);
@@ -148,17 +161,29 @@ public static partial class Scenes
 		return gs;
 	}
 
+	/// <summary>A rebirth panel's buttons, named after the function each sends to target, and its gamepad menu over them.</summary>
+	static void RebirthButtons(GameObject panel, GameObject target, params string[] functions)
+	{
+		UIButtonMessage[] buttons = new UIButtonMessage[functions.Length];
+		for (int i = 0; i < functions.Length; i++) buttons[i] = Button(functions[i], panel, target, functions[i]).GetComponent<UIButtonMessage>();
+		panel.AddComponent<GSRebirthScreen>().MenuButtons = buttons;
+	}
+
 	/// <summary>
-	/// The level end screen: its panel (off) with the tip title, the next, replay, shop and menu
-	/// buttons and the sub-screens in EndScreenTypes order (none, success, failure: with its "Splat").
+	/// The level end screen: its panel (off) with the tip title, the next ("NextLevel"), share, rate,
+	/// replay, shop and menu buttons and the sub-screens in EndScreenTypes order (none, success,
+	/// failure: with its "Splat").
 	/// </summary>
 	static void BuildLevelEnd(GameObject gui)
 	{
 		LevelEndScreen les = Add<LevelEndScreen>("LevelEndScreen", gui);
+		GameObject panel = (les.EndScreenPanel = Add<UIPanel>("EndScreenPanel", les.gameObject)).gameObject;
+		les.NextLevel = Button("NextLevel", panel, les.gameObject, "OnLoadNextLevel").AddComponent<UISprite>();
+		les.TwitterButton = Button("TwitterButton", panel, les.gameObject, "SocialLinkTwitter");
+		les.FacebookButton = Button("FacebookButton", panel, les.gameObject, "SocialLinkFacebook");
+		les.RateMeButton = Button("RateMeButton", panel, les.gameObject, "SocialRateMeButton");
 		Wire(les);
-		GameObject panel = les.EndScreenPanel.gameObject;
 		Label("TipTitle", panel);
-		Button("NextButton", panel, les.gameObject, "OnLoadNextLevel");
 		Button("ReplayButton", panel, les.gameObject, "OnClickReplay");
 		Button("ShopButton", panel, les.gameObject, "OnClickShopEndScreen");
 		Button("MenuButton", panel, les.gameObject, "LEGoToMainMenu");
@@ -225,17 +250,25 @@ public static partial class Scenes
 
 	/// <summary>
 	/// Every prefab the shipped tile sets and worlds name: tiles by their data BlockType, start
-	/// blocks, aliens (friendly from the data), obstacles; and the power-ups' particle effects.
+	/// blocks, aliens (friendly from the data), obstacles; and the power-ups' particle effects, the
+	/// collect barrier (with its particles) and the collector cloud (with its catch ring).
 	/// </summary>
 	static void LevelPrefabs()
 	{
 		HashSet<string> registered = new HashSet<string>();
-		foreach (string fx in new[] { "particle_boost_recharge_smoke", "particle_boost_recharge_full" })
+		foreach (string fx in new[] { "particle_boost_recharge_smoke", "particle_boost_recharge_full", "PowerUpBeamCloud/catch_ring" })
 		{
-			GameObject go = Obj(fx, null, false);
+			GameObject go = Obj(LastPart(fx), null, false);
 			go.AddComponent<ParticleSystem>();
 			Host.AddPrefab("Prefabs/PowerUps/" + fx, go);
 		}
+		// The barrier and the cloud are triggers on Ignore Raycast (2), out of the runner's floor cast.
+		GameObject barrier = Obj("CollectBarrier", null, false), cloud = Obj("collector_cloud", null, false);
+		foreach (GameObject go in new[] { barrier, cloud }) { go.layer = 2; go.AddComponent<BoxCollider>(); }
+		barrier.AddComponent<PowerUp_CollectBarrier_TriggerScript>().Barrier = Add<ParticleSystem>("BarrierParticles", barrier);
+		cloud.AddComponent<PowerUp_CloudBeam_CloudSphereTrigger>().ParticleRing = (GameObject)Resources.Load("Prefabs/PowerUps/PowerUpBeamCloud/catch_ring", typeof(GameObject));
+		Host.AddPrefab("Prefabs/PowerUps/CollectBarrier", barrier);
+		Host.AddPrefab("Prefabs/PowerUps/PowerUpBeamCloud/collector_cloud", cloud);
 		void Tile(JsonElement b)
 		{
 			string path = b.GetProperty("PrefabObject").GetString();
@@ -294,21 +327,26 @@ public static partial class Scenes
 	static string LastPart(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
 
 	/// <summary>
-	/// A tile as the game reads it: BlockProperty on the root; Mesh/Model holds start_node, end_node
-	/// (end_node1 on a junction: its side lane, to the left) and the colliders, so a floor collider's
-	/// parent.parent.parent is the root; ItemSpawnPoints/1,4,7 under the root.
+	/// A tile as the game reads it: BlockProperty (BlockName the tile's name) on the root; Mesh/Model
+	/// holds start_node, end_node (end_node1 on a junction: its side lane, to the left) and the
+	/// colliders, so a floor collider's parent.parent.parent is the root; ItemSpawnPoints/1,4,7 under the root.
 	/// Straights run TileLength along +z; a LEFT/RIGHT tile ends 10 to that side facing that way.
 	/// Colliders (Model children): "Floor" (tag FloorBlock, box 20 x 1 x length, its top at 0); on LEFT/RIGHT/JUNCTION a
 	/// trigger "TurnTrigger" (layer 22, tag TurnLeft/TurnRight; a junction's is TurnLeft and it is
 	/// JunctionLeft), a junction's "KeepAddPath" / "ClearAddPath" (layer 22, tags of those names);
 	/// on straights the side walls "SlowLeft"/"SlowRight" (tags WallLeft/WallRight); obstacle tiles
 	/// whose name holds "Gap" have "FloorDeath" (layer 15), others "DuckDeath" and "RockCollider".
+	/// The tutorial's tiles (named ..._Tutorial), layer 22: a turn tile's "TutorialBlock" at its start
+	/// (tag TutorialBlock: lets the turn through), an obstacle's "Counter" past it (tag TutorialCounter,
+	/// with the duck counter on a "Duck" tile, else the jump counter).
+	/// The touch items, under the root: "LightBeam" on a Forest straight, "orb" and "flame" on a Ghost one.
 	/// Lane limits: LimitLeft -TileLimit, LimitRight TileLimit.
 	/// </summary>
 	public static GameObject MakeTile(string name, BlockProperty.BlockType type)
 	{
 		GameObject root = Obj(name, null, false);
 		BlockProperty bp = root.AddComponent<BlockProperty>();
+		bp.BlockName = name;
 		bp.TheBlockType = type;
 		bp.LimitLeft = -TileLimit;
 		bp.LimitRight = TileLimit;
@@ -351,18 +389,35 @@ public static partial class Scenes
 				Box(model, "RockCollider", new Vector3(0f, 1f, 20f), new Vector3(6f, 2f, 2f), 0, "Untagged");
 			}
 		}
+		if (name.EndsWith("_Tutorial"))
+		{
+			bool obstacle = type == BlockProperty.BlockType.STRAIGHT_OBSTACLE;
+			GameObject t = Box(model, obstacle ? "Counter" : "TutorialBlock", new Vector3(0f, 1f, obstacle ? 30f : 2f), new Vector3(20f, 4f, 2f),
+				BlockProperty.LAYER_BLOCK_ACTION, obstacle ? "TutorialCounter" : "TutorialBlock");
+			if (obstacle) t.AddComponent(name.Contains("Duck") ? typeof(TutorialDuckCounter) : typeof(TutorialJumpCounter));
+		}
+		// The touch challenges' items on the straights (triggers on Ignore Raycast, 2): a light beam on the
+		// Forest's (MM_42), an orb and a flame on the Ghost's (MM_233, MM_234).
+		if (name.Contains("_Straight"))
+			foreach (string item in name.StartsWith("Forest") ? new[] { "LightBeam" } : name.StartsWith("Ghost") ? new[] { "orb", "flame" } : new string[0])
+			{
+				GameObject go = Box(root, item, new Vector3(0f, 1f, len / 2f), new Vector3(2f, 2f, 2f), 2, "Untagged");
+				if (item == "LightBeam") go.AddComponent<LightBeamTouchTrigger>();
+				else go.AddComponent<MiniMIssion_ItemCollectOnTouch>();
+			}
 		GameObject spawns = Obj("ItemSpawnPoints", root);
 		foreach (int id in new[] { 1, 4, 7 }) Obj(id.ToString(), spawns).transform.localPosition = new Vector3(id - 4, 0f, len / 2f);
 		return root;
 	}
 
-	static void Box(GameObject parent, string name, Vector3 pos, Vector3 size, int layer, string tag)
+	static GameObject Box(GameObject parent, string name, Vector3 pos, Vector3 size, int layer, string tag)
 	{
 		GameObject go = Obj(name, parent);
 		go.transform.localPosition = pos;
 		go.layer = layer;
 		go.tag = tag;
 		go.AddComponent<BoxCollider>().size = size;
+		return go;
 	}
 
 	/// <summary>

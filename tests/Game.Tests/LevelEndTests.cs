@@ -16,18 +16,18 @@ public class LevelEndTests : GameTest
 		return LevelEndScreen.I();
 	}
 
-	static void Shown(LevelEndScreen les)
+	internal static void Shown(LevelEndScreen les)
 	{
 		for (int i = 0; i < 900 && !(les.AllDisplayed && les.EndScreenPanel.gameObject.activeSelf); i++) Host.Step();
 		Assert.True(les.AllDisplayed, "timeScale " + Time.timeScale + " " + string.Join("\n", Host.Errors));
 	}
 
 	/// <summary>After a restart: the level waits for the start press, then plays.</summary>
-	static void Restarted()
+	internal static void Restarted()
 	{
-		for (int i = 0; i < 200 && !LevelManager.I().IsLevelReady; i++) Host.Step();
+		for (int i = 0; i < 200 && !LevelManager.I().IsLevelReady; i++) LevelKit.Step(1);
 		LoadLevelScreen.I().StartLevel();
-		for (int i = 0; i < 300 && TheGame.GameState != TheGame.eGameState.STATE_PLAY; i++) Host.Step();
+		for (int i = 0; i < 300 && TheGame.GameState != TheGame.eGameState.STATE_PLAY; i++) LevelKit.Step(1);
 		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
 	}
 
@@ -39,7 +39,7 @@ public class LevelEndTests : GameTest
 		Host.Step();
 	}
 
-	static void Catch(int n)
+	internal static void Catch(int n)
 	{
 		int score;
 		for (int i = 0; i < n; i++) TheGame.I().AlienCollected(100, out score);
@@ -87,7 +87,7 @@ public class LevelEndTests : GameTest
 		Shown(les);
 		Assert.Equal(money + credit, profile.GetTotalMoneyRemaining());
 
-		les.OnLoadNextLevel();
+		les.NextLevel.gameObject.SendMessage("OnClick");
 		Assert.Equal(5, WorldManager.CurrentLevel.LevelNumber);
 		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
 		Restarted();
@@ -107,7 +107,7 @@ public class LevelEndTests : GameTest
 		TheGame.GameState = TheGame.eGameState.STATE_DEATH;
 		Shown(les);
 		Assert.Equal("FAILED", les.MissionTitel2.text);
-		Assert.False(les.NextLevel.gameObject.activeSelf);
+		Assert.DoesNotContain(les.EndScreenPanel.GetComponentsInChildren<UIButtonMessage>(), b => b.functionName == "OnLoadNextLevel");
 		Assert.False(les.ScreenComponents[1].gameObject.activeSelf);
 		Assert.False(les.TwitterButton.activeSelf || les.FacebookButton.activeSelf || les.RateMeButton.activeSelf);
 		Assert.Same(les.RockaDudeFailureScreen, les.ScreenComponents[2].transform.FindChild("Splat").GetComponent<UITexture>().material);
