@@ -51,14 +51,17 @@ public static partial class Scenes
 		return Pad(go, null, null, eIXTADORButtonEnum.IXTADOR_BUTTON_NONE);
 	}
 
-	/// <summary>The shop list's panels: an item, an upgrade and a category header.</summary>
+	/// <summary>
+	/// The shop list's panels: an item (its header "Middle" and its wearable preview switch "Information",
+	/// tap and pad Y, sending to it), an upgrade (its button on pad Y) and a category header.
+	/// </summary>
 	static void ShopPrefabs()
 	{
 		GameObject root = Obj("ShopItem", null, false);
 		ShopItemPanelGUIControl c = root.AddComponent<ShopItemPanelGUIControl>();
 		c.BackgroundPanel = Obj("Background", root).transform;
 		c.BackgroundPanel.localScale = new Vector3(1, 100, 1);
-		Obj("Middle", root).transform.localScale = new Vector3(1, 120, 1);
+		Button("Middle", root, root, "OnHeaderTouch").transform.localScale = new Vector3(1, 120, 1);
 		Obj("Extended", root);
 		Obj("Upgrades", root);
 		Obj("Equipped", root);
@@ -83,7 +86,10 @@ public static partial class Scenes
 		c.ItemInternalCoin = Obj("InternalCoin", c.ItemInternalUpdate);
 		c.SelectedPanel = Obj("Selected", root);
 		c.UpgradeActionButton = Obj("UpgradeAction", root);
-		c.ItemInformation = Obj("Information", root);
+		// The wearable preview's switch (whole outfit or the item alone): a tap or pad Y, shown while a wearable is highlighted.
+		c.ItemInformation = Button("Information", root, root, "OnSwitchOutfitOrItem");
+		Pad(c.ItemInformation, root, "OnSwitchOutfitOrItem", eIXTADORButtonEnum.IXTADOR_BUTTON_Y);
+		c.ItemInformation.SetActive(false);
 		Host.AddPrefab("Prefabs/Shop/ShopItem", root);
 
 		root = Obj("ShopUpgrade", null, false);
@@ -92,7 +98,10 @@ public static partial class Scenes
 		c.ItemTitle = Label("Title", root); c.ItemCost = Label("Cost", root); c.ItemDesc = Label("Desc", root);
 		c.ItemLevelLabel = Label("Level", root); c.ItemLevelCostLabel = Label("LevelCost", root);
 		c.ItemCoin = Sprite("Coin", root); c.ItemThumb = Sprite("Thumb", root);
+		// Its button is on pad Y (the code makes the item's first upgrade X).
 		IXTADORButtonMessage up = PadButton("UpgradeActionButton", root, "ShopActionButton");
+		up.GameStickButton = eIXTADORButtonEnum.IXTADOR_BUTTON_Y;
+		up.GetComponent<UISprite>().spriteName = "button_y_white";
 		up.ReceiverObject = root;
 		up.ActionFunction = "OnClickUpgrade";
 		c.UpgradeActionButton = up.gameObject;

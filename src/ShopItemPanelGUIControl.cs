@@ -98,6 +98,8 @@ public class ShopItemPanelGUIControl : MonoBehaviour
 		
 		// Action buttons stay hidden until the panel is hovered.
 		SetControlButtonsActive( false );
+		// The highlighted item (or the item of a new upgrade) shows its buttons again.
+		if (!IsCategoryHeader && (IsUpgradePanel ? ParentGUIControl : this).SelectedPanel.activeSelf) ShopItemPanelManager.I().GetComponent<IXTADORShopItemsSelect>().HighlightCurrent();
 		
 	}
 	

@@ -1566,7 +1566,12 @@ public class ShopItemPanelManager : MonoBehaviour
 	
 	public IEnumerator LoadMainMenuInternal()
 	{
-		yield return new WaitForSeconds(0.25f);
+		// Real time: the shop may be open over the paused level (time scale 0).
+		float start_timer = Time.realtimeSinceStartup;
+		while (Time.realtimeSinceStartup - start_timer < 0.25f)
+		{
+			yield return null;
+		}
 		
         if (PurchaseMade == false)
         {

@@ -146,6 +146,15 @@ public class DeathTests : GameTest
 		Assert.Equal(TheGame.eGameState.STATE_PAUSED, TheGame.GameState);
 		Assert.Equal(0, WorldManager.CurrentLevel.ConsecutiveAttempts);
 
+		// Its in-app shop button: the shop over the paused level; its Back leaves it.
+		Tap(panel.gameObject, "GoToInAppShop");
+		Host.Step(10);
+		Assert.NotNull(GameObject.Find("StoreFront"));
+		GameObject.Find("StoreFront/Back").SendMessage("OnClick");
+		Host.Step(30);
+		Assert.Null(GameObject.Find("StoreFront"));
+		Assert.True(panel.gameObject.activeSelf);
+
 		// The pad: A on the first gel, too dear: the OK box; A again closes it.
 		ItemBase gel = ItemBaseManager.GetItemFromHash(GelStandard);
 		PlayerProfile.I().SpendMoney(PlayerProfile.I().GetTotalMoneyRemaining() - gel.GetItemCost() + 1);

@@ -92,19 +92,27 @@ public class ShopTests : GameTest
 	[Fact]
 	public void ShopUpgradesToTheCapAndRefusesWhatTheMoneyCannotPay()
 	{
+		PlayerProfile.I().SetFirstTimeShopFalse();   // no welcome bubble holding the pad
 		OpenShop();
 		ShopItemPanelGUIControl boost = ShopScene.Panel("Speed Boost");
 		ShopItemPanelGUIControl time = boost.transform.Find("Upgrades").GetComponentsInChildren<ShopItemPanelGUIControl>()
 			.First(p => p.ItemData.ItemName == "Boost Time");
 		Assert.Equal(1, time.ItemData.GetItemCurrentLevel());   // always-equipped parent: its upgrades start at 1
 		Assert.Equal("750", time.ItemCost.text);
+		// Speed Boost, highlighted as the shop opens: X upgrades its first upgrade, Y its second.
 		foreach (int cost in new[] { 750, 1500, 3000, 6000 })
 		{
 			int before = Money();
-			time.SendMessage("OnClickUpgrade");
+			Pad.Press("ButtonX");
 			Assert.Equal(before - cost, Money());
 			Host.Step(60);
 		}
+		ItemBase recharge = ShopScene.Item("Boost Recharge");
+		int rechargeCost = recharge.GetLevelUpgradeCost(), beforeRecharge = Money();
+		Pad.Press("ButtonY");
+		Assert.Equal(2, recharge.GetItemCurrentLevel());
+		Assert.Equal(beforeRecharge - rechargeCost, Money());
+		Host.Step(60);
 		Assert.Equal(5, time.ItemData.GetItemCurrentLevel());
 		Assert.Equal("FULLY UPGRADED!", time.ItemLevelCostLabel.text);
 		int left = Money();
@@ -116,7 +124,8 @@ public class ShopTests : GameTest
 
 		PlayerProfile.I().SpendMoney(Money() - 1000);
 		ShopItemPanelGUIControl net = ShopScene.Panel("Mega Net");
-		net.SendMessage("OnHover", true);
+		Pad.Push("Vertical", -1f);
+		Assert.True(net.SelectedPanel.active);
 		ShopScene.Press(net);
 		Assert.Equal(TextManager.GetText("SHOP_NOT_CASH"), Message());
 		Assert.Equal(1000, Money());
@@ -128,6 +137,12 @@ public class ShopTests : GameTest
 		ShopScene.Press(net);
 		Assert.Equal(1, net.ItemData.GetItemCount());
 		Assert.Equal(500, Money());
+		// Just bought: its first upgrade on X at once.
+		PlayerProfile.I().EarnMoney(250);
+		Host.Step(60);
+		Pad.Press("ButtonX");
+		Assert.Equal(2, ShopScene.Item("Mega Net Uses").GetItemCurrentLevel());
+		Assert.Equal(0, Money());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -156,6 +171,7 @@ public class ShopTests : GameTest
 	public void WearablesDressThePreviewAndStarsUnlockThem()
 	{
 		foreach (int i in new[] { 1, 2, 3, 5, 6 }) PlayerProfile.I().SaveMiniMission("MM_" + i, true, false, null);
+		PlayerProfile.I().SetFirstTimeShopFalse();   // no welcome bubble holding the pad
 		OpenShop();
 		Tab(2);
 		Assert.Equal(Highlight, GameObject.Find("Category2Background").GetComponent<UISprite>().color);
@@ -167,7 +183,7 @@ public class ShopTests : GameTest
 		ShopItemPanelGUIControl santa = ShopScene.Panel("Santa Outfit");
 		Assert.True(santa.IsLocked);
 		Assert.Equal("10", santa.ItemLockedStars.text);
-		santa.OnHeaderTouch();
+		santa.transform.Find("Middle").SendMessage("OnClick");   // its header
 		Assert.StartsWith("Oh no!", Message());
 		Host.Step(120);
 
@@ -179,6 +195,10 @@ public class ShopTests : GameTest
 		Assert.Contains("mh_char_male_net_redbilly", worn);
 		Assert.DoesNotContain("mh_char_male_extras_redbilly", worn);
 		Assert.True(outfit.ItemInformation.active);
+		outfit.ItemInformation.SendMessage("OnClick");   // the whole outfit
+		Assert.Contains("mh_char_male_net_easter", shop.MainAvatar.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.name));
+		Pad.Press("ButtonY");   // the item alone again
+		Assert.Contains("mh_char_male_net_redbilly", shop.MainAvatar.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.name));
 		Assert.Equal("redbilly", PlayerProfile.I().GetCharacterCustomisable(ItemBase.eCustomisable.eC_EXTRAS));
 
 		ShopScene.Press(outfit);
@@ -198,9 +218,11 @@ public class ShopTests : GameTest
 	public void InAppTabWithoutAStoreListsFollowRewardsPaidOnceAndEndsItsWait()
 	{
 		ShopItemPanelManager.UseGoogleBilling = true;   // the title's device set-up clears every store flag
+		PlayerProfile.I().SetFirstTimeShopFalse();   // no welcome bubble holding the pad
 		OpenShop();
 		Assert.False(ShopItemPanelManager.UseGoogleBilling);
-		Tab(3);
+		Pad.Press("ButtonL");   // from the gadgets round to the in-app tab
+		Host.Step(10);   // its wait box ends
 		Assert.Equal(Highlight, GameObject.Find("Category3Background").GetComponent<UISprite>().color);
 		ShopItemPanelGUIControl[] items = ShopScene.Panels().Where(p => !p.IsCategoryHeader).ToArray();
 		Assert.Equal(new[] { "Follow Us", "Like Us" }, items.Select(p => p.ItemData.ItemName));
@@ -210,10 +232,10 @@ public class ShopTests : GameTest
 		Assert.Empty(GoogleIAB.Asked);
 		Assert.Empty(AmazonIAP.Asked);
 
-		items[0].ItemBuyBackground.SendMessage("OnClick");   // touch
-		ShopScene.Press(items[0]);   // gamepad
-		ShopScene.Press(items[1]);
-		Assert.Equal(new[] { "http://twitter.com/examplestudio", "http://twitter.com/examplestudio", "http://www.facebook.com/ExampleStudio" }, Host.OpenedURLs);
+		Pad.Press("ButtonA");   // the highlighted Follow Us
+		items[1].ItemBuyBackground.SendMessage("OnClick");   // touch
+		ShopScene.Press(items[0]);   // again
+		Assert.Equal(new[] { "http://twitter.com/examplestudio", "http://www.facebook.com/ExampleStudio", "http://twitter.com/examplestudio" }, Host.OpenedURLs);
 		Assert.Equal(35000 + 2000, Money());
 		Assert.Equal(1, items[0].ItemData.GetItemCount());
 		Tab(3);
