@@ -151,7 +151,10 @@ public static partial class Scenes
 		TutorialManager tm = Add<TutorialManager>("TutorialManager", gui);
 		tm.TiltObstacle = tm.SlideObstacle = tm.JumpObstacle = tm.TurnObstacle = tm.StraightObstacle = tm.SwipeObstacle =
 			(BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorialTiles", typeof(BlockDataHolder));
-		tm.TutorialLevel1 = tm.TutorialLevel2 = tm.TutorialLevel3 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTiles", typeof(BlockDataHolder));
+		// Tutorial 1 leaves jump, duck and turns off, tutorial 2 turns: the level's run after each holds no tile needing them.
+		tm.TutorialLevel1 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorial1Tiles", typeof(BlockDataHolder));
+		tm.TutorialLevel2 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorial2Tiles", typeof(BlockDataHolder));
+		tm.TutorialLevel3 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTiles", typeof(BlockDataHolder));
 		Label("MiniMissionGUILabel", gui);
 		BuildLevelEnd(gui);
 		UIFloatingMessageManager floating = Add<UIFloatingMessageManager>("FloatingMessages", gui);
@@ -251,7 +254,8 @@ public static partial class Scenes
 	/// <summary>
 	/// Every prefab the shipped tile sets and worlds name: tiles by their data BlockType, start
 	/// blocks, aliens (friendly from the data), obstacles; and the power-ups' particle effects, the
-	/// collect barrier (with its particles) and the collector cloud (with its catch ring).
+	/// collect barrier (with its particles) and the collector cloud (with its catch ring; its trigger over
+	/// the track's width).
 	/// </summary>
 	static void LevelPrefabs()
 	{
@@ -265,6 +269,8 @@ public static partial class Scenes
 		// The barrier and the cloud are triggers on Ignore Raycast (2), out of the runner's floor cast.
 		GameObject barrier = Obj("CollectBarrier", null, false), cloud = Obj("collector_cloud", null, false);
 		foreach (GameObject go in new[] { barrier, cloud }) { go.layer = 2; go.AddComponent<BoxCollider>(); }
+		// The cloud, ahead of the runner and 1.7 to its right, reaches over the track's whole width.
+		cloud.GetComponent<BoxCollider>().size = new Vector3(24f, 10f, 20f);
 		barrier.AddComponent<PowerUp_CollectBarrier_TriggerScript>().Barrier = Add<ParticleSystem>("BarrierParticles", barrier);
 		cloud.AddComponent<PowerUp_CloudBeam_CloudSphereTrigger>().ParticleRing = (GameObject)Resources.Load("Prefabs/PowerUps/PowerUpBeamCloud/catch_ring", typeof(GameObject));
 		Host.AddPrefab("Prefabs/PowerUps/CollectBarrier", barrier);
@@ -334,11 +340,11 @@ public static partial class Scenes
 	/// Colliders (Model children): "Floor" (tag FloorBlock, box 20 x 1 x length, its top at 0); on LEFT/RIGHT/JUNCTION a
 	/// trigger "TurnTrigger" (layer 22, tag TurnLeft/TurnRight; a junction's is TurnLeft and it is
 	/// JunctionLeft), a junction's "KeepAddPath" / "ClearAddPath" (layer 22, tags of those names);
-	/// on straights the side walls "SlowLeft"/"SlowRight" (tags WallLeft/WallRight); obstacle tiles
+	/// on straights the side walls "SlowLeft"/"SlowRight" at the lane limits (tags WallLeft/WallRight); obstacle tiles
 	/// whose name holds "Gap" have "FloorDeath" (layer 15), others "DuckDeath" and "RockCollider".
 	/// The tutorial's tiles (named ..._Tutorial), layer 22: a turn tile's "TutorialBlock" at its start
-	/// (tag TutorialBlock: lets the turn through), an obstacle's "Counter" past it (tag TutorialCounter,
-	/// with the duck counter on a "Duck" tile, else the jump counter).
+	/// (tag TutorialBlock: lets the turn through), an obstacle's "Counter" past it, from the floor to over
+	/// a jump's top (tag TutorialCounter, with the duck counter on a "Duck" tile, else the jump counter).
 	/// The touch items, under the root: "LightBeam" on a Forest straight, "orb" and "flame" on a Ghost one.
 	/// Lane limits: LimitLeft -TileLimit, LimitRight TileLimit.
 	/// </summary>
@@ -377,8 +383,8 @@ public static partial class Scenes
 		}
 		if (!turn && type != BlockProperty.BlockType.JUNCTION)
 		{
-			Box(model, "SlowLeft", new Vector3(-10f, 1f, len / 2f), new Vector3(1f, 4f, len), 0, "WallLeft");
-			Box(model, "SlowRight", new Vector3(10f, 1f, len / 2f), new Vector3(1f, 4f, len), 0, "WallRight");
+			Box(model, "SlowLeft", new Vector3(-TileLimit, 1f, len / 2f), new Vector3(1f, 4f, len), 0, "WallLeft");
+			Box(model, "SlowRight", new Vector3(TileLimit, 1f, len / 2f), new Vector3(1f, 4f, len), 0, "WallRight");
 		}
 		if (type == BlockProperty.BlockType.STRAIGHT_OBSTACLE)
 		{
@@ -392,8 +398,10 @@ public static partial class Scenes
 		if (name.EndsWith("_Tutorial"))
 		{
 			bool obstacle = type == BlockProperty.BlockType.STRAIGHT_OBSTACLE;
-			GameObject t = Box(model, obstacle ? "Counter" : "TutorialBlock", new Vector3(0f, 1f, obstacle ? 30f : 2f), new Vector3(20f, 4f, 2f),
-				BlockProperty.LAYER_BLOCK_ACTION, obstacle ? "TutorialCounter" : "TutorialBlock");
+			// The counter reaches from the floor to over a jump's top (about 21 with the rig's jump), so a runner
+			// running through or jumping over the obstacle passes it.
+			GameObject t = Box(model, obstacle ? "Counter" : "TutorialBlock", new Vector3(0f, obstacle ? 11f : 1f, obstacle ? 30f : 2f),
+				new Vector3(20f, obstacle ? 24f : 4f, 2f), BlockProperty.LAYER_BLOCK_ACTION, obstacle ? "TutorialCounter" : "TutorialBlock");
 			if (obstacle) t.AddComponent(name.Contains("Duck") ? typeof(TutorialDuckCounter) : typeof(TutorialJumpCounter));
 		}
 		// The touch challenges' items on the straights (triggers on Ignore Raycast, 2): a light beam on the

@@ -128,31 +128,37 @@ public class ControlsTests : GameTest
 		Assert.Empty(Host.Errors);
 	}
 
+	/// The wall of that side ("SlowLeft", "SlowRight") on the tile under the runner.
+	static Collider Wall(string side) { return LevelKit.Part(Scenes.TileUnder(LevelKit.Character.transform.position).gameObject, side); }
+
 	[Fact]
 	public void HorizontalAxisSteersWithinTheTileLimitsAndSlowWallsSlowTheRunner()
 	{
 		Start();
 		Transform ch = LevelKit.Character.transform;
+		PlayerControl pc = PlayerControl.I();
 		Host.SetAxis("Horizontal", 1f);
 		LevelKit.Step(150);
 		Assert.InRange(ch.localPosition.x, Scenes.TileLimit - 0.5f, Scenes.TileLimit + 0.01f);
+		// Steered to the limit, the runner meets the tile's wall: it slows the runner while it stays there (down to 30).
+		Collider wall = Wall("SlowRight");
+		Assert.True(LevelKit.Meet(AlienKit.CharacterCollider, wall));
+		float speed = pc.GetCurrentSpeed();
+		LevelKit.Touch("OnTriggerEnter", wall);
+		Assert.Equal(speed - 5f, pc.GetCurrentSpeed(), 3);
+		for (int i = 0; i < 20; i++) LevelKit.Touch("OnTriggerStay", wall);
+		Assert.Equal(30f, pc.GetCurrentSpeed(), 3);
 		Host.SetAxis("Horizontal", -1f);
 		LevelKit.Step(150);
 		Assert.InRange(ch.localPosition.x, -Scenes.TileLimit - 0.01f, -Scenes.TileLimit + 0.5f);
+		// Steered to the other limit, it has left that wall (its speed comes back) and meets the other one.
+		Assert.False(LevelKit.Meet(AlienKit.CharacterCollider, Wall("SlowRight")));
+		LevelKit.Touch("OnTriggerExit", wall);
+		Assert.True(LevelKit.Meet(AlienKit.CharacterCollider, Wall("SlowLeft")));
 		PlayerControl.I().AllowTilt(false);   // tilt masked: back to the middle
 		LevelKit.Step(150);
 		Assert.InRange(ch.localPosition.x, -0.5f, 0.5f);
 		Host.SetAxis("Horizontal", 0f);
-
-		PlayerControl pc = PlayerControl.I();
-		GameObject tile = LevelKit.Tiles().Find(t => t.TheBlockType == BlockProperty.BlockType.STRAIGHT).gameObject;
-		float speed = pc.GetCurrentSpeed();
-		LevelKit.Touch("OnTriggerEnter", LevelKit.Part(tile, "SlowLeft"));
-		Assert.Equal(speed - 5f, pc.GetCurrentSpeed(), 3);
-		for (int i = 0; i < 20; i++) LevelKit.Touch("OnTriggerStay", LevelKit.Part(tile, "SlowLeft"));
-		Assert.Equal(30f, pc.GetCurrentSpeed(), 3);   // the slow-down stops at 30
-		LevelKit.Touch("OnTriggerExit", LevelKit.Part(tile, "SlowLeft"));
-		LevelKit.Step(120);
 		Assert.True(pc.GetCurrentSpeed() > speed - 1f);
 		Assert.Empty(Host.Errors);
 	}

@@ -64,6 +64,14 @@ public static class LevelKit
 		Character.SendMessage(message, collider, SendMessageOptions.DontRequireReceiver);
 	}
 
+	/// <summary>Whether the two colliders' world boxes meet (where a physics world would have their triggers touch).</summary>
+	public static bool Meet(Collider a, Collider b)
+	{
+		Bounds x = a.bounds, y = b.bounds;
+		Vector3 d = x.center - y.center, e = x.extents + y.extents;
+		return Mathf.Abs(d.x) <= e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) <= e.z;
+	}
+
 	/// <summary>A collider of a tile by its Model child name ("Floor", "TurnTrigger", "SlowLeft", "FloorDeath" ...).</summary>
 	public static Collider Part(GameObject tile, string name) { return Scenes.Part(tile, name); }
 

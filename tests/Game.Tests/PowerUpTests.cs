@@ -30,6 +30,18 @@ public class PowerUpTests : GameTest
 	/// The alien's body collider: layer 20, two levels under the AlienObject.
 	static Collider Body(AlienObject a) => a.LocalAlienTransform.Find("Body").GetComponent<Collider>();
 
+	/// <summary>
+	/// Puts the alien's body at x across the track, dz past the cloud, and sends the cloud's trigger the message
+	/// where a physics world would: an enter where the body meets the cloud's box, an exit where it has left it.
+	/// </summary>
+	static void Under(GameObject cloud, AlienObject a, float x, float dz, string message)
+	{
+		Vector3 at = LevelKit.PlayerRig.transform.TransformPoint(new Vector3(x, 1f, cloud.transform.localPosition.z + dz));
+		a.transform.position += at - Body(a).transform.position;
+		Assert.Equal(message == "OnTriggerEnter", LevelKit.Meet(cloud.GetComponent<Collider>(), Body(a)));
+		cloud.SendMessage(message, Body(a));
+	}
+
 	static AlienObject Friendly() => AlienManager.I().CreateAlien(1000, true).GetComponent<AlienObject>();
 
 	[Fact]
@@ -232,13 +244,14 @@ public class PowerUpTests : GameTest
 
 		List<AlienObject> hostiles = AlienKit.Aliens().FindAll(a => !a.IsFriendly);
 		AlienObject stays = hostiles[0], leaves = hostiles[1], friendly = Friendly();
-		Collider leaving = Body(leaves);
 		int caught = TheGame.I().Aliens;
-		foreach (AlienObject a in new[] { stays, friendly }) cloud.SendMessage("OnTriggerEnter", Body(a));
-		cloud.SendMessage("OnTriggerEnter", leaving);
+		// Aliens running under the cloud, at either side of the track and in its middle, enter it; one runs on out of it.
+		Under(cloud, stays, -Scenes.TileLimit, 0f, "OnTriggerEnter");
+		Under(cloud, friendly, 0f, 0f, "OnTriggerEnter");
+		Under(cloud, leaves, Scenes.TileLimit, 0f, "OnTriggerEnter");
 		LevelKit.Step(15);
 		Assert.Equal(caught, TheGame.I().Aliens);
-		cloud.SendMessage("OnTriggerExit", leaving);
+		Under(cloud, leaves, Scenes.TileLimit, 30f, "OnTriggerExit");
 		Assert.Equal(caught + 1, TheGame.I().Aliens);
 		Assert.Null(AlienManager.I().GetAlien(leaves.gameObject.GetInstanceID()));
 		Seconds(3f);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +56,7 @@ public class TutorialTests : GameTest
 		LevelKit.Step(1);
 		Host.SetButton("ButtonR", false);
 		Until(() => tm.PlayerFinishLevelMode, "tutorial end");
+		RunsOn(t => t.TheBlockType == BlockProperty.BlockType.STRAIGHT);   // jump, duck and turns are still off
 		Assert.False(MM_NoCatch.SuspendNoCatch);
 		Assert.False(TheGame.I().DoTutorialScoring);
 
@@ -65,12 +67,44 @@ public class TutorialTests : GameTest
 		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 
-	static void PassCounters(string tile, int n)
+	/// <summary>Runs the level on for 30 s after its tutorial: each tile placed meanwhile must be one the runner can pass.</summary>
+	static void RunsOn(Predicate<BlockProperty> passable)
 	{
-		for (int i = 0; i < 30 * 120 && LevelKit.Tiles().FindAll(t => t.BlockName == tile).Count < n; i++) LevelKit.Step(1);
-		LevelKit.Step(1);   // the newest tile set up
-		foreach (var t in LevelKit.Tiles().FindAll(t => t.BlockName == tile))
-			foreach (string m in new[] { "OnTriggerEnter", "OnTriggerExit" }) LevelKit.Touch(m, LevelKit.Part(t.gameObject, "Counter"));
+		long last = LevelKit.Tiles()[^1].BlockID;
+		for (int i = 0; i < 30; i++)
+		{
+			LevelKit.Step(30);
+			BlockProperty bad = LevelKit.Tiles().Find(t => t.BlockID > last && !passable(t));
+			Assert.True(bad == null, bad?.BlockName + " placed " + i + " s after the tutorial");
+		}
+	}
+
+	/// <summary>
+	/// Runs the runner over n tiles of that name, pressing the pad button as it comes onto each; a tile's
+	/// counter enters and leaves the runner's trigger as the runner's collider meets and leaves its box.
+	/// </summary>
+	static void PassCounters(string tile, int n, string button)
+	{
+		HashSet<BlockProperty> onto = new HashSet<BlockProperty>(), past = new HashSet<BlockProperty>();
+		HashSet<Collider> met = new HashSet<Collider>();
+		for (int i = 0; i < 30 * 120 && past.Count < n; i++)
+		{
+			foreach (var t in LevelKit.Tiles().FindAll(t => t.BlockName == tile))
+			{
+				float z = t.transform.InverseTransformPoint(LevelKit.Character.transform.position).z;
+				if (z > 0f && onto.Add(t))
+				{
+					Host.SetButton(button, true);
+					LevelKit.Step(1);
+					Host.SetButton(button, false);
+				}
+				Collider counter = LevelKit.Part(t.gameObject, "Counter");
+				if (LevelKit.Meet(AlienKit.CharacterCollider, counter) ? met.Add(counter) : met.Remove(counter))
+					LevelKit.Touch(met.Contains(counter) ? "OnTriggerEnter" : "OnTriggerExit", counter);
+				if (z > Scenes.TileLength && onto.Contains(t)) past.Add(t);
+			}
+			LevelKit.Step(1);
+		}
 	}
 
 	[Fact]
@@ -78,13 +112,14 @@ public class TutorialTests : GameTest
 	{
 		var tm = Play(2);
 		Until(() => Message == "TO DUCK\nPUSH RIGHT STICK DOWN\nOR PRESS A", "duck prompt");
-		LevelKit.Step(30 * 10);
+		LevelKit.Step(30 * 5);
 		Assert.Equal("", Message);
-		PassCounters("Forest_Duck4_Tutorial", 2);
+		PassCounters("Forest_Duck4_Tutorial", 2, "ButtonA");
 		Until(() => Message == "TO JUMP\nPUSH RIGHT STICK UP\nOR PRESS Y", "jump prompt");
-		PassCounters("Forest_Spiderweb_Tutorial", 2);
+		PassCounters("Forest_Spiderweb_Tutorial", 2, "ButtonY");
 		Until(() => tm.PlayerFinishLevelMode, "second tutorial end");
 		Assert.False(SpawnControl.PauseSpawning);
+		RunsOn(t => t.TheBlockType != BlockProperty.BlockType.LEFT && t.TheBlockType != BlockProperty.BlockType.RIGHT);   // turns are still off
 
 		Restart();   // the old level's track would lie under the new one
 		tm = Play(3);
