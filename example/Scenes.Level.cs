@@ -171,22 +171,29 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The level end screen: its panel (off) with the tip title, the next ("NextLevel"), share, rate,
-	/// replay, shop and menu buttons and the sub-screens in EndScreenTypes order (none, success,
-	/// failure: with its "Splat").
+	/// replay, shop and menu buttons (next, replay, shop and menu also on the pad's A, X, Y and B
+	/// while no shop is open) and the sub-screens in EndScreenTypes order (none, success, failure:
+	/// with its "Splat").
 	/// </summary>
 	static void BuildLevelEnd(GameObject gui)
 	{
 		LevelEndScreen les = Add<LevelEndScreen>("LevelEndScreen", gui);
 		GameObject panel = (les.EndScreenPanel = Add<UIPanel>("EndScreenPanel", les.gameObject)).gameObject;
-		les.NextLevel = Button("NextLevel", panel, les.gameObject, "OnLoadNextLevel").AddComponent<UISprite>();
+		GameObject EndButton(string name, string function, eIXTADORButtonEnum pad)
+		{
+			GameObject button = Button(name, panel, les.gameObject, function);
+			Pad(button, les.gameObject, function, pad).ActiveScreen = eIXTADORButtonActiveScreen.IXTADOR_SCREEN_NOT_SHOP;
+			return button;
+		}
+		les.NextLevel = EndButton("NextLevel", "OnLoadNextLevel", eIXTADORButtonEnum.IXTADOR_BUTTON_A).AddComponent<UISprite>();
 		les.TwitterButton = Button("TwitterButton", panel, les.gameObject, "SocialLinkTwitter");
 		les.FacebookButton = Button("FacebookButton", panel, les.gameObject, "SocialLinkFacebook");
 		les.RateMeButton = Button("RateMeButton", panel, les.gameObject, "SocialRateMeButton");
 		Wire(les);
 		Label("TipTitle", panel);
-		Button("ReplayButton", panel, les.gameObject, "OnClickReplay");
-		Button("ShopButton", panel, les.gameObject, "OnClickShopEndScreen");
-		Button("MenuButton", panel, les.gameObject, "LEGoToMainMenu");
+		EndButton("ReplayButton", "OnClickReplay", eIXTADORButtonEnum.IXTADOR_BUTTON_X);
+		EndButton("ShopButton", "OnClickShopEndScreen", eIXTADORButtonEnum.IXTADOR_BUTTON_Y);
+		EndButton("MenuButton", "LEGoToMainMenu", eIXTADORButtonEnum.IXTADOR_BUTTON_B);
 		les.ScreenComponents = new EndScreenComponents[3];
 		for (int i = 1; i < 3; i++) Wire(les.ScreenComponents[i] = Add<EndScreenComponents>(i == 1 ? "Success" : "Failure", panel));
 		Add<UITexture>("Splat", les.ScreenComponents[2].gameObject);

@@ -31,6 +31,13 @@ public class LevelEndTests : GameTest
 		Assert.Equal(TheGame.eGameState.STATE_PLAY, TheGame.GameState);
 	}
 
+	/// <summary>A pad press on the end screen once it takes one: its new-screen pause over, its voice line's bubble gone.</summary>
+	static void PadPress(string button)
+	{
+		for (int i = 0; i < 300 && (IXTADORButtonMessage.IgnoreTimer != 0 || IXTADORButtonMessage.IsSpeechBubble); i++) Host.Step();
+		Pad.Press(button);
+	}
+
 	static void Escape()
 	{
 		Host.SetKey(KeyCode.Escape, true);
@@ -75,8 +82,13 @@ public class LevelEndTests : GameTest
 		Assert.False(les.TipsLabel.text.StartsWith("[ERROR]"));
 		Assert.Contains(les.TipsLabel.text, Enumerable.Range(1, 36).Select(i => TextManager.GetText("GAME_TIP_" + i * 10)));
 
-		// The same level again with the same star: no reward and no star bonus this time.
-		les.OnClickReplay();
+		// The pad's A while the voice line's bubble shows only skips the line.
+		Assert.True(IXTADORButtonMessage.IsSpeechBubble);
+		Pad.Press("ButtonA");
+		Assert.False(VOUI.instance.IsPlaying());
+		Assert.Equal(4, WorldManager.CurrentLevel.LevelNumber);
+		// The same level again with the same star (the pad's X): no reward and no star bonus this time.
+		PadPress("ButtonX");
 		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
 		Restarted();
 		Assert.Equal(4, WorldManager.CurrentLevel.LevelNumber);
@@ -87,10 +99,14 @@ public class LevelEndTests : GameTest
 		Shown(les);
 		Assert.Equal(money + credit, profile.GetTotalMoneyRemaining());
 
-		les.NextLevel.gameObject.SendMessage("OnClick");
+		PadPress("ButtonA");                    // next
 		Assert.Equal(5, WorldManager.CurrentLevel.LevelNumber);
 		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
 		Restarted();
+		TheGameBehaviour.I().FinishLevel();
+		Shown(les);
+		PadPress("ButtonB");                    // the menu
+		Assert.Equal("LOADING...", les.TipsLabel.text);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -115,8 +131,10 @@ public class LevelEndTests : GameTest
 		Assert.False(profile.HasLevelRewardMoneyBeenRewarded("Forest", 5));
 		Assert.Equal(money + credit, profile.GetTotalMoneyRemaining());
 
-		// Replay: the same level restarts from nothing.
-		les.OnClickReplay();
+		// No next after a fail: the pad's A does nothing. X replays: the same level restarts from nothing.
+		PadPress("ButtonA");
+		Assert.True(les.EndScreenPanel.gameObject.activeSelf);
+		PadPress("ButtonX");
 		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
 		Assert.Equal(0, TheGame.I().Aliens);
 		Restarted();
@@ -129,16 +147,20 @@ public class LevelEndTests : GameTest
 		Assert.Equal("FAILED", les.MissionTitel2.text);
 		Assert.True(les.NextLevel.gameObject.activeSelf);
 
-		les.OnClickShopEndScreen();
-		Host.Step(2);
+		PadPress("ButtonY");                    // the shop
 		Assert.Contains("GameShop", Host.LevelsRequested);
 		Assert.True(ShopItemPanelManager.I().IsInGameModeAdditive);
 
-		// Escape leaves for the planet's close-up, once the shop is closed.
+		// Escape closes the shop only, as does the pad's B; then Escape leaves for the planet's close-up.
+		bool ShopClosed() { for (int i = 0; i < 300 && GameObject.Find("StoreFront") != null; i++) Host.Step(); return GameObject.Find("StoreFront") == null; }
 		string tip = les.TipsLabel.text;
 		Escape();
+		Assert.True(ShopClosed());
+		PadPress("ButtonY");
+		Assert.NotNull(ShopItemPanelManager.I());
+		PadPress("ButtonB");
+		Assert.True(ShopClosed());
 		Assert.Equal(tip, les.TipsLabel.text);
-		UnityEngine.Object.Destroy(GameObject.Find("StoreFront"));
 		Escape();
 		Assert.Equal("LOADING...", les.TipsLabel.text);
 		Assert.True(SelectPlanet.IsZoomedPlanet && WorldScreenMenu.WorldScreenMenuActive);
