@@ -12,8 +12,9 @@ public static partial class Scenes
 	/// as it starts), the gamepad's ControllerConnection with its message prefab, and "Title":
 	/// TitleScreenMenu and GSTitleScreen with the title objects "TitleScreenMenu" (the title's camera,
 	/// hidden with them; titles, panel and menu: Play, Settings, Bar, Shop, Exit, MenuChar, MenuVersion,
-	/// Achievements, LeaderBoards; exit pop-up; avatar), the backdrop and its camera, and the settings
-	/// panel "SettingsMenu" (off).
+	/// Achievements, LeaderBoards, Information; exit pop-up, its Yes and No also on the pad's A and B;
+	/// the web view's close button (off); the links FBLike, TwitterLike, CatchaLink, WebInfo; avatar),
+	/// the backdrop and its camera, and the settings panel "SettingsMenu" (off).
 	/// </summary>
 	static void BuildTitle()
 	{
@@ -51,13 +52,20 @@ public static partial class Scenes
 		Label("MenuVersion", title.Menu);
 		Button("Achievements", title.Menu, root, "OnGameCenterAchievements");
 		Button("LeaderBoards", title.Menu, root, "OnGameCenterLeaderboard");
+		Button("Information", title.Menu, root, "OnClickInfo");
 		gs.MenuButtons = new UIButtonMessage[] {
 			title.MenuPlay.GetComponent<UIButtonMessage>(), title.MenuSettings.GetComponent<UIButtonMessage>(),
 			bar.GetComponent<UIButtonMessage>(), shop.GetComponent<UIButtonMessage>(), exit.GetComponent<UIButtonMessage>(),
 			character.GetComponent<UIButtonMessage>() };
 		title.ExitGamePopUp = Obj("ExitGamePopUp", objects);
-		Button("Yes", title.ExitGamePopUp, root, "OnConfirmExitYes");
-		Button("No", title.ExitGamePopUp, root, "OnConfirmExitNo");
+		Pad(Button("Yes", title.ExitGamePopUp, root, "OnConfirmExitYes"), root, "OnConfirmExitYes", eIXTADORButtonEnum.IXTADOR_BUTTON_A);
+		Pad(Button("No", title.ExitGamePopUp, root, "OnConfirmExitNo"), root, "OnConfirmExitNo", eIXTADORButtonEnum.IXTADOR_BUTTON_B);
+		title.WebViewClose = Button("WebViewClose", objects, root, "OnWebViewClose");
+		title.WebViewClose.SetActive(false);
+		Button("FBLike", objects, root, "OnClickFBLike");
+		Button("TwitterLike", objects, root, "OnClickTwitterLike");
+		Button("CatchaLink", objects, root, "OnClickCatchaLink");
+		Button("WebInfo", objects, root, "OnClickWebInfo");
 		title.MainAvatar = Avatar("Avatar", objects, "run");
 		title.MainAvatar.animation["run"].wrapMode = WrapMode.Loop;
 		title.RimMaterial = new Material { name = "RimMaterial" };

@@ -119,6 +119,47 @@ public class StartTests : GameTest
 		title.OnClickExit();
 		GameObject.Find("ExitGamePopUp/Yes").SendMessage("OnClick");
 		Assert.True(Host.QuitRequested);
+
+		// By the pad, started again: up twice from Play (wrapping) to Exit; A opens the pop-up, B is No, A is Yes.
+		Restart();
+		title = Boot();
+		Pad.Push("Vertical", 1f);
+		Pad.Push("Vertical", 1f);
+		Pad.Press("ButtonA");
+		Assert.True(title.ExitGamePopUp.activeSelf && TitleScreenMenu.ExitPopUpShown);
+		Pad.Press("ButtonB");
+		Assert.False(title.ExitGamePopUp.activeSelf || TitleScreenMenu.ExitPopUpShown);
+		Pad.Press("ButtonA");
+		Assert.False(Host.QuitRequested);
+		Pad.Press("ButtonA");
+		Assert.True(Host.QuitRequested);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TitleLinksOpenTheSitesAndTheInformationPageWhichHoldsThemUntilClosed()
+	{
+		// An Amazon build without GameCircle: Information takes the Achievements' slot, both service buttons go.
+		Boot(1);
+		DeviceQualityConfig.AndroidStoreAmazon = true;
+		Host.Step(39);
+		Assert.True(GameObject.Find("Achievements") == null && GameObject.Find("LeaderBoards") == null);
+
+		string[] sites = { "http://www.facebook.com/ExampleStudio", "http://twitter.com/examplestudio", "http://www.game-site.example/?gamesource=1" };
+		void Links() { foreach (string link in new[] { "FBLike", "TwitterLike", "CatchaLink", "WebInfo" }) Click(link); }
+		Links();
+		Assert.Equal(sites.Append("http://studio.example/GameInfoPage"), Host.OpenedURLs);
+		// The information page holds the first three links until its close button shuts it.
+		Host.OpenedURLs.Clear();
+		Click("Information");
+		Assert.Equal("inlineWebViewShow(file:///android_asset/information.htm, 0, 0, " + Screen.width + ", " + (Screen.height - 100) + ")", EtceteraAndroid.Asked.Single());
+		Links();
+		Assert.Equal(new[] { "http://studio.example/GameInfoPage" }, Host.OpenedURLs);
+		Click("WebViewClose");
+		Assert.Equal("inlineWebViewClose()", EtceteraAndroid.Asked.Last());
+		Assert.Null(GameObject.Find("WebViewClose"));
+		Click("FBLike");
+		Assert.Equal(sites[0], Host.OpenedURLs.Last());
 		Assert.Empty(Host.Errors);
 	}
 
