@@ -211,18 +211,23 @@ public class TitleScreenMenu : MonoBehaviour {
             SetMenuPositionUp();
 
             // The planet as the menus hold it: zooming into another planet turned it off, and
-            // its view is set once it has started.
+            // its view is set a frame later, once it has started.
             GameObject planet = System.Array.Find(WorldScreenMenu.I().PlanetEntries, e => e.Name == TheGame.GoToPlanetMenu).UnlockedPlanet;
             TheGame.GoToPlanetMenu = string.Empty;
 
             ShowPlanetSelectionDirectly();
 
             planet.SetActive(true);
-            planet.GetComponent<SelectPlanet>().Invoke("SetPlanetViewImmediatley", 0.0f);
+            StartCoroutine(SetPlanetViewOnceStarted(planet.GetComponent<SelectPlanet>()));
 
         }
 
 
+    }
+
+    IEnumerator SetPlanetViewOnceStarted(SelectPlanet planet) {
+        yield return null;
+        planet.SetPlanetViewImmediatley();
     }
 
     IEnumerator LoadAllMenues() {

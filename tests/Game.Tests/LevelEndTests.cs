@@ -189,10 +189,10 @@ public class LevelEndTests : GameTest
 		Assert.Equal(1, WorldManager.CurrentLevel.LevelNumber);
 		Restarted();
 
-		// Its end screen's menu: back to the new planet's close-up.
+		// Its end screen's menu, by pad B from within a frame: back to the new planet's close-up.
 		TheGame.GameState = TheGame.eGameState.STATE_DEATH;
 		Shown(les);
-		GameObject.Find("MenuButton").SendMessage("OnClick");
+		PadPress("ButtonB");
 		Host.Step(5);
 		SelectPlanet ice = MenuScene.Planet("Ice");
 		Assert.True(ice.gameObject.active && ice.CloseUpObjects.active);
