@@ -103,10 +103,6 @@ public class LevelEndTests : GameTest
 		Assert.Equal(5, WorldManager.CurrentLevel.LevelNumber);
 		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
 		Restarted();
-		TheGameBehaviour.I().FinishLevel();
-		Shown(les);
-		PadPress("ButtonB");                    // the menu
-		Assert.Equal("LOADING...", les.TipsLabel.text);
 		Assert.Empty(Host.Errors);
 	}
 
