@@ -130,9 +130,8 @@ public static partial class Scenes
 		repeated.MessageBox = Obj("MessageBox", dieEnough);
 		repeated.MessageBox.AddComponent<IXTADORButtonGroup>().GroupName = "DieEnough";
 		repeated.MessageString = Label("MessageString", repeated.MessageBox);
-		repeated.YesButton = Button("YesButton", repeated.MessageBox, dieEnough, "HideMessageBox");
+		repeated.YesButton = Button("YesButton", repeated.MessageBox, dieEnough, "HideMessageBox", eIXTADORButtonEnum.IXTADOR_BUTTON_A, "DieEnough").gameObject;
 		repeated.YesButton.AddComponent<UILabel>();
-		Pad(repeated.YesButton, dieEnough, "HideMessageBox", eIXTADORButtonEnum.IXTADOR_BUTTON_A, "DieEnough");
 		repeated.NoButton = Button("NoButton", repeated.MessageBox, dieEnough, "HideMessageBox");
 		repeated.NoButtonImage = Obj("NoButtonImage", repeated.MessageBox);
 		Wire(repeated);
@@ -184,9 +183,9 @@ public static partial class Scenes
 		GameObject panel = (les.EndScreenPanel = Add<UIPanel>("EndScreenPanel", les.gameObject)).gameObject;
 		GameObject EndButton(string name, string function, eIXTADORButtonEnum pad)
 		{
-			GameObject button = Button(name, panel, les.gameObject, function);
-			Pad(button, les.gameObject, function, pad).ActiveScreen = eIXTADORButtonActiveScreen.IXTADOR_SCREEN_NOT_SHOP;
-			return button;
+			IXTADORButtonMessage button = Button(name, panel, les.gameObject, function, pad);
+			button.ActiveScreen = eIXTADORButtonActiveScreen.IXTADOR_SCREEN_NOT_SHOP;
+			return button.gameObject;
 		}
 		les.NextLevel = EndButton("NextLevel", "OnLoadNextLevel", eIXTADORButtonEnum.IXTADOR_BUTTON_A).AddComponent<UISprite>();
 		les.TwitterButton = Button("TwitterButton", panel, les.gameObject, "SocialLinkTwitter");

@@ -87,8 +87,7 @@ public static partial class Scenes
 		c.SelectedPanel = Obj("Selected", root);
 		c.UpgradeActionButton = Obj("UpgradeAction", root);
 		// The wearable preview's switch (whole outfit or the item alone): a tap or pad Y, shown while a wearable is highlighted.
-		c.ItemInformation = Button("Information", root, root, "OnSwitchOutfitOrItem");
-		Pad(c.ItemInformation, root, "OnSwitchOutfitOrItem", eIXTADORButtonEnum.IXTADOR_BUTTON_Y);
+		c.ItemInformation = Button("Information", root, root, "OnSwitchOutfitOrItem", eIXTADORButtonEnum.IXTADOR_BUTTON_Y).gameObject;
 		c.ItemInformation.SetActive(false);
 		Host.AddPrefab("Prefabs/Shop/ShopItem", root);
 

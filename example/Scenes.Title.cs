@@ -58,8 +58,8 @@ public static partial class Scenes
 			bar.GetComponent<UIButtonMessage>(), shop.GetComponent<UIButtonMessage>(), exit.GetComponent<UIButtonMessage>(),
 			character.GetComponent<UIButtonMessage>() };
 		title.ExitGamePopUp = Obj("ExitGamePopUp", objects);
-		Pad(Button("Yes", title.ExitGamePopUp, root, "OnConfirmExitYes"), root, "OnConfirmExitYes", eIXTADORButtonEnum.IXTADOR_BUTTON_A);
-		Pad(Button("No", title.ExitGamePopUp, root, "OnConfirmExitNo"), root, "OnConfirmExitNo", eIXTADORButtonEnum.IXTADOR_BUTTON_B);
+		Button("Yes", title.ExitGamePopUp, root, "OnConfirmExitYes", eIXTADORButtonEnum.IXTADOR_BUTTON_A);
+		Button("No", title.ExitGamePopUp, root, "OnConfirmExitNo", eIXTADORButtonEnum.IXTADOR_BUTTON_B);
 		title.WebViewClose = Button("WebViewClose", objects, root, "OnWebViewClose");
 		title.WebViewClose.SetActive(false);
 		Button("FBLike", objects, root, "OnClickFBLike");

@@ -157,6 +157,12 @@ public static partial class Scenes
 		return go;
 	}
 
+	/// <summary>An NGUI button that the pad's button (in that group) also sends: function to target.</summary>
+	public static IXTADORButtonMessage Button(string name, GameObject parent, GameObject target, string function, eIXTADORButtonEnum pad, string group = "")
+	{
+		return Pad(Button(name, parent, target, function), target, function, pad, group);
+	}
+
 	/// <summary>A gamepad binding: the button sends function to receiver.</summary>
 	public static IXTADORButtonMessage Pad(GameObject go, GameObject receiver, string function, eIXTADORButtonEnum button, string group = "")
 	{
