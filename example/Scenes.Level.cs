@@ -148,11 +148,12 @@ public static partial class Scenes
 		foreach (Transform icon in tp.transform) icon.gameObject.AddComponent<Animation>();
 		Wire(tp.AddComponent<TutorialPanel>());
 		TutorialManager tm = Add<TutorialManager>("TutorialManager", gui);
-		tm.TiltObstacle = tm.SlideObstacle = tm.JumpObstacle = tm.TurnObstacle = tm.StraightObstacle = tm.SwipeObstacle =
+		tm.TiltObstacle = tm.SlideObstacle = tm.JumpObstacle = tm.TurnObstacle = tm.SwipeObstacle =
 			(BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorialTiles", typeof(BlockDataHolder));
 		// Tutorial 1 leaves jump, duck and turns off, tutorial 2 turns: the level's run after each holds no tile needing them.
+		// So does tutorial 3's boost lesson after its turns (StraightObstacle), out of tutorial mode.
 		tm.TutorialLevel1 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorial1Tiles", typeof(BlockDataHolder));
-		tm.TutorialLevel2 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorial2Tiles", typeof(BlockDataHolder));
+		tm.TutorialLevel2 = tm.StraightObstacle = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorial2Tiles", typeof(BlockDataHolder));
 		tm.TutorialLevel3 = (BlockDataHolder)Resources.Load("Data/Blocks/ForestTiles", typeof(BlockDataHolder));
 		Label("MiniMissionGUILabel", gui);
 		BuildLevelEnd(gui);
@@ -345,12 +346,15 @@ public static partial class Scenes
 	/// Straights run TileLength along +z; a LEFT/RIGHT tile ends 10 to that side facing that way.
 	/// Colliders (Model children): "Floor" (tag FloorBlock, box 20 x 1 x length, its top at 0); on LEFT/RIGHT/JUNCTION a
 	/// trigger "TurnTrigger" (layer 22, tag TurnLeft/TurnRight; a junction's is TurnLeft and it is
-	/// JunctionLeft), a junction's "KeepAddPath" / "ClearAddPath" (layer 22, tags of those names);
+	/// JunctionLeft) at z 3-7, ahead of the corner at 10: the rig eases round over a distance that grows
+	/// with speed, and a turn begun there ends on the next tile's floor at run and at boost speed;
+	/// a junction's "KeepAddPath" / "ClearAddPath" (layer 22, tags of those names);
 	/// on straights the side walls "SlowLeft"/"SlowRight" at the lane limits (tags WallLeft/WallRight); obstacle tiles
 	/// whose name holds "Gap" have "FloorDeath" (layer 15), others "DuckDeath" and "RockCollider".
 	/// The tutorial's tiles (named ..._Tutorial), layer 22: a turn tile's "TutorialBlock" at its start
-	/// (tag TutorialBlock: lets the turn through), an obstacle's "Counter" past it, from the floor to over
-	/// a jump's top (tag TutorialCounter, with the duck counter on a "Duck" tile, else the jump counter).
+	/// (z 0-2, before the turn trigger; tag TutorialBlock: lets the turn through), an obstacle's "Counter"
+	/// past it, from the floor to over a jump's top (tag TutorialCounter, with the duck counter on a "Duck"
+	/// tile, else the jump counter).
 	/// The touch items, under the root: "LightBeam" on a Forest straight, "orb" and "flame" on a Ghost one.
 	/// Lane limits: LimitLeft -TileLimit, LimitRight TileLimit.
 	/// </summary>
@@ -376,7 +380,7 @@ public static partial class Scenes
 		else end.localPosition = new Vector3(0f, 0f, len);
 		Box(model, "Floor", new Vector3(0f, -0.5f, len / 2f), new Vector3(20f, 1f, len), 0, "FloorBlock");
 		if (turn || type == BlockProperty.BlockType.JUNCTION)
-			Box(model, "TurnTrigger", new Vector3(0f, 1f, 10f), new Vector3(20f, 4f, 4f), BlockProperty.LAYER_BLOCK_ACTION,
+			Box(model, "TurnTrigger", new Vector3(0f, 1f, 5f), new Vector3(20f, 4f, 4f), BlockProperty.LAYER_BLOCK_ACTION,
 				type == BlockProperty.BlockType.RIGHT ? "TurnRight" : "TurnLeft");
 		if (type == BlockProperty.BlockType.JUNCTION)
 		{
@@ -406,7 +410,7 @@ public static partial class Scenes
 			bool obstacle = type == BlockProperty.BlockType.STRAIGHT_OBSTACLE;
 			// The counter reaches from the floor to over a jump's top (about 21 with the rig's jump), so a runner
 			// running through or jumping over the obstacle passes it.
-			GameObject t = Box(model, obstacle ? "Counter" : "TutorialBlock", new Vector3(0f, obstacle ? 11f : 1f, obstacle ? 30f : 2f),
+			GameObject t = Box(model, obstacle ? "Counter" : "TutorialBlock", new Vector3(0f, obstacle ? 11f : 1f, obstacle ? 30f : 1f),
 				new Vector3(20f, obstacle ? 24f : 4f, 2f), BlockProperty.LAYER_BLOCK_ACTION, obstacle ? "TutorialCounter" : "TutorialBlock");
 			if (obstacle) t.AddComponent(name.Contains("Duck") ? typeof(TutorialDuckCounter) : typeof(TutorialJumpCounter));
 		}

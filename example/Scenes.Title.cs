@@ -7,7 +7,7 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// GameLoader (TheGameLoader: the title is loaded again after a level, and only the first loader
-	/// stays), SoundManager, AudioManager, VOUI, SpeechBubble (its camera and gamepad button),
+	/// stays), SoundManager, AudioManager, VOUI, SpeechBubble (its camera and Next button),
 	/// SkipButton (Camera/Anchor/Panel/BottomRightAnchor/Button), "TitleScreen" (a level destroys it
 	/// as it starts), the gamepad's ControllerConnection with its message prefab, and "Title":
 	/// TitleScreenMenu and GSTitleScreen with the title objects "TitleScreenMenu" (the title's camera,
@@ -107,14 +107,14 @@ public static partial class Scenes
 		return panel;
 	}
 
-	/// <summary>The speech bubble: its camera, UI (with its gamepad button, live while it shows), transition and subtitles.</summary>
+	/// <summary>The speech bubble: its camera, UI (with its Next button, also on the pad's A while it shows), transition and subtitles.</summary>
 	static void BuildSpeechBubble()
 	{
 		GameObject go = Root("SpeechBubble");
 		Cam("Camera", go);
 		SpeechBubble b = go.AddComponent<SpeechBubble>();
 		b.RootOfUI = Obj("UI", go);
-		Pad(Obj("Next", b.RootOfUI), go, "OnSpeechBubbleClicked", eIXTADORButtonEnum.IXTADOR_BUTTON_A, "SystemSpeechBubble").ActiveScreen = eIXTADORButtonActiveScreen.IXTADOR_SCREEN_SPEECHBUBLE;
+		Button("Next", b.RootOfUI, go, "OnSpeechBubbleClicked", eIXTADORButtonEnum.IXTADOR_BUTTON_A, "SystemSpeechBubble").ActiveScreen = eIXTADORButtonActiveScreen.IXTADOR_SCREEN_SPEECHBUBLE;
 		b.TransitionRoot = Obj("Transition", b.RootOfUI);
 		b.TransitionStartPos = Obj("Out", go).transform;
 		b.TransitionEndPos = Obj("In", go).transform;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -125,6 +126,47 @@ public class ControlsTests : GameTest
 		Assert.True(junction.TheControls.DidTurnActionHappen);
 		Assert.True(pc.GetCurrentSpeed() >= speed);
 		Assert.True(Quaternion.Angle(heading, pc.transform.rotation) < 0.01f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TurnsBegunOnTheirTriggersKeepTheRunnerOnTheTrackAtRunAndBoostSpeed()
+	{
+		LevelKit.StartLevel("Ice", 2, LevelSetupTests.NoAliens);
+		PlayerControl pc = PlayerControl.I();
+		HashSet<Collider> met = new HashSet<Collider>();
+		List<float> speeds = new List<float>();   // each turn's, once the runner is on the tile after it
+		BlockProperty turn = null;   // the last turn tile ahead (tiles are pooled: told apart by BlockID)
+		long turnId = -1;
+		float speed = 0f;
+		for (int i = 0; i < 30 * 90 && speeds.Count < 4; i++)
+		{
+			BlockProperty next = BlockIdentifier.GetNextBlock();
+			string button = null;
+			if (next != null && next.BlockID != turnId && (next.TheBlockType == BlockProperty.BlockType.LEFT || next.TheBlockType == BlockProperty.BlockType.RIGHT))
+			{
+				// Every other turn by the pad at run speed; the others with a boost (pad L), which takes the turn itself.
+				turn = next;
+				turnId = next.BlockID;
+				if (speeds.Count % 2 == 1) PowerUpManager.I().RechargeBoost();
+				button = speeds.Count % 2 == 1 ? "ButtonL" : next.TheBlockType == BlockProperty.BlockType.LEFT ? "ButtonX" : "ButtonB";
+				Host.SetButton(button, true);
+			}
+			bool turning = pc.IsTurning;
+			LevelKit.StepThrough(met, "TurnTrigger", "KeepAddPath", "ClearAddPath");
+			if (button != null) Host.SetButton(button, false);
+			if (!turning && pc.IsTurning) speed = pc.GetCurrentSpeed();
+			BlockProperty under = Scenes.TileUnder(LevelKit.Character.transform.position);
+			Assert.True(under != null, "off the track after " + turn?.BlockName + " at speed " + speed);
+			if (turn != null && under == turn.GetNextBlock())
+			{
+				speeds.Add(speed);
+				turn = null;
+			}
+		}
+		Assert.Equal(4, speeds.Count);
+		Assert.InRange(speeds[0], 70f, 80f);
+		Assert.InRange(speeds[1], 120f, 130f);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -72,6 +72,23 @@ public static class LevelKit
 		return Mathf.Abs(d.x) <= e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) <= e.z;
 	}
 
+	/// <summary>
+	/// A frame (Step) after the trigger calls a physics world would send the character: each named part of the
+	/// live tiles enters as its box comes to meet the character's collider and exits as it leaves (met: those it is in).
+	/// </summary>
+	public static void StepThrough(HashSet<Collider> met, params string[] parts)
+	{
+		foreach (BlockProperty t in Tiles())
+			foreach (string part in parts)
+			{
+				Transform p = t.transform.Find("Mesh/Model/" + part);
+				Collider c = p == null ? null : p.GetComponent<Collider>();
+				if (c != null && (Meet(AlienKit.CharacterCollider, c) ? met.Add(c) : met.Remove(c)))
+					Touch(met.Contains(c) ? "OnTriggerEnter" : "OnTriggerExit", c);
+			}
+		Step(1);
+	}
+
 	/// <summary>A collider of a tile by its Model child name ("Floor", "TurnTrigger", "SlowLeft", "FloorDeath" ...).</summary>
 	public static Collider Part(GameObject tile, string name) { return Scenes.Part(tile, name); }
 

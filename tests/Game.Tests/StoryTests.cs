@@ -86,7 +86,7 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
-	public void SubtitlesOffHideTheTextAndSkipOrGamepadYSkipsTheSceneOrTheLine()
+	public void SubtitlesOffHideTheTextAndATapOnTheBubbleSkipsTheLineOrGamepadYTheScene()
 	{
 		PlayerProfile.I().ShowSubtitles = false;
 		Boot();
@@ -96,6 +96,11 @@ public class StoryTests : GameTest
 		Assert.True(StepUntil(() => bubble.Label.text == T("GAME_INTRO_10")));
 		Assert.True(bubble.RootOfUI.active);
 		Assert.False(bubble.RootOfSubtitles.active);
+
+		// A tap on the bubble's Next ends the line: the next one comes in the next frame.
+		GameObject.Find("SpeechBubble/UI/Next").SendMessage("OnClick");
+		Host.Step();
+		Assert.Equal(T("GAME_INTRO_20"), bubble.Label.text);
 
 		// Gamepad Y on the skip button: the whole intro is skipped, the ship intro starts.
 		Host.SetButton("ButtonY", true);

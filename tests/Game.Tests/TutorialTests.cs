@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,9 +21,9 @@ public class TutorialTests : GameTest
 
 	static string Message => TutorialPanel.I().TutorialMessage.text;
 
-	static void Until(Func<bool> done, string what)
+	static void Until(Func<bool> done, string what, Action step = null)
 	{
-		for (int i = 0; i < 30 * 120 && !done(); i++) LevelKit.Step(1);
+		for (int i = 0; i < 30 * 120 && !done(); i++) (step ?? (() => LevelKit.Step(1)))();
 		Assert.True(done(), what + " (message: " + Message + ")\n" + string.Join("\n", Host.Errors));
 	}
 
@@ -98,12 +99,9 @@ public class TutorialTests : GameTest
 					LevelKit.Step(1);
 					Host.SetButton(button, false);
 				}
-				Collider counter = LevelKit.Part(t.gameObject, "Counter");
-				if (LevelKit.Meet(AlienKit.CharacterCollider, counter) ? met.Add(counter) : met.Remove(counter))
-					LevelKit.Touch(met.Contains(counter) ? "OnTriggerEnter" : "OnTriggerExit", counter);
 				if (z > Scenes.TileLength && onto.Contains(t)) past.Add(t);
 			}
-			LevelKit.Step(1);
+			LevelKit.StepThrough(met, "Counter");
 		}
 	}
 
@@ -123,21 +121,44 @@ public class TutorialTests : GameTest
 
 		Restart();   // the old level's track would lie under the new one
 		tm = Play(3);
-		// Each turn tile's tutorial trigger opens the turn; the pad turns (X left, B right; the junction is run past).
-		GameObject tile = null;
+		// The runner meets each turn tile's tutorial trigger first, which opens the turn; the pad turns then
+		// (X left, B right; the junction is run past), taken in the turn trigger met after it, with no crash.
+		HashSet<Collider> met = new HashSet<Collider>();
+		void Run() { LevelKit.StepThrough(met, "TutorialBlock", "TurnTrigger"); }
+		BlockProperty Opened() => met.Where(c => c.name == "TutorialBlock").Select(c => c.transform.parent.parent.parent.GetComponent<BlockProperty>()).FirstOrDefault();
+		long tileId = -1;   // tiles are pooled: told apart by BlockID
 		foreach (var (name, button) in new[] { ("Forest_Left_Tutorial", "ButtonX"), ("Forest_Right_Tutorial", "ButtonB"), ("Forest_Right_Tutorial", "ButtonB") })
 		{
-			Until(() => BlockIdentifier.CurrentBlockProperty.BlockName == name && BlockIdentifier.CurrentBlock != tile, name);
-			tile = BlockIdentifier.CurrentBlock;
-			LevelKit.Touch("OnTriggerEnter", LevelKit.Part(tile, "TutorialBlock"));
-			Pad.Press(button);
-			LevelKit.Touch("OnTriggerEnter", LevelKit.Part(tile, "TurnTrigger"));
+			Until(() => Opened() is BlockProperty t && t.BlockName == name && t.BlockID != tileId, name, Run);
+			BlockProperty tile = Opened();
+			tileId = tile.BlockID;
+			Collider trigger = LevelKit.Part(tile.gameObject, "TurnTrigger");
+			Assert.DoesNotContain(trigger, met);
+			Host.SetButton(button, true);
+			Run();
+			Host.SetButton(button, false);
+			Until(() => met.Contains(trigger), name + "'s turn trigger", Run);
+			Until(() => !met.Contains(trigger), name + " passed", Run);
+			Assert.True(PlayerControl.I().IsTurning && !PlayerControl.I().IsStunned(), name + " not turned in its trigger");
 		}
-		Until(() => Message == "TO BOOST\nPRESS LEFT TRIGGER", "boost prompt");
+		// From the third turn to the tutorial's end (the boost lesson) the track lays no turn to miss.
+		long last = LevelKit.Tiles()[^1].BlockID;
+		List<string> turns = new List<string>();
+		void Lay()
+		{
+			Run();
+			foreach (BlockProperty t in LevelKit.Tiles().FindAll(t => t.BlockID > last))
+			{
+				last = t.BlockID;
+				if (t.TheBlockType == BlockProperty.BlockType.LEFT || t.TheBlockType == BlockProperty.BlockType.RIGHT) turns.Add(t.BlockName);
+			}
+		}
+		Until(() => Message == "TO BOOST\nPRESS LEFT TRIGGER", "boost prompt", Lay);
 		Host.SetButton("ButtonL", true);
-		LevelKit.Step(1);
+		Lay();
 		Host.SetButton("ButtonL", false);
-		Until(() => tm.PlayerFinishLevelMode, "third tutorial end");
+		Until(() => tm.PlayerFinishLevelMode, "third tutorial end", Lay);
+		Assert.Empty(turns);
 		Assert.False(tm.TutorialMode);
 		// (An alien pooled away while its animation starts a coroutine is logged by the engine; left to the aliens' issue.)
 		var errors = Host.Errors.FindAll(e => !e.Contains("game object 'Mesh' is inactive"));
