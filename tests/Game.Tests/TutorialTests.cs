@@ -23,7 +23,8 @@ public class TutorialTests : GameTest
 
 	static void Until(Func<bool> done, string what, Action step = null)
 	{
-		for (int i = 0; i < 30 * 120 && !done(); i++) (step ?? (() => LevelKit.Step(1)))();
+		step ??= () => LevelKit.Step(1);
+		for (int i = 0; i < 30 * 120 && !done(); i++) step();
 		Assert.True(done(), what + " (message: " + Message + ")\n" + string.Join("\n", Host.Errors));
 	}
 
@@ -125,7 +126,7 @@ public class TutorialTests : GameTest
 		// (X left, B right; the junction is run past), taken in the turn trigger met after it, with no crash.
 		HashSet<Collider> met = new HashSet<Collider>();
 		void Run() { LevelKit.StepThrough(met, "TutorialBlock", "TurnTrigger"); }
-		BlockProperty Opened() => met.Where(c => c.name == "TutorialBlock").Select(c => c.transform.parent.parent.parent.GetComponent<BlockProperty>()).FirstOrDefault();
+		BlockProperty Opened() => met.Where(c => c.name == "TutorialBlock").Select(c => c.GetComponent<BlockColliderProperty>().MasterBlockProperty).FirstOrDefault();
 		long tileId = -1;   // tiles are pooled: told apart by BlockID
 		foreach (var (name, button) in new[] { ("Forest_Left_Tutorial", "ButtonX"), ("Forest_Right_Tutorial", "ButtonB"), ("Forest_Right_Tutorial", "ButtonB") })
 		{
