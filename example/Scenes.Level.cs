@@ -148,6 +148,8 @@ public static partial class Scenes
 		foreach (Transform icon in tp.transform) icon.gameObject.AddComponent<Animation>();
 		Wire(tp.AddComponent<TutorialPanel>());
 		TutorialManager tm = Add<TutorialManager>("TutorialManager", gui);
+		// The lessons' set: its tutorial turns and junction are only queued by name (never drawn, ActiveAfterNoBlocks past any
+		// run), so a junction's branch, made from it, lays none of them, and a branch kept as tutorial 3's third turn runs on.
 		tm.TiltObstacle = tm.SlideObstacle = tm.JumpObstacle = tm.TurnObstacle = tm.SwipeObstacle =
 			(BlockDataHolder)Resources.Load("Data/Blocks/ForestTutorialTiles", typeof(BlockDataHolder));
 		// Tutorial 1 leaves jump, duck and turns off, tutorial 2 turns: the level's run after each holds no tile needing them.

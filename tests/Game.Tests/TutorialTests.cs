@@ -120,49 +120,61 @@ public class TutorialTests : GameTest
 		Assert.False(SpawnControl.PauseSpawning);
 		RunsOn(t => t.TheBlockType != BlockProperty.BlockType.LEFT && t.TheBlockType != BlockProperty.BlockType.RIGHT);   // turns are still off
 
-		Restart();   // the old level's track would lie under the new one
-		tm = Play(3);
-		// The runner meets each turn tile's tutorial trigger first, which opens the turn; the pad turns then
-		// (X left, B right; the junction is run past), taken in the turn trigger met after it, with no crash.
-		HashSet<Collider> met = new HashSet<Collider>();
-		void Run() { LevelKit.StepThrough(met, "TutorialBlock", "TurnTrigger"); }
-		BlockProperty Opened() => met.Where(c => c.name == "TutorialBlock").Select(c => c.GetComponent<BlockColliderProperty>().MasterBlockProperty).FirstOrDefault();
-		long tileId = -1;   // tiles are pooled: told apart by BlockID
-		foreach (var (name, button) in new[] { ("Forest_Left_Tutorial", "ButtonX"), ("Forest_Right_Tutorial", "ButtonB"), ("Forest_Right_Tutorial", "ButtonB") })
+		// Tutorial 3, its third turn either the last right or the junction's left branch, as its prompt offers.
+		foreach (var (third, key) in new[] { ("Forest_Right_Tutorial", "ButtonB"), ("Forest_Junction_L_Tutorial", "ButtonX") })
 		{
-			Until(() => Opened() is BlockProperty t && t.BlockName == name && t.BlockID != tileId, name, Run);
-			BlockProperty tile = Opened();
-			tileId = tile.BlockID;
-			Collider trigger = LevelKit.Part(tile.gameObject, "TurnTrigger");
-			Assert.DoesNotContain(trigger, met);
-			Host.SetButton(button, true);
-			Run();
-			Host.SetButton(button, false);
-			Until(() => met.Contains(trigger), name + "'s turn trigger", Run);
-			Until(() => !met.Contains(trigger), name + " passed", Run);
-			Assert.True(PlayerControl.I().IsTurning && !PlayerControl.I().IsStunned(), name + " not turned in its trigger");
-		}
-		// From the third turn to the tutorial's end (the boost lesson) the track lays no turn to miss.
-		long last = LevelKit.Tiles()[^1].BlockID;
-		List<string> turns = new List<string>();
-		void Lay()
-		{
-			Run();
-			foreach (BlockProperty t in LevelKit.Tiles().FindAll(t => t.BlockID > last))
+			Restart();   // the old level's track would lie under the new one
+			tm = Play(3);
+			// The runner meets each turn tile's tutorial trigger first, which opens the turn; the pad turns then
+			// (X left, B right; a junction run past), taken in the turn trigger met after it, with no crash; the
+			// junction's boxes keep or clear its branch.
+			HashSet<Collider> met = new HashSet<Collider>();
+			void Run()
 			{
-				last = t.BlockID;
-				if (t.TheBlockType == BlockProperty.BlockType.LEFT || t.TheBlockType == BlockProperty.BlockType.RIGHT) turns.Add(t.BlockName);
+				LevelKit.StepThrough(met, "TutorialBlock", "TurnTrigger", "KeepAddPath", "ClearAddPath");
+				Assert.True(Scenes.TileUnder(LevelKit.Character.transform.position) != null, "off the track after " + third);
 			}
+			BlockProperty Opened() => met.Where(c => c.name == "TutorialBlock").Select(c => c.GetComponent<BlockColliderProperty>().MasterBlockProperty).FirstOrDefault();
+			long tileId = -1;   // tiles are pooled: told apart by BlockID
+			foreach (var (name, button) in new[] { ("Forest_Left_Tutorial", "ButtonX"), ("Forest_Right_Tutorial", "ButtonB"), (third, key) })
+			{
+				Until(() => Opened() is BlockProperty t && t.BlockName == name && t.BlockID != tileId, name, Run);
+				BlockProperty tile = Opened();
+				tileId = tile.BlockID;
+				Collider trigger = LevelKit.Part(tile.gameObject, "TurnTrigger");
+				Assert.DoesNotContain(trigger, met);
+				Host.SetButton(button, true);
+				Run();
+				Host.SetButton(button, false);
+				Until(() => met.Contains(trigger), name + "'s turn trigger", Run);
+				Until(() => !met.Contains(trigger), name + " passed", Run);
+				Assert.True(PlayerControl.I().IsTurning && !PlayerControl.I().IsStunned(), name + " not turned in its trigger");
+			}
+			// From the third turn on (the boost lesson, and 10 s after the tutorial) the track lays no tutorial tile,
+			// and the runner meets none past the third turn's.
+			long last = LevelKit.Tiles()[^1].BlockID;
+			HashSet<string> laid = new HashSet<string>();
+			void Lay()
+			{
+				Run();
+				BlockProperty under = Scenes.TileUnder(LevelKit.Character.transform.position);
+				foreach (BlockProperty t in LevelKit.Tiles().FindAll(t => t.BlockID > last || t == under && t.BlockID != tileId))
+				{
+					last = Math.Max(last, t.BlockID);
+					if (t.BlockName.EndsWith("_Tutorial")) laid.Add(t.BlockName + " " + t.BlockID);
+				}
+			}
+			Until(() => Message == "TO BOOST\nPRESS LEFT TRIGGER", "boost prompt", Lay);
+			Host.SetButton("ButtonL", true);
+			Lay();
+			Host.SetButton("ButtonL", false);
+			Until(() => tm.PlayerFinishLevelMode, "third tutorial end", Lay);
+			for (int i = 0; i < 30 * 10; i++) Lay();
+			Assert.True(laid.Count == 0, third + ": " + string.Join(", ", laid));
+			Assert.False(tm.TutorialMode);
+			// (An alien pooled away while its animation starts a coroutine is logged by the engine; left to the aliens' issue.)
+			var errors = Host.Errors.FindAll(e => !e.Contains("game object 'Mesh' is inactive"));
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
 		}
-		Until(() => Message == "TO BOOST\nPRESS LEFT TRIGGER", "boost prompt", Lay);
-		Host.SetButton("ButtonL", true);
-		Lay();
-		Host.SetButton("ButtonL", false);
-		Until(() => tm.PlayerFinishLevelMode, "third tutorial end", Lay);
-		Assert.Empty(turns);
-		Assert.False(tm.TutorialMode);
-		// (An alien pooled away while its animation starts a coroutine is logged by the engine; left to the aliens' issue.)
-		var errors = Host.Errors.FindAll(e => !e.Contains("game object 'Mesh' is inactive"));
-		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 }
