@@ -129,10 +129,12 @@ public class TutorialTests : GameTest
 			// (X left, B right; a junction run past), taken in the turn trigger met after it, with no crash; the
 			// junction's boxes keep or clear its branch.
 			HashSet<Collider> met = new HashSet<Collider>();
+			BlockProperty under = null;   // the tile under the runner after the last frame
 			void Run()
 			{
 				LevelKit.StepThrough(met, "TutorialBlock", "TurnTrigger", "KeepAddPath", "ClearAddPath");
-				Assert.True(Scenes.TileUnder(LevelKit.Character.transform.position) != null, "off the track after " + third);
+				under = Scenes.TileUnder(LevelKit.Character.transform.position);
+				Assert.True(under != null, "off the track after " + third);
 			}
 			BlockProperty Opened() => met.Where(c => c.name == "TutorialBlock").Select(c => c.GetComponent<BlockColliderProperty>().MasterBlockProperty).FirstOrDefault();
 			long tileId = -1;   // tiles are pooled: told apart by BlockID
@@ -157,7 +159,6 @@ public class TutorialTests : GameTest
 			void Lay()
 			{
 				Run();
-				BlockProperty under = Scenes.TileUnder(LevelKit.Character.transform.position);
 				foreach (BlockProperty t in LevelKit.Tiles().FindAll(t => t.BlockID > last || t == under && t.BlockID != tileId))
 				{
 					last = Math.Max(last, t.BlockID);
