@@ -435,5 +435,10 @@ public class AITriggerManager {
 		{
 			SuggestedSpeed = AIObjectSpeed.AIS_NONE;
 		}
+		
+		if(ForcedSpeed != AIObjectSpeed.AIS_NONE && !IsEscaping)
+		{
+			SuggestedSpeed = ForcedSpeed;
+		}
 	}
 }
