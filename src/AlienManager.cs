@@ -387,6 +387,11 @@ public class AlienManager : MonoBehaviour
     {
         if (Aliens.ContainsKey(instance_id))
         {
+            AlienObject AO = Aliens[instance_id];
+            if ((object)AO != null && AO.IsFriendly)
+            {
+                --AliensFriendlyCount;
+            }
             Aliens.Remove(instance_id);
         }
     }
