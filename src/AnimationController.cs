@@ -271,6 +271,7 @@ public class AnimationController : MonoBehaviour
 		public void Die()
 		{
 			// Sets no state, so the state queries keep reporting whatever was active before death.
+			StopAllCoroutines();
 			TheAnimation.Play(AnimationNames[(int)AnimationIDs.ANIM_COLLIDE_DIE2]);
 		}
 
@@ -458,6 +459,7 @@ public class AnimationController : MonoBehaviour
         public void Stunned()
         {
 			// A stun ends any boost and queues the stunned run and then the normal run.
+			StopAllCoroutines();
 			SetStateAndModifier(AnimationStates.AS_STUNNED, false, RunModifiers.RM_NONE);
 
 			TheAnimation.Play(AnimationNames[(int)AnimationIDs.ANIM_COLLIDE_STUNNED]);
