@@ -80,11 +80,14 @@ public class AvatarComponents
     
     /// <summary>
     /// Returns one new GameObject per skinned renderer under obj, parented to root and bound to
-    /// root's bones. A null obj throws here, which happens when a part list is empty.
+    /// root's bones. A null obj, which happens when a part list is empty, yields an empty list.
     /// </summary>
     public static List<GameObject> AddSkinnedMeshTo(GameObject obj, Transform root, bool hideFromObj)
     {
         List<GameObject> retVal = new List<GameObject>();
+        if (obj == null) {
+            return retVal;
+        }
         
         SkinnedMeshRenderer[] renderParts = obj.GetComponentsInChildren<SkinnedMeshRenderer>();
 
@@ -173,9 +176,9 @@ public class AvatarComponents
     private GameObject GetComponent(ComponentTypes type, string name)
     {
         GameObject result = null;
-        // Defaults to the first entry when no name matches; an empty list throws here instead of
-        // returning null.
-        result = Components[(int)type][0];
+        // Defaults to the first entry when no name matches; an empty list returns null.
+        if (Components[(int)type].Count > 0)
+            result = Components[(int)type][0];
 
         foreach (GameObject obj in Components[(int)type])
         {
