@@ -835,7 +835,7 @@ BlockDataRuntime GetFromList(List<BlockDataRuntime> my_list)
             turn_needed = true;
         }
         // A junction attempt cancels this block's turn even when no junction qualifies.
-        if (NeedJunction() && JunctionList.ContainsKey(CurrentBlockSetting))
+        if (block_found == null && NeedJunction() && JunctionList.ContainsKey(CurrentBlockSetting))
             {
             JunctionList[CurrentBlockSetting].Shuffle();
 
