@@ -65,6 +65,8 @@ public class FloorDistanceSensor : MonoBehaviour {
 			} else {
 				CharacterObject.SetGrounded(false);
 			}
+		} else {
+			CharacterObject.SetGrounded(false);
 		}
 	}
 }
