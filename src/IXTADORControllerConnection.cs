@@ -99,9 +99,11 @@ public class IXTADORControllerConnection : ManualSingleton<IXTADORControllerConn
 	/// </returns>
 	private bool IsJoystickConnected()
 	{
-		// Any listed joystick counts as connected.
-		if( Input.GetJoystickNames().Length > 0 )
-			return true;
+		// Any listed joystick with a non-empty name counts as connected.
+		string[] names = Input.GetJoystickNames();
+		for( int i = 0; i < names.Length; i++ )
+			if( !string.IsNullOrEmpty( names[i] ) )
+				return true;
 		
 		return false;
 	}
