@@ -60,8 +60,8 @@ public class IXTADORInputControl
 		}
 		
 		string str = GetControlName( ebutton );
-		// The combined X_A value is checked with Input.GetButton, so it stays true every frame
-		// while either button is held, not only on the press frame.
+		// The combined X_A value checks X and A with Input.GetButtonDown, so it is true only
+		// on the frame either button is pressed.
 		if( ebutton == eIXTADORButtonEnum.IXTADOR_BUTTON_X_A )
 		{
 			string strX = GetControlName( eIXTADORButtonEnum.IXTADOR_BUTTON_X );
@@ -69,12 +69,12 @@ public class IXTADORInputControl
 			bool zPushedA = false;;
 			
 			if( strX != string.Empty )
-				zPushedX = Input.GetButton( strX );
+				zPushedX = Input.GetButtonDown( strX );
 			if( zPushedX == true ) return true;
 			
 			string strA = GetControlName( eIXTADORButtonEnum.IXTADOR_BUTTON_A );
 			if( strA != string.Empty )
-				zPushedA = Input.GetButton( strA );
+				zPushedA = Input.GetButtonDown( strA );
 			if( zPushedA == true ) return true;
 			
 			return false;

@@ -162,7 +162,7 @@ public class GamepadTests : GameTest
 	}
 
 	[Fact]
-	public void SticksFireOncePerPushAndXOrAHolds()
+	public void SticksFireOncePerPushAndXOrAOncePerPress()
 	{
 		Host.SetAxis("Vertical", -0.5f);
 		Host.Step();
@@ -186,8 +186,10 @@ public class GamepadTests : GameTest
 		Assert.True(IXTADORInputControl.IsRightStickRightStill());
 
 		Host.SetButton("ButtonX", true);
-		Host.Step(3);
+		Host.Step();
 		Assert.True(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_X_A));
+		Host.Step(2);
+		Assert.False(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_X_A));   // held: not down again
 		Assert.False(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_X));
 		Assert.False(IXTADORInputControl.GetButtonDown(eIXTADORButtonEnum.IXTADOR_BUTTON_START));
 		Host.SetButton("ButtonX", false);
