@@ -276,7 +276,7 @@ public class ItemShopManager : MonoBehaviour
             {
                 // Some items depend on others...
                 if (item_list[i].ItemDependsOn == string.Empty
-                    || ItemBaseManager.HasPlayerItem(item_list[i].ItemUniqueHash))
+                    || ItemBaseManager.HasPlayerItem(item_list[i].ItemDependsOn))
                 {
                     GameObject entry = (GameObject)GameObject.Instantiate(ItemEntryPrefab);
 
