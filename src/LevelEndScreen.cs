@@ -931,7 +931,10 @@ public class LevelEndScreen : MonoBehaviour
         if (mode == 0)
             OnLoadNextLevel();
         else
+        {
+            ClickedMainLevel = false;
             LEGoToMainMenu();
+        }
     }
 
     /// <summary>
@@ -1039,7 +1042,10 @@ public class LevelEndScreen : MonoBehaviour
         if (mode == 0)
             OnLoadNextLevel();
         else
+        {
+            ClickedMainLevel = false;
             LEGoToMainMenu();
+        }
     }
 
     /// <summary>
