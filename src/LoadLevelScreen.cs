@@ -71,7 +71,7 @@ public class LoadLevelScreen : MonoBehaviour
     // ---------------------------------------------------------------------
     private void Init()
     {
-        IsLoadingLevel = false;        
+        IsLoadingLevel = LevelLoadAsyncStatus != null && !LevelLoadAsyncStatus.isDone;
     }
 
     /// <summary>
