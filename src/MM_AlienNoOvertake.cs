@@ -29,9 +29,9 @@ public class MM_AlienNoOvertake : MiniMissionBase
 	}
 	
 	public override void LevelStart() {
-		// Until the player start event fires, the reference is zero, so the elapsed time is the
-		// full game clock.
-		StartTime = 0f;
+		// Until the player start event fires, the reference is the level start time, so the
+		// elapsed time counts from level start.
+		StartTime = Time.time;
 		if (IsActive) {
             RegisterEvents();
             base.LevelStart();
