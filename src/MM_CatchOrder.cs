@@ -68,7 +68,10 @@ public class MM_CatchOrder : MiniMissionBase
     public override void LevelEnd()
     {
         // The label is only found on player start, so it is null here if that event never fired.
-        MiniMissionLabel.text = string.Empty;
+        if (MiniMissionLabel != null)
+        {
+            MiniMissionLabel.text = string.Empty;
+        }
 
         if (IsActive == true)
         {
