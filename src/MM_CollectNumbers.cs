@@ -8,7 +8,7 @@ using System;
 public class MM_CollectNumbers : MiniMissionBase
 {
     /// <summary>
-    /// Static state is shared by all instances; only the last one to run LevelStart receives
+    /// Static state is shared by all instances; only the last active one to run LevelStart receives
     /// Process callbacks.
     /// </summary>
     public static MM_CollectNumbers Instance;
@@ -37,13 +37,16 @@ public class MM_CollectNumbers : MiniMissionBase
     public override void LevelStart()
     {
         LastSpawnedTime = Time.time;
-        NumberWanted = 1;
-        if (IsDecending)
+        if (IsActive)
         {
-            NumberWanted = FinalNumber;
+            NumberWanted = 1;
+            if (IsDecending)
+            {
+                NumberWanted = FinalNumber;
+            }
+            // Set only when active, so Process advances the active mission.
+            Instance = this;
         }
-        // Set even when inactive, so Process still advances an inactive mission.
-        Instance = this;
     	PrefabResource = (GameObject)Resources.Load("Prefabs/MiniMissions/NumberItem");
         // Status always starts at 1, even when descending from FinalNumber.
         UpdateStatus(1, FinalNumber);
