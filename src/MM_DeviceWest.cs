@@ -40,7 +40,10 @@ public class MM_DeviceWest : MiniMissionBase
     public override void LevelEnd()
     {
         // The label is cached only on player start, so it is null here if that event never fired.
-        MiniMissionLabel.text = string.Empty;
+        if (MiniMissionLabel != null)
+        {
+            MiniMissionLabel.text = string.Empty;
+        }
         Input.compass.enabled = false;
         if (IsActive == true)
         {
