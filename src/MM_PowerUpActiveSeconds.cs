@@ -74,6 +74,10 @@ public class MM_PowerUpActiveSeconds : MiniMissionBase
                     MiniMissionManager.MissionCompleted(this);
                 }
             }
+            else if (StartTime != 0 && (Time.time - StartTime < ActiveForSeconds))
+            {
+                StartTime = 0;
+            }
             else if (Input.touchCount == 0 && StartTime != 0 && (Time.time - StartTime >= ActiveForSeconds))
             {
                 IsCompleted = true;
