@@ -38,7 +38,10 @@ public class MM_RotateAround : MiniMissionBase
 
     public override void LevelEnd()
     {
-        MiniMissionLabel.text = string.Empty;
+        if (MiniMissionLabel != null)
+        {
+            MiniMissionLabel.text = string.Empty;
+        }
         Input.compass.enabled = false;
         if (IsActive == true)
         {
