@@ -6,6 +6,7 @@ using UnityEngine;
 public class MM_SpaceShipCatchOneChance : MiniMissionBase {
 
 	private int AliensToCatch;	
+	private int AliensToCatchTarget;
 	private int AliensCaught;
 	private bool ShipIgnored;
 
@@ -18,6 +19,7 @@ public class MM_SpaceShipCatchOneChance : MiniMissionBase {
         this.MiniMissionAssignedWorldName = world;
         this.IsCompleted = false;
 		this.AliensToCatch = aliens_to_catch;
+		this.AliensToCatchTarget = aliens_to_catch;
 		this.Init ();
     }
 
@@ -25,6 +27,7 @@ public class MM_SpaceShipCatchOneChance : MiniMissionBase {
     {
 
 		this.AliensCaught = 0;
+		this.AliensToCatch = this.AliensToCatchTarget;
 		this.ShipIgnored = false;
 
         if (IsActive)
@@ -86,7 +89,7 @@ public class MM_SpaceShipCatchOneChance : MiniMissionBase {
 		else
 		{
 			// Raising the target this far keeps later pickups from completing the mission for the
-			// rest of the run.
+			// rest of the level.
 			this.AliensToCatch = 1337;
 		}
 	}
