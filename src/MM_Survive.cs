@@ -31,9 +31,9 @@ public class MM_Survive : MiniMissionBase
 	}
 	
 	public override void LevelStart() {
-		// Until the player start event fires, the reference time is zero, so elapsed time is the
-		// full game clock.
-		TimeAlive = 0f;
+		// Until the player start event fires, the reference time is infinite, so no elapsed time
+		// is counted.
+		TimeAlive = float.PositiveInfinity;
 		if (IsActive) {
              RegisterEvents();
              base.LevelStart();
