@@ -174,8 +174,8 @@ public class MM_Test1 : MiniMissionBase {
 			AliensCaught ++;
 		}
 		
-		// Strictly greater than, so a target of 5 completes on the sixth matching catch.
-		if (AliensCaught > AlienTarget)
+		// At least the target, so a target of 5 completes on the fifth matching catch.
+		if (AliensCaught >= AlienTarget)
 		{
 			IsCompleted = true;
 			IsActive = false;
