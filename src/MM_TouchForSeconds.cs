@@ -80,7 +80,7 @@ public class MM_TouchForSeconds : MiniMissionBase {
 			
 			// Repeats the time check so a hold still completes on a frame where the touch count is
 			// above one.
-			if(StartTime != 0 && (Time.time - StartTime) >= TouchForSeconds)
+			if(!IsCompleted && StartTime != 0 && (Time.time - StartTime) >= TouchForSeconds)
 			{
 				IsCompleted = true;
 	            IsActive = false;
