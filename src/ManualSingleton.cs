@@ -16,11 +16,14 @@ public class ManualSingleton< T > : MonoBehaviour where T : MonoBehaviour
 			System.Type t = typeof(T);
 			GameObject go = new GameObject( t.Name );
 			go.GetComponent<T>();
-			_Class = go.AddComponent< T >();
+			T added = go.AddComponent< T >();
+			bool awoke = (_Class == added);
+			_Class = added;
 			ManualSingleton< T > singleton = _Class as ManualSingleton< T >;
 
 			//Allow the singleton to do some initial set up
-			singleton.OnSingletonCreate();
+			if (!awoke)
+				singleton.OnSingletonCreate();
 		}
 		return ManualSingleton< T >._Class;
 	}
