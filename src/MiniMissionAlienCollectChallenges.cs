@@ -150,7 +150,7 @@ public override void Load() {
 			}
 			TheCatch = true;
 		
-		} else if (Consecutively && LastCatchName != null && !LastCatchName.Contains(AlienName)) {
+		} else if (Consecutively) {
 			AliensCaught = 0;
 		}
 		
