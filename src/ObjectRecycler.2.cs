@@ -253,6 +253,10 @@ public class ObjectRecycler : MonoBehaviour
             Utils.Apply(obj.GetComponents<TriggerDefer>(), delegate(TriggerDefer t) { t.FlushEvents(); });
             Utils.Apply(obj.GetComponentsInChildren<TriggerDefer>(), delegate(TriggerDefer t) { t.FlushEvents(); });
         }
+        else
+        {
+            return;
+        }
         int id = obj.GetInstanceID();
         if (RecycleObjectsInUseList.ContainsKey(id))
         {
