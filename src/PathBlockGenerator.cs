@@ -350,6 +350,7 @@ public class PathBlockGenerator
 				// that block's end_node. This lets new blocks continue from it.
 				BlockIDNo = (int)component.BlockID + 1;
 				component.SetNextBlock(null);
+				PreviousBlock = component;
 				MoveBlockGenerator(gameObject);
 				BlockManager.SetBlockSetting(component.BlockSetting);
 			}
