@@ -220,7 +220,7 @@ public class PowerUp {
 			}
 			else if(PowerUpRechargeTime > 0)
 			{
-                if (this.ItemData.ItemType != ItemBase.eItemType.ITEM_INGAME_SPAWN)
+                if (this.ItemData.ItemType != ItemBase.eItemType.ITEM_INGAME_SPAWN && PowerUpRechargeStartTimer != 0.0f)
                 {
                     GUIScript.I().SetPowerUpFillBarLoading(true, this.UsePowerUpBoostSlider);
                     // PowerUpRechargeStartTimer holds the end time of the recharge, so this runs
