@@ -317,8 +317,7 @@ public class PowerUpManager : MonoBehaviour {
 
     public void SetPowerUpForSlot(ItemBase item_power_up, int slot_id)
     {
-        // An inactive power-up in the slot is not removed here; it is replaced in the dictionary
-        // but stays in AvailablePowerUps.
+        // An inactive power-up in the slot is removed and replaced without comparing its item.
         bool powerup_was_active = this.IsPowerUpActive(slot_id);
         if (powerup_was_active == true)
         {
@@ -334,6 +333,11 @@ public class PowerUpManager : MonoBehaviour {
                 old_power_up.Remove();
                 AvailablePowerUps.Remove(old_power_up);
             }
+        }
+        else if (this.PowerUpSlots.ContainsKey(slot_id) && this.PowerUpSlots[slot_id] != null)
+        {
+            this.PowerUpSlots[slot_id].Remove();
+            AvailablePowerUps.Remove(this.PowerUpSlots[slot_id]);
         }
 
         Type powerup_type = GetItemTypeOfPowerUp(item_power_up.ItemPowerUpClassName);
@@ -382,6 +386,7 @@ public class PowerUpManager : MonoBehaviour {
     {
         to_remove.Deactivate();
         to_remove.Remove();
+        AvailablePowerUps.Remove(to_remove);
         this.CurrentInGamePowerUp = null;
     }
 
