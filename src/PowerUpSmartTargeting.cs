@@ -14,6 +14,7 @@ public class PowerUpSmartTargeting : PowerUp
 
     private GameObject ParticleRing = null;
     private int TargetsAllowed = 3;
+    private int TargetsRemaining = 0;
 
     public override void Init()
     {
@@ -76,6 +77,8 @@ public class PowerUpSmartTargeting : PowerUp
         {
             PlayerControl.I().SetGodMode(true);
 
+            TargetsRemaining = TargetsAllowed;
+
             // Sets global time scale to one tenth, which slows everything else in the game as
             // well.
             Time.timeScale = 0.1f;
@@ -119,7 +122,7 @@ public class PowerUpSmartTargeting : PowerUp
 
             // A tap exactly at screen origin (0,0) is indistinguishable from no tap and is
             // ignored.
-            if (my_input_position != Vector3.zero)
+            if (my_input_position != Vector3.zero && TargetsRemaining > 0)
             {
                 Ray my_ray = LevelManager.I().GameCamera.ScreenPointToRay(my_input_position);
                 // Physics.RaycastAll returns hits in no guaranteed order, so the alien caught need
@@ -144,6 +147,8 @@ public class PowerUpSmartTargeting : PowerUp
                             AudioManager.I().PlayGeneralSoundEvent(my_alien.SoundName + ";" + "COLLECTOR_CATCH_ALIEN");
 
                             TheGameBehaviour.I().AlienCaughtNow(my_alien);
+
+                            TargetsRemaining--;
 
                             AlienManager.I().DestroyAlien(my_alien.gameObject, 0.25f);
 
