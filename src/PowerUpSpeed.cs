@@ -23,7 +23,7 @@ public class PowerUpSpeed : PowerUp
         ItemBase power_up2 = ItemBaseManager.GetItemFromHash("48F3317D346831EAB2B5B68C54D620B3F3C5B079");
 
         // The boost particle prefab is chosen by the upgrade level of the first upgrade item.
-        PreFab = (GameObject)Resources.Load("Prefabs/PowerUps/particle_SpeedBoost_0" + power_up1.GetItemCurrentLevel().ToString());
+        PreFab = (GameObject)Resources.Load("Prefabs/PowerUps/particle_SpeedBoost_0" + (power_up1 != null ? power_up1.GetItemCurrentLevel() : 0).ToString());
         PreFabParentObject = "CharacterCollider";
 
         GameObject new_boost_recharge_smoke = GameObject.Find("particle_boost_recharge_smoke");
