@@ -312,6 +312,7 @@ public class SoundManager : ManualSingleton<SoundManager> {
 		}
 
 		snd.Channel = channel;
+		snd.Ducking = null;
 		// A source on the speech channel ducks every other channel to 20% except speech and FX2.
 		if (channel == Channel.CHANNEL_SPEECH) {
 			snd.Ducking = new float[(int)Channel.NO_CHANNELS];
