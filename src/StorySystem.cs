@@ -114,9 +114,21 @@ public class StorySystem : Singleton<StorySystem>
 			Running = true;
 			if (Loaded)
 				DoStartScene(scene_name);
+			else if (Loading)
+				StartCoroutine(WaitAndStartScene(scene_name));
 			else
+			{
+				Loading = true;
 				StartCoroutine(DoLoading(scene_name));
+			}
 		}
+	}
+
+	private IEnumerator WaitAndStartScene(string scene_name)
+	{
+		while (!Loaded)
+			yield return null;
+		DoStartScene(scene_name);
 	}
 
 	public void OnSceneFinished()
