@@ -135,6 +135,14 @@ public class TutorialPanel : MonoBehaviour
         NGUITools.SetActive(SwipeUp, false);
         NGUITools.SetActive(TiltPad, false);
 
+        NGUITools.SetActive(TutorialLeftStick, false);
+        NGUITools.SetActive(TutorialRightStick, false);
+        NGUITools.SetActive(TutorialShoulderLeft, false);
+        NGUITools.SetActive(TutorialShoulderRight, false);
+        NGUITools.SetActive(TutorialButtonAB, false);
+        if (TutorialButtonY != null) NGUITools.SetActive(TutorialButtonY, false);
+        if (TutorialButtonA != null) NGUITools.SetActive(TutorialButtonA, false);
+
         // An empty message with seconds 0 clears the text and cancels any pending fade.
         this.ShowTutorialMessage(string.Empty);
     }
@@ -391,12 +399,12 @@ public class TutorialPanel : MonoBehaviour
 
     public void DoBoost(float start_delay)
     {
-        StartCoroutine(ShowTutorialSprite(Boost, start_delay));
+        StartCoroutine(PlayTutorialParticles(Boost, start_delay));
     }
 
     public void DoPowerUp(float start_delay)
     {
-        StartCoroutine(ShowTutorialSprite(PowerUp, start_delay));
+        StartCoroutine(PlayTutorialParticles(PowerUp, start_delay));
     }
 
     public void DoSwipeDown()
