@@ -39,8 +39,7 @@ public class MM_CompassCatch : MiniMissionBase
 
     public override void LevelEnd()
     {
-        // Unlike the single-direction missions, this checks for null because the label is only
-        // found on player start.
+        // The label is only found on player start, so it is null here if that event never fired.
         if (MiniMissionLabel != null)
         {
             MiniMissionLabel.text = string.Empty;
