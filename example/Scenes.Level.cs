@@ -146,6 +146,9 @@ public static partial class Scenes
 			"tutorial_shoulder_right", "tutorial_alternative_right_stick", "tutorial_button_x", "tutorial_button_b" })
 			Obj(n, tp);
 		foreach (Transform icon in tp.transform) icon.gameObject.AddComponent<Animation>();
+		// The touch hints (boost, power-up) are one-shot particle effects, hidden once their particles die.
+		foreach (string n in new[] { "tutorial_particle_touch1", "tutorial_particle_touch2" })
+			Add<ParticleSystem>("Particles", tp.transform.Find(n).gameObject).loop = false;
 		Wire(tp.AddComponent<TutorialPanel>());
 		TutorialManager tm = Add<TutorialManager>("TutorialManager", gui);
 		// The lessons' set: its tutorial turns and junction are only queued by name (never drawn, ActiveAfterNoBlocks past any

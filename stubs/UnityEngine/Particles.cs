@@ -8,7 +8,7 @@ namespace UnityEngine
 		[System.NonSerialized] float emitStart, emitStop = float.NegativeInfinity, particlesGone = float.NegativeInfinity;
 
 		/// Engine defaults: a looping system emitting for 5 seconds a cycle, particles living 5 seconds.
-		internal bool loop = true;
+		public bool loop = true;
 		internal float duration = 5f;
 		internal float startLifetime = 5f;
 

@@ -166,6 +166,8 @@ public class TutorialTests : GameTest
 				}
 			}
 			Until(() => Message == "TO BOOST\nPRESS LEFT TRIGGER", "boost prompt", Lay);
+			ParticleSystem hint = TutorialPanel.I().transform.Find("tutorial_particle_touch1").GetComponentInChildren<ParticleSystem>();
+			Until(() => hint.isPlaying, "the boost hint's particles", Lay);   // played after its start delay
 			Host.SetButton("ButtonL", true);
 			Lay();
 			Host.SetButton("ButtonL", false);
