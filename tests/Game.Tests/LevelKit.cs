@@ -21,9 +21,10 @@ public static class LevelKit
 	/// goes: the title's Play, the world's planet, the level's button (which loads GameLevel additively),
 	/// stepped until LevelManager waits for "press to start". setup runs once the game data is loaded
 	/// and the level picked, before it loads: the place to change the save (equip items, own gels,
-	/// money) and the level data that the level set-up reads.
+	/// money) and the level data that the level set-up reads. clicked runs right after the button's click, while
+	/// the level loads.
 	/// </summary>
-	public static void LoadLevel(string world, int level, Action setup = null)
+	public static void LoadLevel(string world, int level, Action setup = null, Action clicked = null)
 	{
 		PlayerPrefs.SetInt("INTRO", 1);
 		GameTest.Boot(1);
@@ -38,6 +39,7 @@ public static class LevelKit
 		WorldManager.LoadLevel(level);
 		setup?.Invoke();
 		planet.transform.Find("CloseUp/Levels").GetChild(level - 1).SendMessage("OnClick");
+		clicked?.Invoke();
 		for (int i = 0; i < 200 && (LevelManager.I() == null || !LevelManager.I().IsLevelReady); i++) Step(1);
 	}
 

@@ -26,9 +26,11 @@ public class LevelSetupTests : GameTest
 	[Fact]
 	public void LevelIsSetUpWaitsForStartThenCountsDownToPlay()
 	{
-		LevelKit.LoadLevel("Forest", 4, NoAliens);
+		// The load screen asked for again while the level loads: one load.
+		LevelKit.LoadLevel("Forest", 4, NoAliens, () => LoadLevelScreen.I().ShowLoadLevelScreen());
 		SpawnControl.I().enabled = false;
 		Assert.Empty(Host.Errors);
+		Assert.Single(Host.LevelsRequested, "GameLevel".Equals);
 		// Set up: track prepared, world look applied, challenges armed, waiting for the press.
 		Assert.True(LevelManager.I().IsLevelReady);
 		Assert.NotNull(GameObject.Find("StartBlock"));
