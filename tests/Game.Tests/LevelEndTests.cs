@@ -167,6 +167,21 @@ public class LevelEndTests : GameTest
 	}
 
 	[Fact]
+	public void TheMenuAfterAPlanetsLastLevelPlaysThePlanetFinishedSceneThenLeavesForThePlanet()
+	{
+		var les = Play("Forest", 15);
+		Catch(WorldManager.CurrentLevel.MinAliens);
+		TheGameBehaviour.I().FinishLevel();
+		Shown(les);
+		PadPress("ButtonB");
+		Assert.True(StorySystem.instance.Running);
+		for (int i = 0; i < 30 * 60 && GameObject.Find("TheLevel") != null; i++) Host.Step();
+		Assert.Null(GameObject.Find("TheLevel"));
+		Assert.True(SelectPlanet.IsZoomedPlanet && MenuScene.Planet("Forest").CloseUpObjects.active);
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+	}
+
+	[Fact]
 	public void PassingTheLastLevelOpensTheNextWorldWithItsStoryScenes()
 	{
 		var les = Play("Forest", 15);
