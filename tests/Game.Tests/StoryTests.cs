@@ -86,6 +86,20 @@ public class StoryTests : GameTest
 	}
 
 	[Fact]
+	public void ASceneAskedForWhileTheStoryLevelLoadsStartsOnItsOneLoad()
+	{
+		PlayerPrefs.SetInt("INTRO", 1);   // the title loads no story ahead
+		Boot();
+		StorySystem story = Singleton<StorySystem>.instance;
+		story.BeginLoad();
+		story.StartScene("GameIntro");
+		Assert.True(StepUntil(() => GameObject.Find("INTRO(Clone)") != null));
+		Assert.Single(Host.LevelsRequested, "StoryLevel_New".Equals);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(StoryScreen)));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void SubtitlesOffHideTheTextAndATapOnTheBubbleSkipsTheLineOrGamepadYTheScene()
 	{
 		PlayerProfile.I().ShowSubtitles = false;
