@@ -6,7 +6,7 @@ namespace GameTests;
 
 using Assert = Xunit.Assert;
 
-/// Job 9: runner controls (PlayerControl, CharacterObject, BlockControls, AccelerationControl).
+/// Runner controls (PlayerControl, CharacterObject, BlockControls, AccelerationControl).
 public class ControlsTests : GameTest
 {
 	static void Start()

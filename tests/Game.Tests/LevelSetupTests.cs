@@ -6,7 +6,7 @@ namespace GameTests;
 
 using Assert = Xunit.Assert;
 
-/// Job 7: level set-up and intro, pause and resume.
+/// Level set-up and intro, pause and resume.
 public class LevelSetupTests : GameTest
 {
 	/// The aliens' own job is elsewhere: these levels start with none (the tests then switch SpawnControl off).

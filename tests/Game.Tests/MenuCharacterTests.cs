@@ -6,7 +6,7 @@ namespace GameTests;
 using Assert = Xunit.Assert;
 using Types = AvatarCharacter.AvatarTypes;
 
-/// <summary>Job 3: switch the playable character, from the title button and in the bar.</summary>
+/// <summary>Switch the playable character, from the title button and in the bar.</summary>
 public class MenuCharacterTests : GameTest
 {
 	[Fact]

@@ -5,7 +5,7 @@ namespace GameTests;
 
 using Assert = Xunit.Assert;
 
-/// <summary>Job 6: start a level from its button on the planet close-up.</summary>
+/// <summary>Start a level from its button on the planet close-up.</summary>
 public class MenuLevelTests : GameTest
 {
 	[Fact]

@@ -6,7 +6,7 @@ namespace GameTests;
 
 using Assert = Xunit.Assert;
 
-/// <summary>Job 5: the planet screen (locks by stars, zoom with score, level grid).</summary>
+/// <summary>The planet screen (locks by stars, zoom with score, level grid).</summary>
 public class MenuPlanetTests : GameTest
 {
 	static GameObject Find(string name) => GameObject.Find(name);

@@ -6,7 +6,7 @@ namespace GameTests;
 
 using Assert = Xunit.Assert;
 
-/// <summary>Job 4: the settings panel of the title screen.</summary>
+/// <summary>The settings panel of the title screen.</summary>
 public class MenuSettingsTests : GameTest
 {
 	[Fact]

@@ -8,7 +8,7 @@ namespace GameTests;
 
 using Assert = Xunit.Assert;
 
-/// Jobs 1, 2 and 26: the start scene, the title screen and the profile kept across a restart,
+/// The start scene, the title screen and the profile kept across a restart,
 /// with the scenes built as the example (the start) builds them; and every screen reached from the start.
 public class StartTests : GameTest
 {

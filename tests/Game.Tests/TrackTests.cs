@@ -6,7 +6,7 @@ namespace GameTests;
 
 using Assert = Xunit.Assert;
 
-/// Job 8: track generation (LevelGenerator, PathBlockGenerator, BlockLaneManager, ObjectRecycler).
+/// Track generation (LevelGenerator, PathBlockGenerator, BlockLaneManager, ObjectRecycler).
 public class TrackTests : GameTest
 {
 	static void Start(System.Action setup = null)

@@ -175,7 +175,7 @@ public class TutorialTests : GameTest
 			for (int i = 0; i < 30 * 10; i++) Lay();
 			Assert.True(laid.Count == 0, third + ": " + string.Join(", ", laid));
 			Assert.False(tm.TutorialMode);
-			// (An alien pooled away while its animation starts a coroutine is logged by the engine; left to the aliens' issue.)
+			// (An alien pooled away while its animation starts a coroutine is logged by the engine.)
 			var errors = Host.Errors.FindAll(e => !e.Contains("game object 'Mesh' is inactive"));
 			Assert.True(errors.Count == 0, string.Join("\n", errors));
 		}
