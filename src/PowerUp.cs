@@ -31,7 +31,7 @@ public class PowerUp {
     protected float PowerUpLastUsageTime;
 	
 	public float PowerUpRechargeTime;
-    public float PowerUpRechargeStartTimer;
+    public float PowerUpRechargeEndTime;
     public float PowerUpChargeTimerDuration;
 	protected float PowerUpDurationStartTimer;
     /// <summary>
@@ -106,7 +106,7 @@ public class PowerUp {
         IsDepleted = false;
         IsActive = false;
         PowerUpRechargeTime = 0;
-        PowerUpRechargeStartTimer = 0;
+        PowerUpRechargeEndTime = 0;
         PowerUpChargeTimerDuration = 0;
         PowerUpDurationStartTimer = 0;
         
@@ -220,24 +220,24 @@ public class PowerUp {
 			}
 			else if(PowerUpRechargeTime > 0)
 			{
-                if (this.ItemData.ItemType != ItemBase.eItemType.ITEM_INGAME_SPAWN && PowerUpRechargeStartTimer != 0.0f)
+                if (this.ItemData.ItemType != ItemBase.eItemType.ITEM_INGAME_SPAWN && PowerUpRechargeEndTime != 0.0f)
                 {
                     GUIScript.I().SetPowerUpFillBarLoading(true, this.UsePowerUpBoostSlider);
-                    // PowerUpRechargeStartTimer holds the end time of the recharge, so this runs
-                    // from 0 up to 1; e.g. 10 s left of 30 shows about 0.67.
-                    GUIScript.I().SetPowerUpFillBar(1f - (PowerUpRechargeStartTimer - Time.time) / PowerUpRechargeTime, this.UsePowerUpBoostSlider);
+                    // Runs from 0 up to 1 as the recharge nears its end time; e.g. 10 s left of 30
+                    // shows about 0.67.
+                    GUIScript.I().SetPowerUpFillBar(1f - (PowerUpRechargeEndTime - Time.time) / PowerUpRechargeTime, this.UsePowerUpBoostSlider);
                 }
 
                 // Zero means no recharge pending, which keeps an idle, already charged power-up
                 // from being reset every frame.
-                if (PowerUpRechargeStartTimer != 0.0f && Time.time >= PowerUpRechargeStartTimer)
+                if (PowerUpRechargeEndTime != 0.0f && Time.time >= PowerUpRechargeEndTime)
 				{
                     if (this.ItemData.ItemType != ItemBase.eItemType.ITEM_INGAME_SPAWN)
                     {
                         GUIScript.I().SetPowerUpFillBarLoading(false, this.UsePowerUpBoostSlider);
                     }
 
-					PowerUpRechargeStartTimer = 0.0f;
+					PowerUpRechargeEndTime = 0.0f;
 					IsDepleted = false;	
 				}
 			}
@@ -261,7 +261,7 @@ public class PowerUp {
 			if(PowerUpRechargeTime > 0.0f)
 			{
 				// Stored as an absolute end time, which Update compares against Time.time.
-				PowerUpRechargeStartTimer = Time.time + PowerUpRechargeTime;
+				PowerUpRechargeEndTime = Time.time + PowerUpRechargeTime;
 				IsDepleted = true;
 			}
 

@@ -397,7 +397,7 @@ public class PowerUpManager : MonoBehaviour {
         if (power_up_speed != null)
         {
             // Clearing the end time and the depleted flag makes the boost usable immediately.
-            power_up_speed.PowerUpRechargeStartTimer = 0;
+            power_up_speed.PowerUpRechargeEndTime = 0;
             power_up_speed.IsDepleted = false;
         }
     }

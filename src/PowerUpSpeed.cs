@@ -128,9 +128,9 @@ public class PowerUpSpeed : PowerUp
         {
             // Smoke plays while a recharge end time is pending; once it clears, smoke stops and
             // the full-charge burst plays a single time.
-            if (PowerUpRechargeStartTimer > 0.0f && RechargeBoost != null && RechargeBoost.isPlaying == false)
+            if (PowerUpRechargeEndTime > 0.0f && RechargeBoost != null && RechargeBoost.isPlaying == false)
                 RechargeBoost.Play();
-            else if (PowerUpRechargeStartTimer == 0.0f)
+            else if (PowerUpRechargeEndTime == 0.0f)
             {
                 if (RechargeBoost.isPlaying == true)
                     RechargeBoost.Stop();
