@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class MM_Survive : MiniMissionBase
 {
-    private float TimeAlive;
+    private float StartTime;
     private float SurviveTime;
 
    public MM_Survive(
@@ -33,7 +33,7 @@ public class MM_Survive : MiniMissionBase
 	public override void LevelStart() {
 		// Until the player start event fires, the reference time is infinite, so no elapsed time
 		// is counted.
-		TimeAlive = float.PositiveInfinity;
+		StartTime = float.PositiveInfinity;
 		if (IsActive) {
              RegisterEvents();
              base.LevelStart();
@@ -57,9 +57,8 @@ public class MM_Survive : MiniMissionBase
 	
 	public void HandleMiniMissionFrameUpdate() {
   
-		// Here TimeAlive holds the start timestamp, not a duration; with a start at 40 s and a
-		// limit of 30 s, completion happens at 70 s.
-		if (Time.time - TimeAlive >= SurviveTime) {
+		// With a start at 40 s and a limit of 30 s, completion happens at 70 s.
+		if (Time.time - StartTime >= SurviveTime) {
 			IsCompleted = true;
 			IsActive = false;
 			Save();
@@ -69,7 +68,7 @@ public class MM_Survive : MiniMissionBase
     }
 	
 	public void HandleMiniMissionPlayerStart() {
-		TimeAlive = Time.time;
+		StartTime = Time.time;
 	}
 
     public override void DeRegisterEvents() {
