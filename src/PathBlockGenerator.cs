@@ -153,17 +153,17 @@ public class PathBlockGenerator
 
 	private GameObject InititateGameObjectBlock(BlockDataRuntime myBlock)
 	{
-		GameObject gameObject = ObjectRecycler.Spawn(myBlock.Data.PrefabObject.name, true);
-		gameObject.transform.position = BlockGeneratorTransform.position;
-		gameObject.transform.rotation = BlockGenerator.transform.rotation;
-		MoveBlockIntoPosition(gameObject, myBlock);
+		GameObject blockObject = ObjectRecycler.Spawn(myBlock.Data.PrefabObject.name, true);
+		blockObject.transform.position = BlockGeneratorTransform.position;
+		blockObject.transform.rotation = BlockGenerator.transform.rotation;
+		MoveBlockIntoPosition(blockObject, myBlock);
 		// The generator must move only after this block is positioned, since the next block is
 		// snapped to this block's end_node.
-		MoveBlockGenerator(gameObject);
-		gameObject.transform.parent = PathNodeTransform;
+		MoveBlockGenerator(blockObject);
+		blockObject.transform.parent = PathNodeTransform;
 		// Pooled objects are sent OnEnable again here, after they are positioned and parented.
-		gameObject.BroadcastMessage("OnEnable", null, SendMessageOptions.DontRequireReceiver);
-		return gameObject;
+		blockObject.BroadcastMessage("OnEnable", null, SendMessageOptions.DontRequireReceiver);
+		return blockObject;
 	}
 
 	private void FillBlockQueue(int size)
@@ -199,27 +199,27 @@ public class PathBlockGenerator
 			BlockDataRuntime blockDataRuntime = BlockQueue.Dequeue();
 			if (blockDataRuntime != null)
 			{
-				GameObject gameObject = InititateGameObjectBlock(blockDataRuntime);
+				GameObject blockObject = InititateGameObjectBlock(blockDataRuntime);
 				// A block with more than one path opens a side lane at its end_node1. The new
 				// lane's distance is offset by this lane's current distance.
 				if (blockDataRuntime.Data.NoPaths > 1)
 				{
-					Transform transform = gameObject.transform.FindChild("Mesh").GetChild(0).FindChild("end_node1");
-					if (transform != null)
+					Transform sideLaneNode = blockObject.transform.FindChild("Mesh").GetChild(0).FindChild("end_node1");
+					if (sideLaneNode != null)
 					{
-						GameObject gameObject2 = transform.gameObject;
-						if (gameObject2 != null)
+						GameObject sideLaneObject = sideLaneNode.gameObject;
+						if (sideLaneObject != null)
 						{
-							BlockProperty component = gameObject.GetComponent<BlockProperty>();
-							if ((bool)component)
+							BlockProperty blockProperty = blockObject.GetComponent<BlockProperty>();
+							if (blockProperty)
 							{
-								component.AdditionalPath = LevelGenerator.LevelGeneratorInstance.RegisterNewPath(gameObject, blockDataRuntime.Data.BlockSetting);
-								component.AdditionalPath.CurrentDistance += CurrentDistance;
+								blockProperty.AdditionalPath = LevelGenerator.LevelGeneratorInstance.RegisterNewPath(blockObject, blockDataRuntime.Data.BlockSetting);
+								blockProperty.AdditionalPath.CurrentDistance += CurrentDistance;
 							}
 						}
 					}
 				}
-				return gameObject;
+				return blockObject;
 			}
 		}
 		return null;
@@ -229,20 +229,20 @@ public class PathBlockGenerator
 	{
 		// A block must have Mesh, its first child, and start_node and end_node under that child.
 		// Any of these missing throws here.
-		Transform transform = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild("start_node");
-		Transform transform2 = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild("end_node");
-		Transform transform3 = blockobject.transform;
+		Transform startNode = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild("start_node");
+		Transform endNode = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild("end_node");
+		Transform blockTransform = blockobject.transform;
 		// Parents the block to a temporary node sitting on its start_node, then moves that node to
 		// the generator. This makes the block's start_node land on the previous block's end_node
 		// without working out the offset by hand.
 		TempObjectTransform.parent = PathNodeTransform;
-		TempObjectTransform.position = transform.position;
-		TempObjectTransform.rotation = transform.rotation;
-		transform3.transform.parent = TempObjectTransform;
+		TempObjectTransform.position = startNode.position;
+		TempObjectTransform.rotation = startNode.rotation;
+		blockTransform.parent = TempObjectTransform;
 		TempObjectTransform.position = BlockGeneratorTransform.position;
 		// Parents the block back to the path node, so the temporary node can be reused for the
 		// next block.
-		transform3.transform.parent = PathNodeTransform;
+		blockTransform.parent = PathNodeTransform;
 		blockobject.name = "Block" + BlockIDNo;
 		BlockProperty blockProperty = blockobject.GetComponent<BlockProperty>();
 		blockProperty.ObjectReset();
@@ -253,13 +253,12 @@ public class PathBlockGenerator
 		blockProperty.BlockName = blocktemplate_runtime.Data.BlockName;
 		blockProperty.SetupFloorCollider();
 		MiniMissionManager.EventNewTileSpawned(blockProperty);
-		float num = Vector3.Distance(transform2.position, transform.position);
-		blockProperty.BlockDistance = num;
+		blockProperty.BlockDistance = Vector3.Distance(endNode.position, startNode.position);
 		// Fires once more tiles have been generated since the last pickup than a random threshold
 		// drawn from the level's min and max. Subtracting the queue length counts only tiles
 		// placed so far, not tiles still queued. Example: 40 generated, last pickup at 30, 3
 		// queued gives 7, so a threshold of 5 fires and 8 does not.
-		if (BlockManager.NoOfTotalBlocks - LastItemSpawnNo - (float)BlockQueue.Count > (float)UnityEngine.Random.Range(WorldManager.CurrentLevel.ItemGameSpawnEveryTileMin, WorldManager.CurrentLevel.ItemGameSpawnEveryTileMax))
+		if (BlockManager.NoOfTotalBlocks - LastItemSpawnNo - BlockQueue.Count > UnityEngine.Random.Range(WorldManager.CurrentLevel.ItemGameSpawnEveryTileMin, WorldManager.CurrentLevel.ItemGameSpawnEveryTileMax))
 		{
 			ItemSpawnPoint[] itemSpawnPoints = blockProperty.GetItemSpawnPoints();
 			if (itemSpawnPoints != null && itemSpawnPoints.Length > 0)
@@ -267,19 +266,19 @@ public class PathBlockGenerator
 				// Picks spawn slot 4 or 7 with chance 1/3 each, else slot 1. If the block has no
 				// point with that SpawnID, no pickup is placed, yet the counter still resets
 				// below.
-				int num2 = UnityEngine.Random.Range(0, 150);
-				int num3 = 1;
-				if (num2 < 50)
+				int roll = UnityEngine.Random.Range(0, 150);
+				int spawnID = 1;
+				if (roll < 50)
 				{
-					num3 = 4;
+					spawnID = 4;
 				}
-				else if (num2 < 100)
+				else if (roll < 100)
 				{
-					num3 = 7;
+					spawnID = 7;
 				}
 				for (int i = 0; i < itemSpawnPoints.Length; i++)
 				{
-					if (itemSpawnPoints[i].SpawnID == num3)
+					if (itemSpawnPoints[i].SpawnID == spawnID)
 					{
 						ItemInGamePickup randomPickupItem = ItemInGamePickupManager.I().GetRandomPickupItem();
 						if (randomPickupItem != null)
@@ -308,16 +307,16 @@ public class PathBlockGenerator
 
 	private void MoveBlockGenerator(GameObject blockobject)
 	{
-		Transform transform = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild("end_node");
-		BlockGeneratorTransform.position = transform.position;
-		BlockGeneratorTransform.rotation = transform.rotation;
+		Transform endNode = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild("end_node");
+		BlockGeneratorTransform.position = endNode.position;
+		BlockGeneratorTransform.rotation = endNode.rotation;
 	}
 
 	private void MoveBlockGenerator(GameObject blockobject, string node)
 	{
-		Transform transform = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild(node);
-		BlockGeneratorTransform.position = transform.position;
-		BlockGeneratorTransform.rotation = transform.rotation;
+		Transform nodeTransform = blockobject.transform.FindChild("Mesh").GetChild(0).FindChild(node);
+		BlockGeneratorTransform.position = nodeTransform.position;
+		BlockGeneratorTransform.rotation = nodeTransform.rotation;
 	}
 
 	public int RemoveLast5Objects()
@@ -325,34 +324,34 @@ public class PathBlockGenerator
 		// Keeps the first half of the children. The child at the midpoint becomes the new end of
 		// the track, and only "Block" objects after it are despawned. With 5 or fewer in that
 		// half, nothing is removed.
-		int num = PathNodeTransform.GetChildCount() / 2;
-		List<GameObject> list = new List<GameObject>(num);
-		if (num > 5)
+		int middle = PathNodeTransform.GetChildCount() / 2;
+		List<GameObject> toDespawn = new List<GameObject>(middle);
+		if (middle > 5)
 		{
-			GameObject gameObject = PathNodeTransform.GetChild(num).gameObject;
-			num++;
-			for (int i = num; i < PathNodeTransform.GetChildCount(); i++)
+			GameObject keptBlockObject = PathNodeTransform.GetChild(middle).gameObject;
+			middle++;
+			for (int i = middle; i < PathNodeTransform.GetChildCount(); i++)
 			{
-				GameObject gameObject2 = PathNodeTransform.GetChild(i).gameObject;
-				if (gameObject2.name.StartsWith("Block"))
+				GameObject child = PathNodeTransform.GetChild(i).gameObject;
+				if (child.name.StartsWith("Block"))
 				{
-					list.Add(gameObject2);
+					toDespawn.Add(child);
 				}
 			}
-			for (int j = 0; j < list.Count; j++)
+			for (int j = 0; j < toDespawn.Count; j++)
 			{
-				ObjectRecycler.Despawn(list[j]);
+				ObjectRecycler.Despawn(toDespawn[j]);
 			}
-			BlockProperty component = gameObject.GetComponent<BlockProperty>();
-			if (component != null)
+			BlockProperty keptBlock = keptBlockObject.GetComponent<BlockProperty>();
+			if (keptBlock != null)
 			{
 				// Restarts numbering right after the kept block and sends the generator back to
 				// that block's end_node. This lets new blocks continue from it.
-				BlockIDNo = (int)component.BlockID + 1;
-				component.SetNextBlock(null);
-				PreviousBlock = component;
-				MoveBlockGenerator(gameObject);
-				BlockManager.SetBlockSetting(component.BlockSetting);
+				BlockIDNo = (int)keptBlock.BlockID + 1;
+				keptBlock.SetNextBlock(null);
+				PreviousBlock = keptBlock;
+				MoveBlockGenerator(keptBlockObject);
+				BlockManager.SetBlockSetting(keptBlock.BlockSetting);
 			}
 		}
 		return BlockIDNo;
@@ -365,13 +364,13 @@ public class PathBlockGenerator
 			ItemSpawnContainer itemSpawnContainer = ItemsToSpawn.Dequeue();
 			if (itemSpawnContainer != null)
 			{
-				GameObject gameObject = ObjectRecycler.Spawn(itemSpawnContainer.SpawnItem, true);
-				if (gameObject != null)
+				GameObject item = ObjectRecycler.Spawn(itemSpawnContainer.SpawnItem, true);
+				if (item != null)
 				{
-					Transform transform = gameObject.transform;
-					transform.position = itemSpawnContainer.SpawnPosition;
-					transform.rotation = itemSpawnContainer.SpawnRotation;
-					transform.parent = itemSpawnContainer.SpawnParent;
+					Transform itemTransform = item.transform;
+					itemTransform.position = itemSpawnContainer.SpawnPosition;
+					itemTransform.rotation = itemSpawnContainer.SpawnRotation;
+					itemTransform.parent = itemSpawnContainer.SpawnParent;
 				}
 			}
 		}
@@ -384,24 +383,24 @@ public class PathBlockGenerator
 
 	public void SpawnQueuedItems()
 	{
-		float realtimeSinceStartup = Time.realtimeSinceStartup;
+		float startTime = Time.realtimeSinceStartup;
 		while (ItemsToSpawn.Count > 0)
 		{
 			ItemSpawnContainer itemSpawnContainer = ItemsToSpawn.Dequeue();
 			if (itemSpawnContainer != null)
 			{
-				GameObject gameObject = ObjectRecycler.Spawn(itemSpawnContainer.SpawnItem, true);
-				if (gameObject != null)
+				GameObject item = ObjectRecycler.Spawn(itemSpawnContainer.SpawnItem, true);
+				if (item != null)
 				{
-					Transform transform = gameObject.transform;
-					transform.position = itemSpawnContainer.SpawnPosition;
-					transform.rotation = itemSpawnContainer.SpawnRotation;
-					transform.parent = itemSpawnContainer.SpawnParent;
+					Transform itemTransform = item.transform;
+					itemTransform.position = itemSpawnContainer.SpawnPosition;
+					itemTransform.rotation = itemSpawnContainer.SpawnRotation;
+					itemTransform.parent = itemSpawnContainer.SpawnParent;
 				}
 			}
 			// Stops after about one millisecond of real time per call, so a long queue of items is
 			// spread over several frames.
-			if (Time.realtimeSinceStartup - realtimeSinceStartup > 0.00095)
+			if (Time.realtimeSinceStartup - startTime > 0.00095)
 			{
 				break;
 			}
@@ -414,45 +413,45 @@ public class PathBlockGenerator
 		if (PathNodeTransform.GetChildCount() > MaxGameObjects / 2)
 		{
 			ToDespawn.Clear();
-			foreach (Transform pathNodeTransform in PathNodeTransform)
+			foreach (Transform block in PathNodeTransform)
 			{
-				BlockProperty component = pathNodeTransform.GetComponent<BlockProperty>();
+				BlockProperty blockProperty = block.GetComponent<BlockProperty>();
 				// Only blocks more than five ids behind the current block are recycled. Children
 				// on layer 13 are despawned with them.
-				if (!(component != null) || !(component.BlockID < BlockIdentifier.CurrentBlockID - 5f))
+				if (!(blockProperty != null) || !(blockProperty.BlockID < BlockIdentifier.CurrentBlockID - 5f))
 				{
 					continue;
 				}
-				foreach (Transform item in pathNodeTransform)
+				foreach (Transform child in block)
 				{
-					if (item.gameObject.layer == 13)
+					if (child.gameObject.layer == 13)
 					{
-						ToDespawn.Add(item.gameObject);
+						ToDespawn.Add(child.gameObject);
 					}
 				}
-				ToDespawn.Add(pathNodeTransform.gameObject);
+				ToDespawn.Add(block.gameObject);
 			}
-			foreach (GameObject item2 in ToDespawn)
+			foreach (GameObject obj in ToDespawn)
 			{
-				ObjectRecycler.Despawn(item2, 2f);
+				ObjectRecycler.Despawn(obj, 2f);
 			}
 		}
 	}
 
 	public bool Process()
 	{
-		bool flag = false;
+		bool builtBlock = false;
 		// While suspended, blocks are still built until the path holds InitBlocks children. This
 		// lets a suspended lane build its opening run.
-		if (!Suspended || (float)PathNodeTransform.GetChildCount() < (float)InitBlocks)
+		if (!Suspended || PathNodeTransform.GetChildCount() < InitBlocks)
 		{
 			AddBlockToQueue();
 			CreateBlockGameObjects();
-			flag = true;
+			builtBlock = true;
 		}
 		// Queued items are spawned only on frames that built no block, so the two kinds of work do
 		// not land on the same frame.
-		if (!flag)
+		if (!builtBlock)
 		{
 			SpawnQueuedItems();
 		}
@@ -463,47 +462,47 @@ public class PathBlockGenerator
 
 	private void MakeBatteryLanes(GameObject obj)
 	{
-		BlockProperty component = obj.GetComponent<BlockProperty>();
-		BoxCollider collider = component.GetCollider();
+		BlockProperty blockProperty = obj.GetComponent<BlockProperty>();
+		BoxCollider collider = blockProperty.GetCollider();
 		if (!(collider != null))
 		{
 			return;
 		}
-		bool flag = false;
+		bool rowChosen = false;
 		// The default x of size/3 is used by no branch, because every spawning branch sets its own
 		// point.
-		Vector3 vector = collider.transform.TransformPoint(new Vector3(collider.size.x / 3f, collider.size.y / 2f + 0.5f, (0f - collider.size.z) / 2f));
-		switch (component.TheBlockType)
+		Vector3 rowStart = collider.transform.TransformPoint(new Vector3(collider.size.x / 3f, collider.size.y / 2f + 0.5f, -collider.size.z / 2f));
+		switch (blockProperty.TheBlockType)
 		{
 		case BlockProperty.BlockType.STRAIGHT:
 		{
 			// On straight blocks, each of the right, left and centre rows has a 1/4 chance, and
 			// there is a 1/4 chance of no row.
-			int num = UnityEngine.Random.Range(0, 20);
-			if (num < 5)
+			int roll = UnityEngine.Random.Range(0, 20);
+			if (roll < 5)
 			{
-				vector = collider.transform.TransformPoint(new Vector3(collider.size.x / 5f, collider.size.y / 2f + 0.5f, (0f - collider.size.z) / 2f));
-				flag = true;
+				rowStart = collider.transform.TransformPoint(new Vector3(collider.size.x / 5f, collider.size.y / 2f + 0.5f, -collider.size.z / 2f));
+				rowChosen = true;
 			}
-			else if (num < 10)
+			else if (roll < 10)
 			{
-				vector = collider.transform.TransformPoint(new Vector3((0f - collider.size.x) / 5f, collider.size.y / 2f + 0.5f, (0f - collider.size.z) / 2f));
-				flag = true;
+				rowStart = collider.transform.TransformPoint(new Vector3(-collider.size.x / 5f, collider.size.y / 2f + 0.5f, -collider.size.z / 2f));
+				rowChosen = true;
 			}
-			else if (num < 15)
+			else if (roll < 15)
 			{
-				vector = collider.transform.TransformPoint(new Vector3(0f, collider.size.y / 2f - 0.5f, (0f - collider.size.z) / 2f));
-				flag = true;
+				rowStart = collider.transform.TransformPoint(new Vector3(0f, collider.size.y / 2f - 0.5f, -collider.size.z / 2f));
+				rowChosen = true;
 			}
 			break;
 		}
 		}
-		if (!flag)
+		if (!rowChosen)
 		{
 			return;
 		}
-		Vector3 vector2 = collider.transform.forward;
-		vector.y = 5f;
+		Vector3 forward = collider.transform.forward;
+		rowStart.y = 5f;
 		for (int i = 0; i < 7; i++)
 		{
 			ItemSpawnContainer itemSpawnContainer = new ItemSpawnContainer();
@@ -511,7 +510,7 @@ public class PathBlockGenerator
 			itemSpawnContainer.SpawnParent = obj.transform;
 			// Seven batteries are placed 5 units apart along the block's forward direction, from
 			// offset 0 to 30.
-			itemSpawnContainer.SpawnPosition = vector + vector2 * 5f * i + (collider.transform.position.y + 4f) * collider.transform.up;
+			itemSpawnContainer.SpawnPosition = rowStart + forward * 5f * i + (collider.transform.position.y + 4f) * collider.transform.up;
 			itemSpawnContainer.SpawnRotation = Quaternion.identity;
 			ItemsToSpawn.Enqueue(itemSpawnContainer);
 		}
@@ -524,25 +523,25 @@ public class PathBlockGenerator
 		ToDespawn.Clear();
 		if (PathNode != null)
 		{
-			foreach (Transform item in PathNode.transform)
+			foreach (Transform block in PathNode.transform)
 			{
-				BlockProperty component = item.GetComponent<BlockProperty>();
-				if (component != null)
+				BlockProperty blockProperty = block.GetComponent<BlockProperty>();
+				if (blockProperty != null)
 				{
-					ToDespawn.Add(item.gameObject);
-					foreach (Transform item2 in item)
+					ToDespawn.Add(block.gameObject);
+					foreach (Transform child in block)
 					{
-						if (item2.gameObject.layer == 13)
+						if (child.gameObject.layer == 13)
 						{
-							ToDespawn.Add(item2.gameObject);
+							ToDespawn.Add(child.gameObject);
 						}
 					}
 				}
 			}
 		}
-		foreach (GameObject item3 in ToDespawn)
+		foreach (GameObject obj in ToDespawn)
 		{
-			ObjectRecycler.Despawn(item3, 2f);
+			ObjectRecycler.Despawn(obj, 2f);
 		}
 		// PathNode is dereferenced here without a null check, so it must still exist.
 		PathNode.name = "Lane_to_be_deleted";
@@ -563,25 +562,25 @@ public class PathBlockGenerator
 		ToDespawn.Clear();
 		if (PathNode != null)
 		{
-			foreach (Transform item in PathNode.transform)
+			foreach (Transform block in PathNode.transform)
 			{
-				BlockProperty component = item.GetComponent<BlockProperty>();
-				if (component != null)
+				BlockProperty blockProperty = block.GetComponent<BlockProperty>();
+				if (blockProperty != null)
 				{
-					ToDespawn.Add(item.gameObject);
-					foreach (Transform item2 in item)
+					ToDespawn.Add(block.gameObject);
+					foreach (Transform child in block)
 					{
-						if (item2.gameObject.layer == 13)
+						if (child.gameObject.layer == 13)
 						{
-							ToDespawn.Add(item2.gameObject);
+							ToDespawn.Add(child.gameObject);
 						}
 					}
 				}
 			}
 		}
-		foreach (GameObject item3 in ToDespawn)
+		foreach (GameObject obj in ToDespawn)
 		{
-			ObjectRecycler.Despawn(item3);
+			ObjectRecycler.Despawn(obj);
 		}
 		if (PathNode != null)
 		{
@@ -597,11 +596,11 @@ public class PathBlockGenerator
 
 	public void SpawnObject(Transform mytransform, Vector3 pos, string name, int meters)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(LevelGenerator.LevelGeneratorInstance.InGameMessageObject);
-		gameObject.transform.position = pos;
-		gameObject.transform.rotation = mytransform.rotation;
-		gameObject.transform.parent = mytransform;
-		gameObject.transform.GetChild(0).GetComponent<UILabel>().text = name + " - [00FF00]" + meters + "m[-]";
+		GameObject message = (GameObject)UnityEngine.Object.Instantiate(LevelGenerator.LevelGeneratorInstance.InGameMessageObject);
+		message.transform.position = pos;
+		message.transform.rotation = mytransform.rotation;
+		message.transform.parent = mytransform;
+		message.transform.GetChild(0).GetComponent<UILabel>().text = name + " - [00FF00]" + meters + "m[-]";
 	}
 
 	public BlockDataHolder GetBlockDataHolder()
