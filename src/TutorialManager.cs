@@ -80,12 +80,12 @@ public class TutorialManager : MonoBehaviour
 
     public int WhichTutorialToDo()
     {
-        int num = -1;
+        int tutorial = -1;
         if (this.IsTutorialActive())
         {
-            num = WorldManager.CurrentLevel.LevelNumber;
+            tutorial = WorldManager.CurrentLevel.LevelNumber;
         }
-        return num;
+        return tutorial;
     }
 
     private void Awake()
@@ -112,21 +112,21 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     private void GenerateWigglyPath(int amount)
     {
-        int num = 0;
+        int pass = 0;
         for (int i = 0; i < amount; i += 3)
         {
-            string str = (num % 2) != 0 ? "_R" : "_L";
+            string side = (pass % 2) != 0 ? "_R" : "_L";
             if (UnityEngine.Random.Range(1, 100) < 60)
             {
-                LevelGenerator.I().AddBlockToDefaultQueue("Forest_Gap" + str);
+                LevelGenerator.I().AddBlockToDefaultQueue("Forest_Gap" + side);
             }
             else
             {
-                LevelGenerator.I().AddBlockToDefaultQueue("Forest_Block" + str);
+                LevelGenerator.I().AddBlockToDefaultQueue("Forest_Block" + side);
             }
             LevelGenerator.I().AddBlockToDefaultQueue("Forest_Straight" + UnityEngine.Random.Range(1, 7));
             LevelGenerator.I().AddBlockToDefaultQueue("Forest_Straight" + UnityEngine.Random.Range(1, 7));
-            num++;
+            pass++;
         }
     }
 
