@@ -87,7 +87,8 @@ public class PowerUp {
 
     public virtual void Init()
     {
-        if (PreFab != null)
+        // A power-up that already holds its instance keeps it, so calling Init again makes no copy.
+        if (PreFab != null && GOInstance == null)
         {
             // The local position is saved before reparenting and restored afterwards, so the
             // prefab keeps its authored offset relative to the new parent.

@@ -51,6 +51,11 @@ public class PowerUpTests : GameTest
 		PowerUp boost = PowerUpManager.I().GetPowerUpObject(1), net = PowerUpManager.I().GetPowerUpObject(2);
 		Assert.IsType<PowerUpSpeed>(boost);
 		Assert.IsType<PowerUpBigSwipeNet>(net);
+		// The level start's second Init of each power-up makes no second copy of its effect.
+		Transform effects = GameObject.Find("CharacterCollider").transform;
+		int before = effects.childCount;
+		boost.Init();
+		Assert.Equal(before, effects.childCount);
 
 		// A hold starts slot 1: the boost runs for its time, empties and recharges.
 		Touch(TouchPhase.Began);
