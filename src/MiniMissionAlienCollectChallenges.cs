@@ -95,7 +95,7 @@ public override void Load() {
 
     public override bool CanBeActivated() {
         //make sure that we are in the same world as the mission
-		if (WorldManager.CurrentLevel != null && WorldManager.CurrentWorld != null && WorldManager.CurrentLevel.LevelNumber != MiniMissionAssignedWorldLevel && !WorldManager.CurrentWorld.WorldName.ToLower().Contains(MiniMissionAssignedWorldName.ToLower())) 
+		if (WorldManager.CurrentLevel != null && WorldManager.CurrentWorld != null && (WorldManager.CurrentLevel.LevelNumber != MiniMissionAssignedWorldLevel || !WorldManager.CurrentWorld.WorldName.ToLower().Contains(MiniMissionAssignedWorldName.ToLower()))) 
 			{
 	            IsActive = false;
 	            return false;

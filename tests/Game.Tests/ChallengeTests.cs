@@ -195,6 +195,11 @@ public class ChallengeTests : GameTest
 		foreach (string c in new[] { "Blue", "Pink", "Yellow", "Blue", "Yellow" }) Catch(1, "Spider_" + c);
 		Assert.True(order.Completed);
 		Assert.Equal("", label.text);
+
+		// A collect challenge arms only on its own planet and level: Forest 1's not on Ice 1.
+		WorldManager.SetCurrentWorld("Ice");
+		WorldManager.LoadLevel(1);
+		Assert.False(GetMissionsForLevel("Forest", 1)[0].CanBeActivated());
 		Assert.Empty(Host.Errors);
 	}
 
