@@ -1005,11 +1005,10 @@ BlockDataRuntime GetFromList(List<BlockDataRuntime> my_list)
 		
 		
         LastBlock.GameLastSpawnNo = NoOfTotalBlocks;
-        // Integer division: MinBlocksBeforeRespawn/100*10 is 0 for values under 100, so for 20 the
-        // range becomes (20, 0), and Random.Range with swapped bounds returns a value between 1
-        // and 20. The block is then held back from reuse for that many blocks.
+        // The block is held back from reuse for at least MinBlocksBeforeRespawn blocks and up to 10%
+        // more: for 20, 20 or 21 blocks.
         LastBlock.GameEarliestRespawn = NoOfTotalBlocks + ((LastBlock.Data.MinBlocksBeforeRespawn==0)? 0 : UnityEngine.Random.Range(LastBlock.Data.MinBlocksBeforeRespawn,
-                                                            UnityEngine.Mathf.RoundToInt(LastBlock.Data.MinBlocksBeforeRespawn/100 * 10)));
+                                                            LastBlock.Data.MinBlocksBeforeRespawn + UnityEngine.Mathf.RoundToInt(LastBlock.Data.MinBlocksBeforeRespawn/100f * 10)));
 
         LastBlock.GameNoTimesSpawned++;
 

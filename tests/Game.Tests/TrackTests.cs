@@ -120,6 +120,26 @@ public class TrackTests : GameTest
 	}
 
 	[Fact]
+	public void ATileWithARespawnGapSitsOutAtLeastThatManyDraws()
+	{
+		new GameObject("Recycler").AddComponent<ObjectRecycler>();
+		List<BlockData> list = new List<BlockData>();
+		for (int i = 0; i < 3; i++)
+			list.Add(new BlockData { BlockID = i + 1, Weight = 1, BlockType = BlockProperty.BlockType.STRAIGHT, BlockName = "S" + i, MinBlocksBeforeRespawn = i == 0 ? 20 : 0,
+				PrefabObject = Host.AddPrefab("Kit/S" + i, Scenes.MakeTile("S" + i, BlockProperty.BlockType.STRAIGHT)) });
+		BlockLaneManager lane = new BlockLaneManager(new BlockDataHolder(list) { sectiondata_list = new List<BlockDataSection>() });
+		int last = -100, seen = 0;
+		for (int i = 0; i < 600; i++)
+		{
+			if (lane.GetNextBlock().Data.BlockID != 1) continue;
+			Assert.True(i - last >= 20, "drawn again after " + (i - last));
+			last = i;
+			seen++;
+		}
+		Assert.True(seen > 10);
+	}
+
+	[Fact]
 	public void StraightOnlyModeTrimsTheLaneAndPlacesOnlyPlainStraights()
 	{
 		Start();
