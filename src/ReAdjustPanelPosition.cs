@@ -28,13 +28,12 @@ public class ReAdjustPanelPosition : MonoBehaviour
             Init();
         }
 
-        // Follows the source's vertical change with an extra 100 units upward offset: a source
-        // move of +30 moves this panel by -70.
+        // Follows the source's vertical change: a source move of +30 moves this panel by +30.
         if (SourceObjectStoredPosition.y != SourceObjectTransform.localPosition.y)
         {
             // position this thing relatively correct
             transform.localPosition = new Vector3(transform.localPosition.x,
-                                                transform.localPosition.y + ((SourceObjectTransform.localPosition.y - SourceObjectStoredPosition.y) - 100f),
+                                                transform.localPosition.y + (SourceObjectTransform.localPosition.y - SourceObjectStoredPosition.y),
                                                 transform.localPosition.z);
 
             // Rebaselined so each move is applied once.
