@@ -109,7 +109,8 @@ public class LevelEndTests : GameTest
 	[Fact]
 	public void AFailedLevelPaysOnlyTheRunAndItsButtonsReplayShopAndLeave()
 	{
-		var les = Play("Forest", 5);
+		// Forest 4: none of its challenges is won by the clock, so the run alone is paid.
+		var les = Play("Forest", 4);
 		var profile = PlayerProfile.I();
 		int money = profile.GetTotalMoneyRemaining();
 		Catch(WorldManager.CurrentLevel.MinAliens - 1);
@@ -123,8 +124,8 @@ public class LevelEndTests : GameTest
 		Assert.False(les.ScreenComponents[1].gameObject.activeSelf);
 		Assert.False(les.TwitterButton.activeSelf || les.FacebookButton.activeSelf || les.RateMeButton.activeSelf);
 		Assert.Same(les.RockaDudeFailureScreen, les.ScreenComponents[2].transform.FindChild("Splat").GetComponent<UITexture>().material);
-		Assert.False(profile.IsLevelUnlocked("Forest", 6));
-		Assert.False(profile.HasLevelRewardMoneyBeenRewarded("Forest", 5));
+		Assert.False(profile.IsLevelUnlocked("Forest", 5));
+		Assert.False(profile.HasLevelRewardMoneyBeenRewarded("Forest", 4));
 		Assert.Equal(money + credit, profile.GetTotalMoneyRemaining());
 
 		// No next after a fail: the pad's A does nothing. X replays: the same level restarts from nothing.
@@ -134,10 +135,10 @@ public class LevelEndTests : GameTest
 		Assert.False(les.EndScreenPanel.gameObject.activeSelf);
 		Assert.Equal(0, TheGame.I().Aliens);
 		Restarted();
-		Assert.Equal(5, WorldManager.CurrentLevel.LevelNumber);
+		Assert.Equal(4, WorldManager.CurrentLevel.LevelNumber);
 
 		// Failed again, with the next level already open: the next button is offered.
-		profile.UnlockLevel("Forest", 6);
+		profile.UnlockLevel("Forest", 5);
 		TheGame.GameState = TheGame.eGameState.STATE_DEATH;
 		Shown(les);
 		Assert.Equal("FAILED", les.MissionTitel2.text);
