@@ -94,17 +94,21 @@ public class TrackTests : GameTest
 		Assert.Contains(BlockProperty.BlockType.RIGHT, turnDirs);
 	}
 
-	[Fact]
-	public void TilesAreDrawnByWeightAndWeightZeroNeverComes()
+	/// A lane of plain straights S0, S1 ... (IDs 1, 2 ...) with the given weights and respawn gaps.
+	static BlockLaneManager Straights(int[] weights, int[] gaps)
 	{
 		new GameObject("Recycler").AddComponent<ObjectRecycler>();
 		List<BlockData> list = new List<BlockData>();
-		int[] weights = { 3, 1, 1, 0 };
 		for (int i = 0; i < weights.Length; i++)
-			list.Add(new BlockData { BlockID = i + 1, Weight = weights[i], BlockType = BlockProperty.BlockType.STRAIGHT, BlockName = "S" + i,
+			list.Add(new BlockData { BlockID = i + 1, Weight = weights[i], MinBlocksBeforeRespawn = gaps[i], BlockType = BlockProperty.BlockType.STRAIGHT, BlockName = "S" + i,
 				PrefabObject = Host.AddPrefab("Kit/S" + i, Scenes.MakeTile("S" + i, BlockProperty.BlockType.STRAIGHT)) });
-		BlockDataHolder holder = new BlockDataHolder(list) { sectiondata_list = new List<BlockDataSection>() };
-		BlockLaneManager lane = new BlockLaneManager(holder);
+		return new BlockLaneManager(new BlockDataHolder(list) { sectiondata_list = new List<BlockDataSection>() });
+	}
+
+	[Fact]
+	public void TilesAreDrawnByWeightAndWeightZeroNeverComes()
+	{
+		BlockLaneManager lane = Straights(new[] { 3, 1, 1, 0 }, new int[4]);
 		int[] count = new int[4];
 		int last = -1;
 		for (int i = 0; i < 6000; i++)
@@ -122,12 +126,7 @@ public class TrackTests : GameTest
 	[Fact]
 	public void ATileWithARespawnGapSitsOutAtLeastThatManyDraws()
 	{
-		new GameObject("Recycler").AddComponent<ObjectRecycler>();
-		List<BlockData> list = new List<BlockData>();
-		for (int i = 0; i < 3; i++)
-			list.Add(new BlockData { BlockID = i + 1, Weight = 1, BlockType = BlockProperty.BlockType.STRAIGHT, BlockName = "S" + i, MinBlocksBeforeRespawn = i == 0 ? 20 : 0,
-				PrefabObject = Host.AddPrefab("Kit/S" + i, Scenes.MakeTile("S" + i, BlockProperty.BlockType.STRAIGHT)) });
-		BlockLaneManager lane = new BlockLaneManager(new BlockDataHolder(list) { sectiondata_list = new List<BlockDataSection>() });
+		BlockLaneManager lane = Straights(new[] { 1, 1, 1 }, new[] { 20, 0, 0 });
 		int last = -100, seen = 0;
 		for (int i = 0; i < 600; i++)
 		{
